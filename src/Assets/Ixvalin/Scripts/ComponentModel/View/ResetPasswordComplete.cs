@@ -1,0 +1,12 @@
+namespace Ixvalin.ComponentModel.View
+{
+    using IxbeNix.Tween.EasingCurve;
+
+    public sealed class ResetPasswordComplete : UIView
+    {
+        protected override AlphaType AlphaTransition
+        {
+            get { return AlphaType.DirectBeforeShowDirectAfterHide; }
+        }
+    }
+}

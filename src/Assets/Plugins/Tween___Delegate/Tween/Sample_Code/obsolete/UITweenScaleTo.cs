@@ -1,0 +1,27 @@
+namespace Ixvalin.Tween.UI
+{
+    using System;
+    using UnityEngine;
+    using UnityEngine.UI;
+
+    /// <summary>
+    /// UI物体缩放补间
+    /// <para>从当前缩放补间到指定缩放。</para>
+    /// </summary>
+    [Obsolete]
+    public class UITweenScaleTo : TweenBase
+    {
+        /// <summary>套在目标上的RectTransform</summary>
+        [SerializeField] protected RectTransform target;
+        [SerializeField] protected Vector3 to;
+        protected Vector3 from;
+        protected override bool IsValid { get { return base.IsValid && target; } }
+        protected override void Reset()
+        {
+            target = GetComponent<RectTransform>();
+            if (target) { to = target.localScale; }
+        }
+        protected override void OnBeginTween() { from = target.localScale; }
+        protected override void OnUpdateTween(float percent) { target.localScale = Vector3.LerpUnclamped(from, to, percent); }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Ixvalin.ComponentModel
+{
+    public abstract class ThreeDSceneViewModel : InteractableSceneViewModel
+    {
+        protected ThreeDSceneViewModel()
+        {
+        }
+    }
+}

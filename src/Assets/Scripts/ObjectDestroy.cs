@@ -1,0 +1,77 @@
+using UnityEngine;
+
+
+/// <summary>
+/// 清理场景
+/// </summary>
+public class ObjectDestroy : MonoBehaviour
+{
+    public bool _isDestroy;
+    public float lastTime;
+
+    public bool fadeOut;
+    public float fadeTime;
+
+    private float time;
+    private float ftime;
+    private bool isFade;
+    private Renderer[] render;
+    private Color color;
+    private bool mIsPlay;
+
+    public void RestTime()
+    {
+        time = 0;
+    }
+
+    void Start()
+    {
+        if (fadeOut)
+        {
+            render = this.gameObject.GetComponentsInChildren<Renderer>();
+            color = render[0].material.color;
+            isFade = false;
+            if (fadeTime > lastTime)
+            {
+                fadeTime = lastTime;
+            }
+            ftime = fadeTime;
+        }
+
+        time = 0;
+        mIsPlay = true;
+    }
+
+    void Update()
+    {
+        if (mIsPlay)
+        {
+            time += Time.deltaTime;
+            if (fadeOut && time >= ftime)
+            {
+                isFade = true;
+            }
+
+            if (time >= lastTime)
+            {
+                if (_isDestroy)
+                {
+                    Destroy(this.gameObject);
+                }
+                mIsPlay = false;
+            }
+
+            if (isFade)
+            {
+                float v = 1 - (time - ftime) / (lastTime - ftime);
+                color.a = v;
+                foreach (Renderer render in render)
+                {
+                    render.material.color = color;
+                }
+            }
+        }
+
+    }
+
+}

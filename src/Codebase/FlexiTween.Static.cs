@@ -1,0 +1,6 @@
+namespace IxbeNix.Tween
+{
+    public static partial class FlexiTween
+    {
+    }
+}

@@ -1,0 +1,14 @@
+using System.Collections.ObjectModel;
+using System.Collections.Generic;
+
+namespace Ixvalin.IO.Excell2007
+{
+	public sealed class SharedStringCollection : ReadOnlyCollection<string>
+	{
+		public SharedStringCollection(IList<string> list)
+			: base(list)
+		{
+			// NOP
+		}
+	}
+}

@@ -1,0 +1,112 @@
+using Ixvalin.ComponentModel.Observable;
+using Ixvalin.ComponentModel.EventSystem;
+using System.Collections;
+using Ixvalin.Networking.Policy;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+namespace Ixvalin.ComponentModel.View
+{
+	[RequireComponent(typeof(BookmarkListViewModel))]
+	public sealed class BookmarkList : UISwipeView<BookmarkListViewModel>
+	{
+		[SerializeField]
+		Content _content;
+
+		[SerializeField]
+		LayoutGroup _list;
+
+		[SerializeField]
+		GameObject _prefab;
+
+		protected override void OnSwipe (bool inBoundary, bool right)
+		{
+			if (inBoundary && right)
+			{
+				_content.Hide ();
+			}
+		}
+
+		[PropertyChangedCallback("VuforiaState")]
+		void OnVuforiaStateChanged (){
+			switch (Context.VuforiaState) {
+			case VuforiaState.Idle:
+				if (Context.IsPreview) {
+					Show();
+				}
+				break;
+			case VuforiaState.Tracking:
+			case VuforiaState.Tracked:
+				Hide();
+				break;
+			}
+		}
+
+		[PropertyChangedCallback("Bookmarks")]
+		IEnumerator OnBookmarksChanged ()
+		{
+			foreach (var child in _list.transform) {
+				Destroy (((Transform) child).gameObject);
+			}
+
+			if (Context.Bookmarks != null)
+			{
+				Context.Bookmarks.CollectionChanged += BookmarksOnCollectionChanged;
+
+				if (Context.Bookmarks.Count == 0) { yield break; }
+
+				if (!_prefab) {
+					var request = Resources.LoadAsync<GameObject> ("Views/Bookmark");
+					yield return request;
+					_prefab = request.asset as GameObject;
+				}
+
+				if (_prefab) 
+				{
+					foreach (Bookmark bookmark in Context.Bookmarks) 
+					{
+						var bookmarkObject = Instantiate (_prefab);
+						bookmarkObject.transform.SetParent (_list.transform, false);
+						bookmarkObject.GetComponent<BookmarkViewModel> ().Bookmark = bookmark;
+					}
+				}
+			}
+		}
+
+		void BookmarksOnCollectionChanged (object sender, NotifyCollectionChangedEventArgs args)
+		{
+			switch (args.Action)
+			{
+			case NotifyCollectionChangedAction.Add:
+				if (!_prefab) {
+					_prefab = Resources.Load<GameObject> ("Views/Bookmark");
+				}
+
+				foreach (Bookmark newitem in args.NewItems) 
+				{
+					var bookmark = Instantiate (_prefab);
+					bookmark.transform.SetParent (_list.transform, false);
+					bookmark.GetComponent<BookmarkViewModel> ().Bookmark = newitem;
+				}
+				break;
+			case NotifyCollectionChangedAction.Remove:
+				if (!_prefab) {
+					_prefab = Resources.Load<GameObject> ("Views/Bookmark");
+				}
+
+				foreach (var child in _list.transform) 
+				{
+					if (args.OldItems.Contains (((Transform) child).GetComponent<BookmarkViewModel> ().Bookmark)) 
+					{
+						Destroy (((Transform) child).gameObject);
+					}
+				}
+				break;
+			default:
+				throw new System.InvalidOperationException ();
+			}
+		}
+	}
+}
