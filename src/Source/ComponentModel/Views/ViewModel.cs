@@ -41,7 +41,7 @@ namespace Ixvalin.ComponentModel {
 		}
 
 		[JetBrains.Annotations.NotifyPropertyChangedInvocator]
-		protected virtual void OnPropertyChanged(string property) {
+		protected virtual void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string property = null) {
 			OnPropertyChanged(new PropertyEventArgs(property));
 		}
 

@@ -289,7 +289,8 @@ namespace Ixvalin.ComponentModel.EventSystem
     {
         static readonly Dictionary<int, EventSubscriberCollection> Dictionary = new Dictionary<int, EventSubscriberCollection>();
 
-        public bool IsIterating { get; private set; }
+        int _depth;
+        public bool IsIterating => _depth > 0;
         public int Count => Dictionary.Count;
 
         public void Add<T>([NotNull] T subscriber, BindingLevel level)
@@ -328,15 +329,12 @@ namespace Ixvalin.ComponentModel.EventSystem
 
         void IDisposable.Dispose()
         {
-            IsIterating = false;
+            _depth--;
         }
 
         IEnumerator<EventSubscriberCollection> IEnumerable<EventSubscriberCollection>.GetEnumerator()
         {
-            if(IsIterating)
-                throw new InvalidOperationException();
-
-            IsIterating = true;
+            _depth++;
             return Dictionary.Values.GetEnumerator();
         }
 

@@ -60,7 +60,7 @@ namespace Ixvalin.IO.Excell2007
 
 		public object ValueOf(Type t)
 		{
-			return this.Value.GetType() == t ? this.Value : TypeDescriptor.GetConverter(t).ConvertFrom(this.Value);
+			return this.Value?.GetType() == t ? this.Value : this.Value is string ? TypeDescriptor.GetConverter(t).ConvertFrom(this.Value) : Convert.ChangeType(this.Value, t);
 		}
 
 		public string String

@@ -39,7 +39,7 @@ namespace Ixvalin.IO.Excell2007
 			var min = new Address(parts[0]);
 			var max = new Address(parts[1]);
 
-			if (min >= max)
+			if (!(min <= max))
 			{
 				// sanity check
 				throw new ArgumentException("Min address is larger than or equal to max address");

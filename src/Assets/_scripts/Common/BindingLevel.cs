@@ -1,0 +1,11 @@
+using System;
+
+namespace Ixvalin.ComponentModel.Observable
+{
+	[Flags]
+	public enum BindingLevel
+	{
+		DynamicInvoke = 1,
+		Coroutine = 2
+	}
+}

@@ -1,0 +1,7 @@
+namespace Ixvalin.ComponentModel.Observable
+{
+	public interface IContextProvider<T>
+	{
+		T Context { get; }
+	}
+}

@@ -1,0 +1,6 @@
+namespace Ixvalin.ComponentModel.Observable
+{
+	public interface INotifyProperty
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace Ixvalin.ComponentModel.Observable
+{
+	public interface INotifyPropertyChanged : INotifyProperty
+	{
+		event PropertyEventHandler PropertyChanged;
+	}
+}

@@ -1,0 +1,7 @@
+namespace Ixvalin.ComponentModel.Observable
+{
+	public interface INotifyPropertyChanging : INotifyProperty
+	{
+		event PropertyEventHandler PropertyChanging;
+	}
+}

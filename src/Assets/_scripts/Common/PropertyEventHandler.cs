@@ -1,0 +1,4 @@
+namespace Ixvalin.ComponentModel.Observable
+{
+	public delegate void PropertyEventHandler( object sender, PropertyEventArgs e );
+}

@@ -1,0 +1,7 @@
+namespace Ixvalin.ComponentModel.Configuration
+{
+    public interface IConfigurationConverter<T>
+    {
+        T Convert(string raw);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Ixvalin.ComponentModel.Configuration
+{
+    public interface IConfigurationSourceProvider
+    {
+        string ConfigSource { get; }
+    }
+}

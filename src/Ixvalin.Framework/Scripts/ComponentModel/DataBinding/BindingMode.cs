@@ -1,0 +1,11 @@
+namespace Ixvalin.ComponentModel.DataBinding
+{
+    public enum BindingMode
+    {
+        None,
+        OneTime,
+        OneWay,
+        OneWayToSource,
+        TwoWay
+    }
+}

@@ -1,0 +1,6 @@
+namespace Ixvalin.ComponentModel.EventSystem
+{
+    public interface IEventSource<T>
+    {
+    }
+}
