@@ -1,0 +1,7 @@
+namespace Ixvalin.Networking
+{
+    public interface IBinaryRequest : IRequest
+    {
+        byte[] Response { get; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Ixvalin.Networking
+{
+    public interface IGetRequest : IRequest
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Ixvalin.Networking
+{
+    public interface IPostRequest : IRequest
+    {
+        string Response { get; }
+    }
+}

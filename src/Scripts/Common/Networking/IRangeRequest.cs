@@ -1,0 +1,7 @@
+namespace Ixvalin.Networking
+{
+    public interface IRangeRequest : IRequest
+    {
+        void AddRange(int from, int to);
+    }
+}
