@@ -8,7 +8,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public static class EngineHost
+    public static partial class EngineHost
     {
         private static string s_dataFolder = Path.Combine(AppContext.BaseDirectory, "data");
         private static bool s_inFrame;
@@ -35,6 +35,7 @@ namespace UnityEngine
             PlayerPrefs.ResetCache();
             Resources.ClearCache();
             Debug.ResetLogHandler();
+            ResetDevices();
             QuitRequested = false;
             Platform = RuntimePlatform.LinuxPlayer;
             s_inFrame = false;
@@ -185,6 +186,37 @@ namespace UnityEngine
         {
             const BindingFlags flags = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
             var methods = new List<MethodInfo>();
+            foreach (Type type in ScriptTypes())
+            {
+                if (type.ContainsGenericParameters)
+                {
+                    continue;
+                }
+                foreach (MethodInfo method in type.GetMethods(flags))
+                {
+                    var attribute = method.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>(false);
+                    if (attribute != null && attribute.loadType == when && method.GetParameters().Length == 0 && !method.ContainsGenericParameters)
+                    {
+                        methods.Add(method);
+                    }
+                }
+            }
+            foreach (MethodInfo method in methods)
+            {
+                try
+                {
+                    method.Invoke(null, null);
+                }
+                catch (TargetInvocationException e)
+                {
+                    Debug.LogException(e.InnerException ?? e);
+                }
+            }
+        }
+
+        // Every type of the script assemblies.
+        internal static IEnumerable<Type> ScriptTypes()
+        {
             foreach (Assembly assembly in ScriptAssemblies())
             {
                 Type[] types;
@@ -198,29 +230,7 @@ namespace UnityEngine
                 }
                 foreach (Type type in types)
                 {
-                    if (type.ContainsGenericParameters)
-                    {
-                        continue;
-                    }
-                    foreach (MethodInfo method in type.GetMethods(flags))
-                    {
-                        var attribute = method.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>(false);
-                        if (attribute != null && attribute.loadType == when && method.GetParameters().Length == 0 && !method.ContainsGenericParameters)
-                        {
-                            methods.Add(method);
-                        }
-                    }
-                }
-            }
-            foreach (MethodInfo method in methods)
-            {
-                try
-                {
-                    method.Invoke(null, null);
-                }
-                catch (TargetInvocationException e)
-                {
-                    Debug.LogException(e.InnerException ?? e);
+                    yield return type;
                 }
             }
         }

@@ -1,0 +1,11 @@
+namespace Ixvalin.ComponentModel
+{
+    public enum AlbumState
+    {
+        None,
+        Downloadable,
+        Updatable,
+        Downloading,
+        UpToDate
+    }
+}

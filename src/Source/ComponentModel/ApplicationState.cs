@@ -1,0 +1,9 @@
+namespace Ixvalin.ComponentModel
+{
+    public enum ApplicationState
+    {
+        None,
+        Loading,
+        Loaded
+    }
+}

@@ -1,0 +1,140 @@
+// Stand-in for the app's backend (not the real server): a small HTTP server on 127.0.0.1 that keeps its state
+// in memory. The request and response formats of every route are documented here, above the route that
+// serves them; later issues add their routes (and the formats of the Messages classes) to the table below.
+//
+// Routes:
+//   HEAD / , GET /   200, text/plain "ok": the app's reachability check (RootViewModel, `server.host`).
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+
+namespace Ixvalin.Server
+{
+    public sealed class BackendServer : IDisposable
+    {
+        public const int DefaultPort = 8765;
+
+        private sealed class Reply
+        {
+            internal int Status = 200;
+            internal string ContentType = "text/plain; charset=utf-8";
+            internal byte[] Body = new byte[0];
+        }
+
+        // "METHOD /path" -> handler; HEAD is answered by the GET handler without the body.
+        private readonly Dictionary<string, Func<HttpListenerRequest, Reply>> _routes;
+        private HttpListener _listener;
+        private Thread _thread;
+
+        public BackendServer()
+        {
+            _routes = new Dictionary<string, Func<HttpListenerRequest, Reply>>
+            {
+                { "GET /", r => Text("ok") }
+            };
+        }
+
+        public int Port { get; private set; }
+
+        public string BaseUrl
+        {
+            get { return "http://127.0.0.1:" + Port + "/"; }
+        }
+
+        // Port 0 picks a free loopback port.
+        public void Start(int port = DefaultPort)
+        {
+            Port = port != 0 ? port : FreePort();
+            _listener = new HttpListener();
+            _listener.Prefixes.Add(BaseUrl);
+            _listener.Start();
+            _thread = new Thread(Serve) { IsBackground = true, Name = "BackendServer" };
+            _thread.Start();
+        }
+
+        public void Stop()
+        {
+            if (_listener == null)
+            {
+                return;
+            }
+            _listener.Close();
+            _listener = null;
+            _thread.Join();
+        }
+
+        public void Dispose()
+        {
+            Stop();
+        }
+
+        private static int FreePort()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
+
+        private static Reply Text(string text)
+        {
+            return new Reply { Body = Encoding.UTF8.GetBytes(text) };
+        }
+
+        private void Serve()
+        {
+            HttpListener listener = _listener;
+            while (listener.IsListening)
+            {
+                HttpListenerContext context;
+                try
+                {
+                    context = listener.GetContext();
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                ThreadPool.QueueUserWorkItem(_ => Answer(context));
+            }
+        }
+
+        private void Answer(HttpListenerContext context)
+        {
+            HttpListenerRequest request = context.Request;
+            string method = request.HttpMethod == "HEAD" ? "GET" : request.HttpMethod;
+            Reply reply;
+            try
+            {
+                reply = _routes.TryGetValue(method + " " + request.Url.AbsolutePath, out var handler)
+                    ? handler(request)
+                    : new Reply { Status = 404, Body = Encoding.UTF8.GetBytes("not found") };
+            }
+            catch (Exception e)
+            {
+                reply = new Reply { Status = 500, Body = Encoding.UTF8.GetBytes(e.Message) };
+            }
+            Console.WriteLine(request.HttpMethod + " " + request.Url.PathAndQuery + " -> " + reply.Status);
+            try
+            {
+                HttpListenerResponse response = context.Response;
+                response.StatusCode = reply.Status;
+                response.ContentType = reply.ContentType;
+                response.ContentLength64 = reply.Body.Length;
+                if (request.HttpMethod != "HEAD")
+                {
+                    response.OutputStream.Write(reply.Body, 0, reply.Body.Length);
+                }
+                response.Close();
+            }
+            catch (Exception)
+            {
+                // The client went away.
+            }
+        }
+    }
+}

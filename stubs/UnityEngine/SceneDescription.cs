@@ -1,0 +1,149 @@
+// Stand-in for UnityEngine (not Unity's code): builds the objects of a scene description (the stand-in's scene and
+// prefab format) and fills what a scene file would have wired: every null [SerializeField] or public field of a
+// UnityEngine.Object type gets a blank placeholder; a field of an abstract type gets the first such component on
+// the object or its children. Format: a JSON array of objects
+//   { "name": "Canvas", "tag": "Untagged", "active": true, "components": ["Canvas", "Ns.Type"], "children": [ ... ] }
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+    internal static class SceneDescription
+    {
+        private static readonly Dictionary<string, Type> s_types = new Dictionary<string, Type>();
+
+        // The root objects, awake (if active) once everything in the description is built and wired.
+        internal static List<GameObject> Build(string json)
+        {
+            var roots = new List<GameObject>();
+            var active = new List<bool>();
+            var components = new List<Component>();
+            using (JsonDocument document = JsonDocument.Parse(json))
+            {
+                foreach (JsonElement element in document.RootElement.EnumerateArray())
+                {
+                    GameObject root = Create(element, null, components, out bool isActive);
+                    roots.Add(root);
+                    active.Add(isActive);
+                }
+            }
+            foreach (Component component in components)
+            {
+                Wire(component, false);
+            }
+            foreach (Component component in components)
+            {
+                Wire(component, true);
+            }
+            for (int i = 0; i < roots.Count; i++)
+            {
+                roots[i].SetActive(active[i]);
+            }
+            return roots;
+        }
+
+        private static GameObject Create(JsonElement element, Transform parent, List<Component> components, out bool active)
+        {
+            var go = new GameObject(element.TryGetProperty("name", out JsonElement name) ? name.GetString() : "New Game Object");
+            active = !element.TryGetProperty("active", out JsonElement flag) || flag.GetBoolean();
+            if (parent == null)
+            {
+                go.SetActive(false);
+            }
+            else
+            {
+                go.transform.SetParent(parent, false);
+                go.SetActive(active);
+            }
+            if (element.TryGetProperty("tag", out JsonElement tag))
+            {
+                go.tag = tag.GetString();
+            }
+            if (element.TryGetProperty("components", out JsonElement types))
+            {
+                foreach (JsonElement type in types.EnumerateArray())
+                {
+                    go.AddComponent(Resolve(type.GetString()));
+                }
+            }
+            components.AddRange(go._components);
+            if (element.TryGetProperty("children", out JsonElement children))
+            {
+                foreach (JsonElement child in children.EnumerateArray())
+                {
+                    Create(child, go.transform, components, out _);
+                }
+            }
+            return go;
+        }
+
+        // A component type by full name, or by its name alone when that is unique (engine and script assemblies).
+        internal static Type Resolve(string typeName)
+        {
+            if (s_types.TryGetValue(typeName, out Type found))
+            {
+                return found;
+            }
+            var named = new List<Type>();
+            foreach (Type type in typeof(Component).Assembly.GetTypes().Concat(EngineHost.ScriptTypes()))
+            {
+                if (typeof(Component).IsAssignableFrom(type) && type.FullName == typeName)
+                {
+                    found = type;
+                }
+                else if (typeof(Component).IsAssignableFrom(type) && type.Name == typeName)
+                {
+                    named.Add(type);
+                }
+            }
+            if (found == null && named.Count != 1)
+            {
+                throw new ArgumentException((named.Count == 0 ? "No component type named '" : "Ambiguous component type name '") + typeName + "'.");
+            }
+            s_types[typeName] = found = found ?? named[0];
+            return found;
+        }
+
+        // Concrete pass: blank placeholders. Abstract pass: the first component of that type on the object or below.
+        private static void Wire(Component component, bool abstractTypes)
+        {
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+            for (Type type = component.GetType(); type != null && type != typeof(Component); type = type.BaseType)
+            {
+                foreach (FieldInfo field in type.GetFields(flags))
+                {
+                    Type fieldType = field.FieldType;
+                    bool serialized = (field.IsPublic && !field.IsNotSerialized) || field.IsDefined(typeof(SerializeField), true);
+                    if (!serialized || !typeof(Object).IsAssignableFrom(fieldType) || fieldType.IsAbstract != abstractTypes
+                        || field.GetValue(component) != null)
+                    {
+                        continue;
+                    }
+                    object value = abstractTypes
+                        ? component.gameObject.GetComponentInChildren(fieldType, true)
+                        : Placeholder(component, field.Name, fieldType);
+                    if (value != null)
+                    {
+                        field.SetValue(component, value);
+                    }
+                }
+            }
+        }
+
+        private static Object Placeholder(Component owner, string name, Type type)
+        {
+            if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            {
+                var child = new GameObject(name);
+                child.transform.SetParent(owner.transform, false);
+                return type == typeof(GameObject) ? (Object)child : child.AddComponent(type);
+            }
+            return type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? (Object)Activator.CreateInstance(type, true)
+                : null;
+        }
+    }
+}

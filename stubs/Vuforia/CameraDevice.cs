@@ -1,0 +1,60 @@
+// Stand-in for Vuforia's CameraDevice (not Vuforia's code): the device camera's direction and running state.
+namespace Vuforia
+{
+    public sealed class CameraDevice
+    {
+        public enum CameraDirection
+        {
+            CAMERA_DEFAULT,
+            CAMERA_BACK,
+            CAMERA_FRONT
+        }
+
+        private static CameraDevice s_instance = new CameraDevice();
+
+        private CameraDirection _direction = CameraDirection.CAMERA_DEFAULT;
+        private bool _initialized;
+        private bool _active;
+
+        public static CameraDevice Instance
+        {
+            get { return s_instance; }
+        }
+
+        public bool Init(CameraDirection direction)
+        {
+            _direction = direction;
+            _initialized = true;
+            return true;
+        }
+
+        public bool Deinit()
+        {
+            _active = false;
+            _initialized = false;
+            return true;
+        }
+
+        public bool Start()
+        {
+            _active = _initialized;
+            return _active;
+        }
+
+        public bool Stop()
+        {
+            _active = false;
+            return true;
+        }
+
+        public bool IsActive()
+        {
+            return _active;
+        }
+
+        public CameraDirection GetCameraDirection()
+        {
+            return _direction;
+        }
+    }
+}
