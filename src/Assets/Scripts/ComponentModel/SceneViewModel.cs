@@ -3,7 +3,7 @@
 using System.Collections;
 using Ixvalin.ComponentModel.EventSystem;
 using IxbeNix.Tween;
-using IxbeNix.Tween.EasingCurve;
+using static IxbeNix.Tween.EasingCurve;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

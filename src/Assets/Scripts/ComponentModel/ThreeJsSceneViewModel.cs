@@ -1,7 +1,7 @@
 #region Using Directives
 
 using Ixvalin.ComponentModel.Configuration;
-using IxbeNix.Tween.EasingCurve;
+using static IxbeNix.Tween.EasingCurve;
 using UnityEngine;
 
 #endregion

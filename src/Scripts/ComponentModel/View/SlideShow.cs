@@ -1,6 +1,6 @@
 using IxbeNix.Tween;
 using IxbeNix.Tween.Components;
-using IxbeNix.Tween.EasingCurve;
+using static IxbeNix.Tween.EasingCurve;
 using Ixvalin.ComponentModel.Configuration;
 using UnityEngine;
 using UnityEngine.UI;

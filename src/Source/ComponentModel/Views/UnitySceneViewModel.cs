@@ -1,5 +1,5 @@
 using Ixvalin.ComponentModel.Configuration;
-using IxbeNix.Tween.EasingCurve;
+using static IxbeNix.Tween.EasingCurve;
 using UnityEngine;
 
 namespace Ixvalin.ComponentModel {

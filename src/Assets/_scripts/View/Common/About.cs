@@ -1,5 +1,5 @@
 using IxbeNix.Tween;
-using IxbeNix.Tween.EasingCurve;
+using static IxbeNix.Tween.EasingCurve;
 using Ixvalin.ComponentModel.Configuration;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,6 @@
 using Ixvalin.Graphical.Effects;
 using IxbeNix.Tween;
-using IxbeNix.Tween.EasingCurve;
+using static IxbeNix.Tween.EasingCurve;
 using Ixvalin.ComponentModel.Observable;
 using UnityEngine;
 using UnityEngine.UI;

@@ -3,7 +3,7 @@ namespace Ixvalin.ComponentModel.View
     using System;
     using System.Collections;
     using EventSystem;
-    using IxbeNix.Tween.EasingCurve;
+    using static IxbeNix.Tween.EasingCurve;
     using WWW = Networking.Policy.WWW;
     using Observable;
     using UnityEngine;

@@ -2,7 +2,7 @@ namespace Ixvalin.ComponentModel.View
 {
     using Configuration;
     using IxbeNix.Tween;
-    using IxbeNix.Tween.EasingCurve;
+    using static IxbeNix.Tween.EasingCurve;
     using IxbeNix.Tween.Extensions;
     using Observable;
     using UnityEngine;

@@ -1,7 +1,7 @@
 namespace Ixvalin.ComponentModel.View
 {
     using EventSystem;
-    using IxbeNix.Tween.EasingCurve;
+    using static IxbeNix.Tween.EasingCurve;
     using IxbeNix.Tween.Extensions;
     using Messages.Request;
     using UnityEngine;

@@ -1,6 +1,6 @@
 namespace Ixvalin.ComponentModel.View
 {
-    using IxbeNix.Tween.EasingCurve;
+    using static IxbeNix.Tween.EasingCurve;
 
     public sealed class SignUpComplete : UIView
     {

@@ -1,5 +1,5 @@
 using UnityEngine;
-using IxbeNix.Tween.EasingCurve;
+using static IxbeNix.Tween.EasingCurve;
 using Ixvalin.ComponentModel.Configuration;
 
 namespace Ixvalin.ComponentModel

@@ -1,0 +1,12 @@
+// namespaces that the tree imports but that hold no types
+namespace IxbeNix.Tween.Extensions
+{
+}
+
+namespace IxbeNix.Tween.Apply
+{
+}
+
+namespace IxbeNix.MVVM
+{
+}
