@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using UnityEngine;
 
@@ -55,21 +58,50 @@ namespace Ixvalin.Tests.Networking
             }
         }
 
+        // "/slow..." answers after two seconds, "/echo" sends back the request body as UTF-16 text, "/private/..."
+        // asks for Basic credentials; other paths serve Files (with ranges) or 404.
         private void Answer(HttpListenerContext context)
         {
+            var request = context.Request;
             var response = context.Response;
             try
             {
+                string path = request.Url.AbsolutePath;
+                if (path.StartsWith("/slow")) Thread.Sleep(2000);
+                if (path.StartsWith("/private/") && request.Headers["Authorization"] == null)
+                {
+                    response.StatusCode = 401;
+                    response.AddHeader("WWW-Authenticate", "Basic realm=\"test\"");
+                    response.Close();
+                    return;
+                }
                 byte[] body;
-                lock (Files) Files.TryGetValue(context.Request.Url.AbsolutePath, out body);
+                if (path == "/echo")
+                {
+                    body = Encoding.Unicode.GetBytes(new StreamReader(request.InputStream).ReadToEnd());
+                    response.ContentType = "text/plain; charset=utf-16";
+                }
+                else
+                {
+                    lock (Files) Files.TryGetValue(path, out body);
+                }
                 if (body == null)
                 {
                     response.StatusCode = 404;
                     response.Close();
                     return;
                 }
-                response.ContentLength64 = body.Length;
-                if (context.Request.HttpMethod != "HEAD") response.OutputStream.Write(body, 0, body.Length);
+                Match range = Regex.Match(request.Headers["Range"] ?? "", @"bytes=(\d+)-(\d*)");
+                int from = 0, to = body.Length - 1;
+                if (range.Success)
+                {
+                    from = int.Parse(range.Groups[1].Value);
+                    if (range.Groups[2].Value != "") to = Math.Min(to, int.Parse(range.Groups[2].Value));
+                    response.StatusCode = 206;
+                    response.AddHeader("Content-Range", "bytes " + from + "-" + to + "/" + body.Length);
+                }
+                response.ContentLength64 = to - from + 1;
+                if (request.HttpMethod != "HEAD") response.OutputStream.Write(body, from, to - from + 1);
                 response.Close();
             }
             catch (Exception)

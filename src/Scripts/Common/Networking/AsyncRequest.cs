@@ -30,7 +30,7 @@ namespace Ixvalin.Networking
 
         string IPostRequest.Response
         {
-            get { return Encoding.GetEncoding(ResponseHeaders[HttpResponseHeader.ContentEncoding]).GetString(Response); }
+            get { return Encoding.GetEncoding(string.IsNullOrEmpty(ContentType) ? "utf-8" : new System.Net.Mime.ContentType(ContentType).CharSet ?? "utf-8").GetString(Response); }
         }
 
         Encoding IStringRequest.Encoding { get; set; }
@@ -115,12 +115,14 @@ namespace Ixvalin.Networking
 
         private IEnumerator WriteRequest(byte[] data)
         {
+            var written = false;
             var requestResult = _request.BeginGetRequestStream(ar =>
                                                                {
                                                                    using (var stream = _request.EndGetRequestStream(ar))
                                                                        stream.Write(data, 0, data.Length);
+                                                                   written = true;
                                                                }, _request);
-            while (!requestResult.IsCompleted) yield return null;
+            while (!written) yield return null;
             var response = GetResponse();
             while (response.MoveNext()) yield return null;
         }
