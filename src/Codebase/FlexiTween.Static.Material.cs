@@ -185,7 +185,7 @@ namespace IxbeNix.Tween
             [NotNull] Texture2D[] textures)
         {
             return new PathTweener(textures.Length).AddUpdate((tweenable, from, to, value) =>
-                material.SetTexture(@property, textures[from]));
+                material.SetTexture(@property, textures[Mathf.Min(from, to)]));
         }
     }
 }

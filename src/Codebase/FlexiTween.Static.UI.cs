@@ -436,21 +436,21 @@ namespace IxbeNix.Tween
         public static PathTweener TweenSprites([NotNull] this SpriteRenderer renderer, [NotNull] Sprite[] sprites)
         {
             return new PathTweener(sprites.Length).AddUpdate((tweenable, from, to, value) =>
-                renderer.sprite = sprites[from]);
+                renderer.sprite = sprites[Mathf.Min(from, to)]);
         }
 
         [NotNull]
         public static PathTweener TweenSprites([NotNull] this Image image, [NotNull] Sprite[] sprites)
         {
             return new PathTweener(sprites.Length).AddUpdate((tweenable, from, to, value) =>
-                image.sprite = sprites[from]);
+                image.sprite = sprites[Mathf.Min(from, to)]);
         }
 
         [NotNull]
         public static PathTweener TweenTextures([NotNull] this RawImage rawImage, [NotNull] Texture[] textures)
         {
             return new PathTweener(textures.Length).AddUpdate((tweenable, from, to, value) =>
-                rawImage.texture = textures[from]);
+                rawImage.texture = textures[Mathf.Min(from, to)]);
         }
 
         [Obsolete("Please use TweenTextures(Material, string, Texture2D[]) instead")]
@@ -458,7 +458,7 @@ namespace IxbeNix.Tween
         public static PathTweener TweenTextures([NotNull] this Material material, [NotNull] Texture2D[] textures)
         {
             return new PathTweener(textures.Length).AddUpdate((tweenable, from, to, value) =>
-                material.mainTexture = textures[from]);
+                material.mainTexture = textures[Mathf.Min(from, to)]);
         }
 
         [NotNull]

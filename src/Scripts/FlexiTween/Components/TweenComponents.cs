@@ -73,7 +73,7 @@ namespace IxbeNix.Tween.Components
 
         protected IEnumerator TweenCoroutine()
         {
-            var compounds = Tweenable;
+            IEnumerator compounds = Tweenable;
             if (!SingleInstance)
             {
                 _tweenable = null;

@@ -78,7 +78,7 @@ namespace IxbeNix.Tween.Components
 
         private System.Collections.IEnumerator TweenCoroutine()
         {
-            var compounds = Tweenable;
+            System.Collections.IEnumerator compounds = Tweenable;
             _running = true;
 
             while (true)

@@ -76,7 +76,7 @@ namespace IxbeNix.Tween.Components {
 		#region Virtual Methods
 
 		protected IEnumerator RunCoroutine() {
-			var runnable = Runnable;
+			IEnumerator runnable = Runnable;
 			running = true;
 			while (true) {
 				if (paused) {
