@@ -4,6 +4,14 @@
 //
 // Routes:
 //   HEAD / , GET /   200, text/plain "ok": the app's reachability check (RootViewModel, `server.host`).
+//   Account (AccountRoutes.cs; Messages.Request.SignIn/SignUp/ResetPassword): POST of a form
+//   (application/x-www-form-urlencoded), answered 200 with JSON {"State":"<name of Messages.Response.X.States>"}.
+//   Accounts are kept in memory; the first is demo / demo1234 / demo@example.com (vuforia.remote.username/password).
+//   POST /account/signin         username, password -> {"State":"Success","User":{"ID":1,"Name":"demo","Mail":"demo@example.com"}};
+//                                InvalidUserName (no such user), Mismatch (wrong password)
+//   POST /account/signup         username, email, password -> Success (the account is created, confirmed at once);
+//                                UserNameRegisterd, EmailRegistered
+//   POST /account/resetpassword  email -> Success; Unregistered (no account has that e-mail)
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -13,7 +21,7 @@ using System.Threading;
 
 namespace Ixvalin.Server
 {
-    public sealed class BackendServer : IDisposable
+    public sealed partial class BackendServer : IDisposable
     {
         public const int DefaultPort = 8765;
 
@@ -35,6 +43,7 @@ namespace Ixvalin.Server
             {
                 { "GET /", r => Text("ok") }
             };
+            AddAccountRoutes();
         }
 
         public int Port { get; private set; }
