@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (not Unity's code): Canvas, CanvasGroup, CanvasRenderer, RenderMode - state only, nothing is drawn.
+// Stand-in for UnityEngine (not Unity's code): Canvas, CanvasGroup, CanvasRenderer, RenderMode, ICanvasRaycastFilter - state only, nothing is drawn.
 namespace UnityEngine
 {
     public enum RenderMode
@@ -40,5 +40,10 @@ namespace UnityEngine
     [DisallowMultipleComponent]
     public sealed class CanvasRenderer : Component
     {
+    }
+
+    public interface ICanvasRaycastFilter
+    {
+        bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera);
     }
 }

@@ -1,0 +1,115 @@
+using System.Collections.Generic;
+using Ixvalin.Tween;
+using Ixvalin.Tween.UI;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using EaseType = IxbeNix.Tween.EasingCurve.EaseType;
+
+namespace Ixvalin.Tests
+{
+    public class IxvalinTweenTests : TweenTest
+    {
+        public class Host : MonoBehaviour { }
+
+        [Fact]
+        public void TweenerRunsComposesAndMovesTransforms()
+        {
+            var host = Add<Host>();
+            var a = new GameObject("a").transform;
+            var b = new GameObject("b").transform;
+            var log = new List<string>();
+            var values = new List<float>();
+
+            Tweener.TweenPositionTo(a, new Vector3(2, 0, 0), 1, EaseType.Linear)
+                .Append(() => log.Add("moved " + a.position.x))
+                .Append(Tweener.TweenLocalScaleTo(a, Vector3.one * 3, 0.5f, EaseType.Linear))
+                .RunOn(host);
+            Tweener.Run(values.Add, 0.5f, EaseType.EaseInQuad, 0.25f)
+                .Meanwhile(() => log.Add("meanwhile"))
+                .RunOn(host);
+            Tweener.TweenRotationTo(b, Quaternion.Euler(0, 90, 0), 0.5f, EaseType.Linear)
+                .Parallel(Tweener.TweenLocalPositionAdd(b, new Vector3(0, 1, 0), 0.5f, EaseType.Linear))
+                .RunOn(host);
+            host.YieldAndRun(0.5f, () => log.Add("yield"));
+
+            EngineHost.RunFrames(8, Dt);
+
+            Assert.Equal(new Vector3(2, 0, 0), a.position);
+            Assert.Equal(Vector3.one * 3, a.localScale);
+            Assert.Contains("moved 2", log);
+            Assert.Contains("yield", log);
+            Assert.Contains("meanwhile", log);
+            Assert.Equal(new[] { 0f, 0.25f, 1f }, values); // EaseInQuad at 0, 1/2, then the end
+            Near(90, b.eulerAngles.y);
+            Near(new Vector3(0, 1, 0), b.position);
+        }
+
+        [Fact]
+        public void EdgeAlignmentsDockOnEveryEdge()
+        {
+            var host = Add<Host>();
+            var dock = new GameObject("dock", typeof(RectTransform)).GetComponent<RectTransform>();
+            dock.sizeDelta = new Vector2(400, 300);
+            var rt = new GameObject("panel", typeof(RectTransform)).GetComponent<RectTransform>();
+            rt.SetParent(dock, false);
+            rt.sizeDelta = new Vector2(100, 50);
+            // dock x -200..200, y -150..150; panel at (10, 20), half size (50, 25)
+            var expected = new Dictionary<EdgeAlignment, Vector2>
+            {
+                { EdgeAlignment.CenterOnCenter, new Vector2(10, 20) }, { EdgeAlignment.CenterOnTop, new Vector2(10, 150) },
+                { EdgeAlignment.CenterOnBottom, new Vector2(10, -150) }, { EdgeAlignment.CenterOnLeft, new Vector2(-200, 20) },
+                { EdgeAlignment.CenterOnRight, new Vector2(200, 20) }, { EdgeAlignment.TopOnCenter, new Vector2(10, -5) },
+                { EdgeAlignment.TopOnTop, new Vector2(10, 125) }, { EdgeAlignment.TopOnBottom, new Vector2(10, -175) },
+                { EdgeAlignment.BottomOnCenter, new Vector2(10, 45) }, { EdgeAlignment.BottomOnTop, new Vector2(10, 175) },
+                { EdgeAlignment.BottomOnBottom, new Vector2(10, -125) }, { EdgeAlignment.LeftOnCenter, new Vector2(60, 20) },
+                { EdgeAlignment.LeftOnLeft, new Vector2(-150, 20) }, { EdgeAlignment.LeftOnRight, new Vector2(250, 20) },
+                { EdgeAlignment.RightOnCenter, new Vector2(-40, 20) }, { EdgeAlignment.RightOnLeft, new Vector2(-250, 20) },
+                { EdgeAlignment.RightOnRight, new Vector2(150, 20) }
+            };
+            Assert.Equal(17, expected.Count);
+            foreach (KeyValuePair<EdgeAlignment, Vector2> edge in expected)
+            {
+                rt.anchoredPosition = new Vector2(10, 20);
+                rt.TweenEdgeTo(edge.Key, 0, 0.5f, EaseType.EaseOutQuint).RunOn(host);
+                EngineHost.RunFrames(2, Dt);
+                Near(edge.Value, rt.position);
+            }
+        }
+
+        [Fact]
+        public void UITweenComponentsReachTheirTargets()
+        {
+            var go = Inactive("ui", typeof(Image));
+            var rt = go.GetComponent<RectTransform>();
+            var image = go.GetComponent<Image>();
+            var sprites = new[] { new Sprite(), new Sprite(), new Sprite() };
+            Make<UITweenAlpha>(go, "target", rt, "from", 1f, "to", 0f, "blockInvisible", true, "autoTween", AutoTween.Start);
+            Make<UITweenColor>(go, "target", image, "from", Color.white, "to", Color.red, "autoTween", AutoTween.Start);
+            Make<UITweenPosition>(go, "target", rt, "from", Vector3.zero, "to", new Vector3(5, 0, 0), "autoTween", AutoTween.Start);
+            Make<UITweenRotationTo>(go, "target", rt, "to", new Vector3(0, 0, 90), "autoTween", AutoTween.Start);
+            Make<UITweenScalePath>(go, "target", rt, "path", new[] { Vector3.one, Vector3.one * 3, Vector3.one * 2 }, "autoTween", AutoTween.Start);
+            Make<UITweenSprites>(go, "target", image, "sprites", sprites, "autoTween", AutoTween.Start);
+            var dock = new GameObject("dock", typeof(RectTransform)).GetComponent<RectTransform>();
+            dock.sizeDelta = new Vector2(400, 300);
+            var panel = Inactive("panel", typeof(RectTransform)).GetComponent<RectTransform>();
+            panel.SetParent(dock, false);
+            Make<UITweenEdge>(panel.gameObject, "target", panel, "dock", dock, "from", EdgeAlignment.RightOnLeft,
+                "to", EdgeAlignment.LeftOnLeft, "backward", true, "autoTween", AutoTween.OnEnable);
+            go.SetActive(true);
+            panel.gameObject.SetActive(true);
+
+            EngineHost.RunFrames(6, Dt);
+
+            var group = go.GetComponent<CanvasGroup>(); // added by UITweenAlpha
+            Assert.Equal(0f, group.alpha);
+            Assert.False(group.blocksRaycasts);
+            Assert.Equal(Color.red, image.color);
+            Near(new Vector3(5, 0, 0), rt.localPosition);
+            Near(90, rt.localEulerAngles.z);
+            Near(Vector3.one * 2, rt.localScale);
+            Assert.Same(sprites[2], image.sprite);
+            Near(-250, panel.position.x); // backward: ends at "from", right edge on the dock's left edge
+        }
+    }
+}
