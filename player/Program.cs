@@ -1,0 +1,75 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Ixvalin.Player
+{
+    // The host's part of a run: engine folders, the main scene, then frames until the app quits or a limit.
+    public static class Program
+    {
+        private const string Usage = "usage: player [--mode Local|Cloud|Remote] [--server URL] [--no-camera] [--frames N] [--seconds S]";
+
+        public static int Main(string[] args)
+        {
+            var config = new Dictionary<string, object>();
+            bool camera = true;
+            int frames = -1;
+            double seconds = -1;
+            for (int i = 0; i < args.Length; i++)
+            {
+                string value = i + 1 < args.Length ? args[i + 1] : null;
+                switch (args[i])
+                {
+                    case "--mode" when value != null: config["vuforia.mode"] = value; i++; break;
+                    case "--server" when value != null: config["server.host"] = value; i++; break;
+                    case "--no-camera": camera = false; break;
+                    case "--frames" when int.TryParse(value, out frames): i++; break;
+                    case "--seconds" when double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds): i++; break;
+                    default: Console.Error.WriteLine(Usage); return 2;
+                }
+            }
+
+            EngineHost.Reset(Path.Combine(AppContext.BaseDirectory, "data"));
+            EngineHost.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
+            if (!camera)
+            {
+                EngineHost.Cameras = new string[0];
+            }
+            MainScene.Register();
+            if (config.Count > 0)
+            {
+                MainScene.Configure(config);
+            }
+            MainScene.Start();
+
+            const float frameTime = 1f / 60f;
+            var clock = Stopwatch.StartNew();
+            int frame = 0;
+            while (!EngineHost.QuitRequested && frame != frames && (seconds < 0 || clock.Elapsed.TotalSeconds < seconds))
+            {
+                EngineHost.Frame(frameTime);
+                frame++;
+                int wait = (int)(frame * frameTime * 1000 - clock.ElapsedMilliseconds);
+                if (wait > 0)
+                {
+                    Thread.Sleep(wait);
+                }
+            }
+
+            var loaded = new List<string> { MainScene.Name };
+            loaded.AddRange(Array.FindAll(MainScene.VuforiaScenes, s => SceneManager.GetSceneByName(s).isLoaded));
+            Console.WriteLine("player: " + frame + " frames, " + clock.Elapsed.TotalSeconds.ToString("0.0", CultureInfo.InvariantCulture)
+                + " s; scenes loaded: " + string.Join(", ", loaded) + "; active: " + SceneManager.GetActiveScene().name);
+            if (!EngineHost.QuitRequested)
+            {
+                EngineHost.Quit();
+            }
+            return 0;
+        }
+    }
+}
