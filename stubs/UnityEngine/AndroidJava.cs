@@ -4,7 +4,7 @@ using System;
 
 namespace UnityEngine
 {
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         internal readonly string _path;
 
@@ -22,10 +22,6 @@ namespace UnityEngine
         public void Call(string methodName, params object[] args)
         {
             Record(_path + "." + methodName, args);
-        }
-
-        public void Dispose()
-        {
         }
 
         internal static void Record(string call, object[] args)
