@@ -1,3 +1,4 @@
+#pragma warning disable 612 // the Ixvalin.Tween library is [Obsolete] throughout
 using System.Collections.Generic;
 using Ixvalin.Tween;
 using Ixvalin.Tween.UI;
