@@ -1,8 +1,11 @@
 #pragma warning disable 612 // the Ixvalin.Tween library is [Obsolete] throughout
+using System;
 using System.Collections.Generic;
+using System.Reflection;
 using Ixvalin.Tween;
 using Ixvalin.Tween.UI;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 using EaseType = IxbeNix.Tween.EasingCurve.EaseType;
@@ -111,6 +114,70 @@ namespace Ixvalin.Tests
             Near(Vector3.one * 2, rt.localScale);
             Assert.Same(sprites[2], image.sprite);
             Near(-250, panel.position.x); // backward: ends at "from", right edge on the dock's left edge
+        }
+    
+        // the sample's protected nested State, filled as the inspector would
+        static object State(Type owner, params object[] fields)
+        {
+            return Set(Activator.CreateInstance(owner.GetNestedType("State", BindingFlags.NonPublic)), fields);
+        }
+
+        [Fact]
+        public void PointerSamplesFollowThePointer()
+        {
+            var pointer = new PointerEventData();
+            var press = Inactive("press", typeof(Image));
+            var byClick = press.AddComponent<UITweenScaleByClick>();
+            var hover = Inactive("hover", typeof(Image));
+            var byPointer = hover.AddComponent<UITweenScaleByPointer>();
+            typeof(UITweenScaleByPointer).GetMethod("Reset", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(byPointer, null); // as the editor does
+            var button = Inactive("button", typeof(Image));
+            var state = Make<UITweenState>(button, "target", button.transform, "tweenScale", true, "tweenColor", true,
+                "hover", State(typeof(UITweenState), "scale", Vector3.one * 2, "color", Color.red),
+                "down", State(typeof(UITweenState), "scale", Vector3.one * 0.5f, "color", Color.black));
+            var area = Inactive("area", typeof(Image));
+            ((RectTransform)area.transform).sizeDelta = new Vector2(400, 400);
+            var knob = new GameObject("knob", typeof(RectTransform)).transform;
+            var byTap = Make<UITweenPositionByClick>(area, "target", knob, "duration", 0.5f);
+            var slider = Inactive("slider", typeof(Image));
+            var byDrag = Make<UITweenPositionByDrag>(slider, "target", slider.transform, "bounds", slider.transform,
+                "min", new Vector3(-100, 0, 0), "max", new Vector3(100, 0, 0), "duration", 0.5f);
+            foreach (var go in new[] { press, hover, button, area, slider })
+                go.SetActive(true);
+            EngineHost.Frame(Dt); // Start
+
+            byClick.OnPointerDown(pointer);
+            ((IPointerEnterHandler)byPointer).OnPointerEnter(pointer);
+            ((IPointerEnterHandler)state).OnPointerEnter(pointer);
+            byTap.OnPointerClick(new PointerEventData { position = new Vector2(50, 30) });
+            ((IDragHandler)byDrag).OnDrag(new PointerEventData { delta = new Vector2(20, 0) });
+            Near(20, slider.transform.localPosition.x);
+            ((IEndDragHandler)byDrag).OnEndDrag(pointer);
+            EngineHost.RunFrames(3, Dt);
+            Near(new Vector3(0.95f, 0.95f, 1), press.transform.localScale);
+            Near(Vector3.one * 1.05f, hover.transform.localScale);
+            Near(Vector3.one * 2, button.transform.localScale);
+            Assert.Equal(Color.red, button.GetComponent<Image>().color);
+            Near(new Vector3(50, 30, 0), knob.localPosition);
+            Near(100, slider.transform.localPosition.x); // snapped to max
+
+            byClick.OnPointerUp(pointer);
+            ((IPointerDownHandler)byPointer).OnPointerDown(pointer);
+            ((IPointerDownHandler)state).OnPointerDown(pointer);
+            ((IDragHandler)byDrag).OnDrag(new PointerEventData { delta = new Vector2(-30, 0) });
+            ((IEndDragHandler)byDrag).OnEndDrag(pointer);
+            EngineHost.RunFrames(3, Dt);
+            Near(Vector3.one, press.transform.localScale);
+            Near(Vector3.one * 0.95f, hover.transform.localScale);
+            Near(Vector3.one * 0.5f, button.transform.localScale);
+            Near(-100, slider.transform.localPosition.x); // snapped to min
+
+            ((IPointerExitHandler)byPointer).OnPointerExit(pointer);
+            ((IPointerExitHandler)state).OnPointerExit(pointer);
+            EngineHost.RunFrames(2, Dt);
+            Near(Vector3.one, hover.transform.localScale);
+            Near(Vector3.one, button.transform.localScale);
+            Assert.Equal(Color.white, button.GetComponent<Image>().color);
         }
     }
 }
