@@ -1,4 +1,3 @@
-using System.Collections;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -13,35 +12,13 @@ namespace Ixvalin.Tests.Networking
     {
         private static readonly byte[] Data = Enumerable.Range(0, 200).Select(i => (byte)i).ToArray();
 
-        // Yields the requests one after another from a coroutine, as RootViewModel yields its HEAD request.
-        public class Requester : MonoBehaviour
-        {
-            public bool Done;
-
-            public IEnumerator Run(IRequest[] requests)
-            {
-                foreach (var request in requests)
-                {
-                    using (request) yield return request;
-                }
-                Done = true;
-            }
-        }
-
-        private static void Run(params IRequest[] requests)
-        {
-            var requester = Add<Requester>();
-            requester.StartCoroutine(requester.Run(requests));
-            Assert.True(RunUntil(() => requester.Done));
-        }
-
         [Fact]
         public void HeadAnswersWithoutError()
         {
             Files["/"] = Data;
             var head = AsyncRequest.Head(Host);
 
-            Run(head);
+            Yield(head);
 
             Assert.Null(head.Error);
         }
@@ -63,7 +40,7 @@ namespace Ixvalin.Tests.Networking
             var withHeader = AsyncRequest.Get(Host + "private/data");
             withHeader.Headers[HttpRequestHeader.Authorization] = "Basic dXNlcjpzZWNyZXQ=";
 
-            Run(text, bytes, stream, toGiven, withCredentials, withHeader);
+            Yield(text, bytes, stream, toGiven, withCredentials, withHeader);
 
             Assert.Equal("Grüße", text.Response);
             Assert.Equal(Data, bytes.Response);
@@ -79,7 +56,7 @@ namespace Ixvalin.Tests.Networking
         {
             var post = AsyncRequest.Post(Host + "echo", "name=ixvalin&mode=remote");
 
-            Run(post);
+            Yield(post);
 
             Assert.Null(post.Error);
             Assert.Equal("name=ixvalin&mode=remote", ((IPostRequest)post).Response);
@@ -92,7 +69,7 @@ namespace Ixvalin.Tests.Networking
             var range = AsyncRequest.Get(Host + "data");
             range.AddRange(10, 19);
 
-            Run(range);
+            Yield(range);
 
             Assert.Equal(Data.Skip(10).Take(10), range.Response);
         }
@@ -105,7 +82,7 @@ namespace Ixvalin.Tests.Networking
             slow.TimeOut = 200;
             var started = System.DateTime.Now;
 
-            Run(slow);
+            Yield(slow);
 
             Assert.NotNull(slow.Error);
             Assert.True((System.DateTime.Now - started).TotalSeconds < 1.5);
@@ -117,7 +94,7 @@ namespace Ixvalin.Tests.Networking
             var unreachable = AsyncRequest.Head("http://127.0.0.1:" + FreePort() + "/");
             var missing = AsyncRequest.GetBinary(Host + "missing");
 
-            Run(unreachable, missing);
+            Yield(unreachable, missing);
 
             Assert.Null(unreachable.Error.Response);
             Assert.Equal(HttpStatusCode.NotFound, ((HttpWebResponse)missing.Error.Response).StatusCode);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
@@ -7,6 +8,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using UnityEngine;
+using Xunit;
 
 namespace Ixvalin.Tests.Networking
 {
@@ -41,10 +43,30 @@ namespace Ixvalin.Tests.Networking
             return port;
         }
 
-        // Runs frames (a millisecond apart in real time) until the condition holds; false after 10 s.
-        protected static bool RunUntil(Func<bool> condition)
+        // Runs frames (a millisecond or more apart in real time) until the condition holds; false after that many.
+        protected static bool RunUntil(Func<bool> condition, int frames = 10000)
         {
-            return EngineHost.RunUntil(() => { Thread.Sleep(1); return condition(); }, 10000);
+            return EngineHost.RunUntil(() => { Thread.Sleep(1); return condition(); }, frames);
+        }
+
+        // Yields the routines one after another from a coroutine on the engine loop, as the app's coroutines do,
+        // and runs frames until they are done.
+        protected static void Yield(params IEnumerator[] routines)
+        {
+            var runner = Add<Runner>();
+            runner.StartCoroutine(runner.Run(routines));
+            Assert.True(RunUntil(() => runner.Done));
+        }
+
+        public class Runner : MonoBehaviour
+        {
+            public bool Done;
+
+            public IEnumerator Run(IEnumerator[] routines)
+            {
+                foreach (var routine in routines) yield return routine;
+                Done = true;
+            }
         }
 
         private void Serve()
@@ -54,11 +76,11 @@ namespace Ixvalin.Tests.Networking
                 HttpListenerContext context;
                 try { context = _listener.GetContext(); }
                 catch (Exception) { return; }
-                ThreadPool.QueueUserWorkItem(_ => Answer(context));
+                new Thread(() => Answer(context)) { IsBackground = true }.Start();
             }
         }
 
-        // "/slow..." answers after two seconds, "/echo" sends back the request body as UTF-16 text, "/private/..."
+        // "/slow..." answers after two seconds, "/drip..." sends the body 1 KB every 5 ms, "/echo" sends back the request body as UTF-16 text, "/private/..."
         // asks for Basic credentials; other paths serve Files (with ranges) or 404.
         private void Answer(HttpListenerContext context)
         {
@@ -101,7 +123,11 @@ namespace Ixvalin.Tests.Networking
                     response.AddHeader("Content-Range", "bytes " + from + "-" + to + "/" + body.Length);
                 }
                 response.ContentLength64 = to - from + 1;
-                if (request.HttpMethod != "HEAD") response.OutputStream.Write(body, from, to - from + 1);
+                for (int at = from; at <= to && request.HttpMethod != "HEAD"; at += 1024)
+                {
+                    response.OutputStream.Write(body, at, Math.Min(1024, to + 1 - at));
+                    if (path.StartsWith("/drip")) Thread.Sleep(5);
+                }
                 response.Close();
             }
             catch (Exception)

@@ -63,7 +63,7 @@ namespace Ixvalin.Networking
                     case DownloadState.Completed:
                     case DownloadState.Cancelled:
                     case DownloadState.Error:
-                        if (_state == DownloadState.Running) CompletedTime = DateTime.Now;
+                        if (_state < DownloadState.Completed) CompletedTime = DateTime.Now;
                         break;
                 }
 
@@ -184,9 +184,9 @@ namespace Ixvalin.Networking
                                                  {
                                                      using (var response = request.EndGetResponse(ar))
                                                      {
-                                                         ResponseHeaders = response.Headers;
-                                                         ContentType = response.ContentType;
                                                          ContentLength = response.ContentLength;
+                                                         ContentType = response.ContentType;
+                                                         ResponseHeaders = response.Headers;
                                                      }
                                                  }
                                                  catch (Exception ex)
@@ -201,7 +201,7 @@ namespace Ixvalin.Networking
                 yield break;
             }
 
-            while (!request.HaveResponse && State != DownloadState.Error) yield return null;
+            while (ResponseHeaders == null && State != DownloadState.Error) yield return null;
         }
 
         protected void OnException(Exception exception)

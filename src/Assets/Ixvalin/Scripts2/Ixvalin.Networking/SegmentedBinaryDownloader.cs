@@ -80,7 +80,7 @@ namespace Ixvalin.Networking
 
             if (args.Error is WebException && BinarySegments[userToken].RetryTimes > 0)
             {
-                RetryTimes--;
+                BinarySegments[userToken].RetryTimes--;
                 Start(userToken);
             }
             else

@@ -102,7 +102,7 @@ namespace Ixvalin.Networking
 
             if (args.Error is WebException && FileSegments[userToken].RetryTimes > 0)
             {
-                RetryTimes--;
+                FileSegments[userToken].RetryTimes--;
                 Start(userToken);
             }
             else

@@ -1,0 +1,141 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Ixvalin.Networking;
+using UnityEngine;
+using Xunit;
+
+namespace Ixvalin.Tests.Networking
+{
+    public class DownloaderTests : HttpTest
+    {
+        private static readonly byte[] Data = Enumerable.Range(0, 1000).Select(i => (byte)(i * 7)).ToArray();
+
+        [Fact]
+        public void WebClientDownloadersGetBytesTextAndFile()
+        {
+            Files["/data"] = Data;
+            Files["/text"] = Encoding.UTF8.GetBytes("Grüße");
+            var binary = new BinaryDownloader(Host + "data");
+            var text = new StringDownloader(Host + "text");
+            var file = new FileDownloader(Host + "data", Path.Combine(DataFolder, "data.bin"));
+
+            Yield(binary, text, file);
+
+            Assert.Equal(Data, binary.Data);
+            Assert.Equal(1f, binary.Progress);
+            Assert.True(binary.ElapsedSeconds >= 0);
+            Assert.Equal("Grüße", text.Data);
+            Assert.Equal(DownloadState.Completed, file.State);
+            Assert.Equal(Data, File.ReadAllBytes(file.FileName));
+        }
+
+        [Fact]
+        public void TextureAssetBundleAndWavDownloadersMakeEngineObjects()
+        {
+            Files["/image.png"] = new byte[] { 0x89, 0x50, 0x4E, 0x47, 13, 10, 26, 10, 0, 0, 0, 13, 0x49, 0x48, 0x44, 0x52, 0, 0, 0, 3, 0, 0, 0, 2, 8, 6, 0, 0, 0 };
+            Files["/scenes.bundle"] = Encoding.UTF8.GetBytes("{\"scenes\":{\"Assets/Scenes/Stage.unity\":[{\"name\":\"Stage\"}]}}");
+            Files["/tone.wav"] = Wav(8000, 4000);
+            var texture = new TextureDownloader(Host + "image.png");
+            var bundle = new AssetBundleDownloader(Host + "scenes.bundle");
+            var wav = new WavDownloader(Host + "tone.wav");
+
+            Yield(texture, bundle, wav);
+
+            Assert.Equal(3, texture.Data.width);
+            Assert.Equal(2, texture.Data.height);
+            Assert.Equal(new[] { "Assets/Scenes/Stage.unity" }, bundle.Data.GetAllScenePaths());
+            Assert.Equal(0.5f, wav.Data.length);
+        }
+
+        [Fact]
+        public void SegmentedDownloadersReassembleTheRanges()
+        {
+            Files["/data"] = Data;
+            var memory = new SegmentedBinaryDownloader(Host + "data", 3);
+            var file = new SegmentedFileDownloader(Host + "data", Path.Combine(DataFolder, "data.bin"), 3);
+
+            Yield(memory, file);
+
+            Assert.Equal(Data, memory.Data);
+            Assert.Equal(Data, File.ReadAllBytes(file.FileName));
+            Assert.Equal(new[] { file.FileName }, Directory.GetFiles(DataFolder));
+        }
+
+        [Fact]
+        public void ResumableDownloaderPausesResumesAndCancels()
+        {
+            var body = Enumerable.Range(0, 64 * 1024).Select(i => (byte)i).ToArray();
+            Files["/drip"] = body;
+            var resumed = new ResumableBinaryDownloader(Host + "drip");
+            var cancelled = new ResumableBinaryDownloader(Host + "drip");
+            var runner = Add<Runner>();
+            runner.StartCoroutine(runner.Run(new[] { resumed }));
+            runner.StartCoroutine(cancelled);
+
+            Assert.True(RunUntil(() => cancelled.ReceivedLength > 0));
+            cancelled.Cancel();
+            Assert.True(RunUntil(() => resumed.ReceivedLength > 0));
+            resumed.Pause();
+            RunUntil(() => false, 50);
+            long paused = resumed.ReceivedLength;
+            RunUntil(() => false, 50);
+            Assert.Equal(paused, resumed.ReceivedLength);
+            resumed.Resume();
+
+            Assert.True(RunUntil(() => runner.Done));
+            Assert.Equal(body, resumed.Data);
+            Assert.Equal(DownloadState.Cancelled, cancelled.State);
+        }
+
+        [Fact]
+        public void DownloadManagerQueuesAndSortsDownloads()
+        {
+            Files["/data"] = Data;
+            var events = new List<string>();
+            var manager = new DownloadManager();
+            manager.DownloadStarted += d => events.Add("started " + d.Url);
+            manager.DownloadCompleted += d => events.Add("completed " + d.Url);
+            manager.DownloadError += d => events.Add("error " + d.Url);
+            manager.DownloadProgressChanged += d => events.Add("progress");
+            manager += new BinaryDownloader(Host + "data");
+            manager += new StringDownloader(Host + "data");
+            manager += new BinaryDownloader(Host + "missing", 1);
+            Assert.Equal(3, manager.WaitingCount);
+
+            Yield(manager);
+
+            Assert.Equal(2, manager.CompletedCount);
+            Assert.Equal(1, manager.ErrorCount);
+            Assert.Equal(1f, manager.Progress);
+            Assert.Equal(3, manager.Count());
+            Assert.Equal(3, events.Count(e => e.StartsWith("started")));
+            Assert.Contains("progress", events);
+            Assert.Equal(2, events.Count(e => e.StartsWith("completed")));
+            Assert.Equal(new[] { "error " + Host + "missing" }, events.Where(e => e.StartsWith("error")));
+        }
+
+        // A mono 16-bit PCM WAV file with the given rate and number of samples.
+        private static byte[] Wav(int rate, int samples)
+        {
+            var stream = new MemoryStream();
+            var writer = new BinaryWriter(stream);
+            writer.Write(Encoding.ASCII.GetBytes("RIFF"));
+            writer.Write(36 + samples * 2);
+            writer.Write(Encoding.ASCII.GetBytes("WAVEfmt "));
+            writer.Write(16);
+            writer.Write((short)1);
+            writer.Write((short)1);
+            writer.Write(rate);
+            writer.Write(rate * 2);
+            writer.Write((short)2);
+            writer.Write((short)16);
+            writer.Write(Encoding.ASCII.GetBytes("data"));
+            writer.Write(samples * 2);
+            writer.Write(new byte[samples * 2]);
+            return stream.ToArray();
+        }
+    }
+}
