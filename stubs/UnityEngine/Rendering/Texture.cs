@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (not Unity's code): Texture, Texture2D (LoadImage reads the PNG/JPEG size), Sprite.
+// Stand-in for UnityEngine (not Unity's code): Texture, Texture2D (LoadImage reads the PNG/JPEG size), RenderTexture, Sprite.
 namespace UnityEngine
 {
     public class Texture : Object
@@ -78,6 +78,24 @@ namespace UnityEngine
                 value = (value << 8) | data[offset + i];
             }
             return value;
+        }
+    }
+
+    public enum RenderTextureFormat
+    {
+        ARGB32 = 0
+    }
+
+    public class RenderTexture : Texture
+    {
+        public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
+        {
+            this.width = width;
+            this.height = height;
+        }
+
+        public void Release()
+        {
         }
     }
 

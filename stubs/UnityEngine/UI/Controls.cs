@@ -37,6 +37,14 @@ namespace UnityEngine.UI
         private float _horizontal;
         private float _vertical;
 
+        public bool horizontal { get; set; } = true;
+
+        public bool vertical { get; set; } = true;
+
+        public RectTransform content { get; set; }
+
+        public RectTransform viewport { get; set; }
+
         public float horizontalNormalizedPosition
         {
             get { return _horizontal; }

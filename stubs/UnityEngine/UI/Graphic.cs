@@ -40,6 +40,8 @@ namespace UnityEngine.UI
     {
         public Texture texture { get; set; }
 
+        public Rect uvRect { get; set; } = new Rect(0f, 0f, 1f, 1f);
+
         // The size of the texture, when there is one.
         public void SetNativeSize()
         {
