@@ -19,15 +19,15 @@ namespace Ixvalin.Player
         // A Canvas holding Root and its RootViewModel; the loader adds what they require and the placeholders
         // for their serialized fields (Root's background, dock and splash).
         private const string Description = @"[
-  { ""name"": ""Canvas"", ""components"": [ ""Canvas"" ], ""children"": [
-    { ""name"": ""Root"", ""components"": [ ""Ixvalin.ComponentModel.View.Root"" ] }
-  ] }
+  { ""name"": ""Canvas"", ""components"": [ ""Canvas"", ""Ixvalin.Diagnostics.DebugConsole"" ], ""children"": [
+    { ""name"": ""Root"", ""components"": [ ""Ixvalin.ComponentModel.View.Root"" ] }" + ShellScreens.Canvas + @"
+  ] }" + ShellScreens.Roots + @"
 ]";
 
         // Unity's start: the first scene loads, then every behaviour hears OnApplicationPause(false) after Awake.
         public static void Start()
         {
-            EngineHost.Start(() => SceneManager.LoadScene(Name));
+            EngineHost.Start(() => { SceneManager.LoadScene(Name); ShellScreens.Link(); });
             EngineHost.Pause(false);
         }
 

@@ -10,3 +10,7 @@ namespace IxbeNix.Tween.Apply
 namespace IxbeNix.MVVM
 {
 }
+
+namespace Ixvalin.Storage.Provider
+{
+}

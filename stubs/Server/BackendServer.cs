@@ -12,6 +12,8 @@
 //   POST /account/signup         username, email, password -> Success (the account is created, confirmed at once);
 //                                UserNameRegisterd, EmailRegistered
 //   POST /account/resetpassword  email -> Success; Unregistered (no account has that e-mail)
+//   Pages (PageRoutes.cs): GET /discovery.html, GET /news.html -> 200 text/html, two pages that link each other,
+//   for the in-app web browser (`interface.homeview.discovery.url`).
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -44,6 +46,7 @@ namespace Ixvalin.Server
                 { "GET /", r => Text("ok") }
             };
             AddAccountRoutes();
+            AddPageRoutes();
         }
 
         public int Port { get; private set; }

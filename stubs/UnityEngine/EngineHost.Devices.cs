@@ -34,6 +34,7 @@ namespace UnityEngine
             Cameras = new[] { "Camera" };
             AndroidCalls.Clear();
             SetScreen(1080, 1920);
+            SetTouches();
             SceneManager.Reset();
         }
     }

@@ -45,6 +45,11 @@ namespace UnityEngine
             get { return _transform; }
         }
 
+        public GameObject gameObject
+        {
+            get { return this; }
+        }
+
         public bool activeSelf
         {
             get { return _activeSelf; }

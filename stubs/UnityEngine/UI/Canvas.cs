@@ -35,6 +35,8 @@ namespace UnityEngine
         public bool interactable { get; set; } = true;
 
         public bool blocksRaycasts { get; set; } = true;
+
+        public bool ignoreParentGroups { get; set; }
     }
 
     [DisallowMultipleComponent]

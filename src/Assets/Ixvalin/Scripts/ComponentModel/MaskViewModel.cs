@@ -67,7 +67,7 @@ namespace Ixvalin.ComponentModel
                     IsVisible = false;
                     break;
                 case ApplicationEvent.UpdateDataProgressChanged:
-                    Content = ((float) args.Data).ToString("P0").TrimEnd('%');
+                    Content = ((float) args.Data).ToString("P0").TrimEnd('%', ' ');
                     break;
                 case ApplicationEvent.ApplicationErrorRaised:
                     IsVisible = false;

@@ -41,7 +41,7 @@ namespace Ixvalin.ComponentModel.View
 
         private bool OnWebViewShouldClose(UniWebView webView)
         {
-            Hide();
+            CloseWebBrowser();
             return false;
         }
 
