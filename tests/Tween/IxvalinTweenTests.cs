@@ -115,6 +115,45 @@ namespace Ixvalin.Tests
             Assert.Same(sprites[2], image.sprite);
             Near(-250, panel.position.x); // backward: ends at "from", right edge on the dock's left edge
         }
+
+        [Fact]
+        public void UITweenAddToAndPathVariantsReachTheirTargets()
+        {
+            var objects = new List<GameObject>();
+            var checks = new List<Action>();
+            void Case<T>(Func<RectTransform, Image, object[]> fields, Action<RectTransform, Image> check) where T : TweenBase
+            {
+                var go = Inactive(typeof(T).Name, typeof(Image));
+                var rt = (RectTransform)go.transform;
+                var image = go.GetComponent<Image>();
+                Set(Make<T>(go, "autoTween", AutoTween.Start), fields(rt, image));
+                objects.Add(go);
+                checks.Add(() => check(rt, image));
+            }
+            Case<UITweenAlphaAdd>((r, i) => new object[] { "target", r, "add", -0.75f }, (r, i) => Near(0.25f, r.GetComponent<CanvasGroup>().alpha));
+            Case<UITweenAlphaTo>((r, i) => new object[] { "target", r, "to", 0.5f }, (r, i) => Near(0.5f, r.GetComponent<CanvasGroup>().alpha));
+            Case<UITweenColorAdd>((r, i) => new object[] { "target", i, "add", new Color(-1, 0, 0, 0) }, (r, i) => Assert.Equal(new Color(0, 1, 1, 1), i.color));
+            Case<UITweenColorPath>((r, i) => new object[] { "target", i, "path", new[] { Color.white, Color.red, Color.black } }, (r, i) => Assert.Equal(Color.black, i.color));
+            Case<UITweenColorTo>((r, i) => new object[] { "target", i, "to", Color.red }, (r, i) => Assert.Equal(Color.red, i.color));
+            Case<UITweenPositionAdd>((r, i) => new object[] { "target", r, "add", new Vector3(1, 2, 0) }, (r, i) => Near(new Vector3(1, 2, 0), r.localPosition));
+            Case<UITweenPositionPath>((r, i) => new object[] { "target", r, "path", new[] { Vector3.zero, Vector3.right, Vector3.up } }, (r, i) => Near(Vector3.up, r.localPosition));
+            Case<UITweenPositionTo>((r, i) => new object[] { "target", r, "to", new Vector3(3, 0, 0) }, (r, i) => Near(new Vector3(3, 0, 0), r.localPosition));
+            Case<UITweenRotation>((r, i) => new object[] { "target", r, "from", Vector3.zero, "to", new Vector3(0, 0, 45) }, (r, i) => Near(45, r.localEulerAngles.z));
+            Case<UITweenRotationAdd>((r, i) => new object[] { "target", r, "add", new Vector3(0, 0, 30) }, (r, i) => Near(30, r.localEulerAngles.z));
+            Case<UITweenRotationPath>((r, i) => new object[] { "target", r, "path", new[] { Vector3.zero, new Vector3(0, 0, 90), new Vector3(0, 0, 60) } }, (r, i) => Near(60, r.localEulerAngles.z));
+            Case<UITweenScale>((r, i) => new object[] { "target", r, "from", Vector3.one, "to", Vector3.one * 2 }, (r, i) => Near(Vector3.one * 2, r.localScale));
+            Case<UITweenScaleAdd>((r, i) => new object[] { "target", r, "add", Vector3.one }, (r, i) => Near(Vector3.one * 2, r.localScale));
+            Case<UITweenScaleTo>((r, i) => new object[] { "target", r, "to", Vector3.one * 3 }, (r, i) => Near(Vector3.one * 3, r.localScale));
+            var dock = new GameObject("dock", typeof(RectTransform)).GetComponent<RectTransform>();
+            dock.sizeDelta = new Vector2(400, 300);
+            Case<UITweenEdgeTo>((r, i) => { r.SetParent(dock, false); return new object[] { "target", r, "dock", dock, "to", EdgeAlignment.TopOnTop }; },
+                (r, i) => Near(new Vector3(0, 100, 0), r.position));
+            objects.ForEach(go => go.SetActive(true));
+
+            EngineHost.RunFrames(6, Dt);
+
+            checks.ForEach(check => check());
+        }
     
         // the sample's protected nested State, filled as the inspector would
         static object State(Type owner, params object[] fields)
