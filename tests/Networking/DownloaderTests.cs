@@ -35,7 +35,7 @@ namespace Ixvalin.Tests.Networking
         [Fact]
         public void TextureAssetBundleAndWavDownloadersMakeEngineObjects()
         {
-            Files["/image.png"] = new byte[] { 0x89, 0x50, 0x4E, 0x47, 13, 10, 26, 10, 0, 0, 0, 13, 0x49, 0x48, 0x44, 0x52, 0, 0, 0, 3, 0, 0, 0, 2, 8, 6, 0, 0, 0 };
+            Files["/image.png"] = Png;
             Files["/scenes.bundle"] = Encoding.UTF8.GetBytes("{\"scenes\":{\"Assets/Scenes/Stage.unity\":[{\"name\":\"Stage\"}]}}");
             Files["/tone.wav"] = Wav(8000, 4000);
             var texture = new TextureDownloader(Host + "image.png");
