@@ -125,6 +125,7 @@ namespace Ixvalin.Tests.Shell
             Assert.Same(background.Context.VideoTexture, camera.targetTexture);
             Assert.Same(camera.targetTexture, Get<RawImage>(background, "_background").texture);
             Assert.True(blur.enabled);
+            Assert.Equal(3f, blur.blurSize);
 
             var recognition = Add<RootTests.Recognition>();
             recognition.Set(VuforiaState.Tracking);

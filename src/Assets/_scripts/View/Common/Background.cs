@@ -59,7 +59,7 @@ namespace Ixvalin.ComponentModel.View
 				_blurOptimized.blurShader = _blurShader;
 				_blurOptimized.blurSize = _blurSize;
 			}
-			else if( !_blurOptimized.enabled )
+			else
 			{
 				_blurOptimized.enabled = true;
 
