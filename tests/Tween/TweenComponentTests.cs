@@ -68,6 +68,10 @@ namespace Ixvalin.Tests
             parent.sizeDelta = new Vector2(400, 300);
             var panel = Inactive("panel", typeof(RectTransform)).GetComponent<RectTransform>();
             panel.SetParent(parent, false);
+            var light = new GameObject("light", typeof(Light)).GetComponent<Light>();
+            var camera = new GameObject("camera", typeof(Camera)).GetComponent<Camera>();
+            camera.clearFlags = CameraClearFlags.SolidColor;
+            camera.backgroundColor = Color.black;
             var tweens = new TweenComponent[]
             {
                 Make<TweenFill>(go, "_target", image, "_from", 0f, "_to", 0.5f, "_enableFrom", true, "_enableTo", true),
@@ -79,6 +83,8 @@ namespace Ixvalin.Tests
                 Make<TweenMaterialPath>(go, "_target", go.GetComponent<MeshRenderer>(), "_property", "_MainTex", "_type", 4,
                     "_offsets", new[] { Vector2.zero, Vector2.one, new Vector2(0.5f, 0) }),
                 Make<TweenColorPath>(go, "_graphic", image, "_path", new[] { Color.white, Color.red, Color.black }),
+                Make<TweenColor>(go, "_target", 1, "_light", light, "_to", Color.red, "_enableTo", true),
+                Make<TweenAlpha>(go, "_target", 2, "_camera", camera, "_to", 0.5f, "_enableTo", true),
                 Make<TweenAlignment>(panel.gameObject, "_target", panel, "_parent", parent, "_xTo", FlexiTween.HorizontalAlignment.LeftOnLeft,
                     "_yTo", FlexiTween.VerticalAlignment.BottomOnTop, "_horizontal", true, "_vertical", true),
             };
@@ -108,7 +114,9 @@ namespace Ixvalin.Tests
             Near(2, material.GetFloat("_Glow"));
             Assert.Equal(new Vector2(0.5f, 0), material.GetTextureOffset("_MainTex"));
             Assert.Equal(Color.black, image.color);
-            Near(new Vector3(-150, 200, 0), panel.position); // left on the parent's left, bottom on its top
+            Near(new Vector3(-150, 200, 0), panel.position);
+            Assert.Equal(Color.red, light.color);
+            Assert.Equal(new Color(0, 0, 0, 0.5f), camera.backgroundColor); // left on the parent's left, bottom on its top
         }
 
         [Fact]
