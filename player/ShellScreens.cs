@@ -30,6 +30,7 @@ namespace Ixvalin.Player
     { ""name"": ""Dock"", ""components"": [ ""Ixvalin.ComponentModel.View.Dock"" ] },
     { ""name"": ""Content"", ""components"": [ ""Ixvalin.ComponentModel.View.Content"" ], ""children"": [
       { ""name"": ""Options"", ""components"": [ ""Ixvalin.ComponentModel.View.Options"" ] },
+      { ""name"": ""Settings"", ""components"": [ ""Ixvalin.ComponentModel.View.Settings"" ] },
       { ""name"": ""About"", ""components"": [ ""Ixvalin.ComponentModel.View.About"" ] },
       { ""name"": ""OverlayMenu"", ""components"": [ ""Ixvalin.ComponentModel.View.OverlayMenu"" ] }
     ] },
@@ -52,12 +53,13 @@ namespace Ixvalin.Player
             Set(at("Home"), "_slideShow", at("Home/SlideShow").GetComponent<SlideShow>());
             Set(at("Home"), "_content", at("Content").GetComponent<Content>());
             Set(at("Content"), "_dock", at("Dock").GetComponent<Dock>());
+            Set(at("Content/Settings"), "_content", at("Content").GetComponent<Content>());
             Set(at("Content/About"), "_options", at("Content/Options").GetComponent<Options>());
             Transform slides = at("Home/SlideShow");
             Set(slides, "_images", new[] { "Page1", "Page2", "Page3" }.Select(n => (RectTransform)slides.Find(n)).ToArray());
             Set(slides, "_toggles", new[] { "Dot1", "Dot2", "Dot3" }.Select(n => slides.Find(n).GetComponent<Toggle>()).ToArray());
             at("Content").GetComponent<Content>().Hide(); // slides out: its alpha stays
-            foreach (string hidden in new[] { "Content/About", "Content/OverlayMenu", "WebBrowser", "Mask", "Popup", "Toast" })
+            foreach (string hidden in new[] { "Content/Settings", "Content/About", "Content/OverlayMenu", "WebBrowser", "Mask", "Popup", "Toast" })
             {
                 at(hidden).GetComponent<CanvasGroup>().alpha = 0f;
             }

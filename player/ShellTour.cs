@@ -45,10 +45,12 @@ namespace Ixvalin.Player
             Step(560, () => { Show("OpenDiscovery again"); View<WebBrowser>().GetComponent<UniWebView>().RequestClose(); }),
             Step(570, () => Show("should-close")),
             Step(580, () => Swipe(View<Content>(), 1000, 400)),
-            Step(610, () => { Show("flick left"); View<Options>().Hide(); View<About>().Show(); }),
+            Step(600, () => { Download(Field<string>(View<Home>(), "_url")); View<Settings>().Show(); }),
+            Step(605, () => { Show("flick left, a cached download, Settings"); View<Settings>().Context.ClearCache(); }),
+            Step(610, () => { Show("ClearCache"); View<Options>().Hide(); View<About>().Show(); }),
             Step(640, () => { Show("About"); View<About>().Back(); }),
-            Step(670, () => { Show("Back"); Swipe(View<Home>(), 20, 600); }),
-            Step(700, () => Show("right flick at the edge")),
+            Step(670, () => { Show("Back"); Swipe(View<Settings>(), 20, 600); }),
+            Step(700, () => Show("right flick at the edge of Settings")),
             Step(710, () => { Debug.Log("tour"); Debug.Log("tour"); EngineHost.SetTouches(TouchPhase.Ended, TouchPhase.Ended, TouchPhase.Ended); }),
             Step(711, () => { EngineHost.SetTouches(); Show("three touches end"); }),
             Step(720, () => Swipe(View<Home>(), 540, 540)),
@@ -99,6 +101,18 @@ namespace Ixvalin.Player
             TouchManager.Swipe(view.transform.Find("GestureArea").gameObject, new Vector2(fromX, 900), new Vector2(toX, 900), 0.05f);
         }
 
+        // What the app's cached downloads (covers, scenes) leave in the cache: here the discovery page.
+        private static void Download(string url)
+        {
+            using (var www = new Networking.Policy.WWW(url, true))
+            {
+                while (www.keepWaiting)
+                {
+                    System.Threading.Thread.Sleep(1);
+                }
+            }
+        }
+
         private static void Show(string after)
         {
             Camera camera = Camera.main;
@@ -118,7 +132,8 @@ namespace Ixvalin.Player
             Console.WriteLine("  WebBrowser " + Visible(browser) + ", Url " + (browser.Context.Url ?? "null") + ", page "
                 + (web ? web.LoadedUrl + " (back " + Field<Button>(browser, "_backward").interactable + ", forward "
                 + Field<Button>(browser, "_forward").interactable + ")" : "none"));
-            Console.WriteLine("  Content " + Visible(View<Content>()) + ", Dock " + Visible(View<Dock>()) + ", Options "
+            Console.WriteLine("  Content " + Visible(View<Content>()) + ", Dock " + Visible(View<Dock>()) + ", Settings "
+                + Visible(View<Settings>()) + " \"" + Field<Text>(View<Settings>(), "_cacheText").text + "\", Options "
                 + Visible(View<Options>()) + ", About " + Visible(View<About>()) + " \"" + Field<Text>(View<About>(), "_text").text.Replace(Environment.NewLine, "\\n") + "\"");
             Console.WriteLine("  DebugConsole " + (console ? (console.gameObject.activeSelf ? "shown: " : "hidden: ")
                 + console.GetComponentInChildren<Text>(true).text.Replace(Environment.NewLine, " | ") : "off"));

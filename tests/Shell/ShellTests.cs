@@ -146,7 +146,7 @@ namespace Ixvalin.Tests.Shell
         }
 
         [Fact]
-        public void SideMenuFlicksInAboutGoesBackToOptionsEdgeFlickCloses()
+        public void SideMenuFlicksInShowsCacheSizeAboutGoesBackToOptionsEdgeFlickCloses()
         {
             var content = Started<Content>();
             var dock = Object.FindObjectOfType<Dock>();
@@ -155,6 +155,17 @@ namespace Ixvalin.Tests.Shell
             EngineHost.RunFrames(30);
             Assert.True(content.IsVisible);
             Assert.False(dock.IsVisible);
+
+            using (var page = new Ixvalin.Networking.Policy.WWW(Server.BaseUrl + "discovery.html", true))
+            {
+                RunUntil(() => !page.keepWaiting);
+            }
+            var settings = Object.FindObjectOfType<Settings>();
+            var size = Get<Text>(settings, "_cacheText");
+            settings.Show();
+            Assert.Matches(@"^0\.[1-9]\d KB$", size.text);
+            settings.Context.ClearCache();
+            Assert.Equal("0.00 KB", size.text);
 
             var options = Object.FindObjectOfType<Options>();
             var about = Object.FindObjectOfType<About>();
@@ -165,7 +176,7 @@ namespace Ixvalin.Tests.Shell
             Assert.False(about.IsVisible);
             Assert.True(options.IsVisible);
 
-            Swipe(Object.FindObjectOfType<Home>(), 20, 600);
+            Swipe(settings, 20, 600);
             EngineHost.RunFrames(30);
             Assert.False(content.IsVisible);
             Assert.True(dock.IsVisible);
