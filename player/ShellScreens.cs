@@ -32,7 +32,7 @@ namespace Ixvalin.Player
       { ""name"": ""Options"", ""components"": [ ""Ixvalin.ComponentModel.View.Options"" ] },
       { ""name"": ""Settings"", ""components"": [ ""Ixvalin.ComponentModel.View.Settings"" ] },
       { ""name"": ""About"", ""components"": [ ""Ixvalin.ComponentModel.View.About"" ] },
-      { ""name"": ""OverlayMenu"", ""components"": [ ""Ixvalin.ComponentModel.View.OverlayMenu"" ] }
+      { ""name"": ""OverlayMenu"", ""components"": [ ""Ixvalin.ComponentModel.View.OverlayMenu"" ] }" + AccountScreens.Content + @"
     ] },
     { ""name"": ""WebBrowser"", ""components"": [ ""Ixvalin.ComponentModel.View.WebBrowser"" ] },
     { ""name"": ""Mask"", ""components"": [ ""Ixvalin.ComponentModel.View.Mask"" ], ""children"": [
@@ -63,10 +63,11 @@ namespace Ixvalin.Player
             {
                 at(hidden).GetComponent<CanvasGroup>().alpha = 0f;
             }
+            AccountScreens.Link(at);
         }
 
         // Points a serialized field of the screen at an object of the scene, in place of the loader's placeholder.
-        private static void Set(Transform screen, string field, object value)
+        internal static void Set(Transform screen, string field, object value)
         {
             View view = screen.GetComponent<View>();
             FieldInfo info = view.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic);

@@ -21,6 +21,13 @@ namespace Ixvalin.Tests.Start
 
         protected StartTest()
         {
+            ClearStatics();
+            Server.Start(0);
+        }
+
+        // The app's static state as in a fresh process.
+        protected static void ClearStatics()
+        {
             foreach (Type type in new[] { typeof(ApplicationViewModel), typeof(VuforiaViewModel), typeof(TargetViewModel) })
             {
                 foreach (FieldInfo field in type.GetFields(BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.DeclaredOnly))
@@ -30,7 +37,6 @@ namespace Ixvalin.Tests.Start
             }
             object events = typeof(EventDispatcher).GetField("Events", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             events.GetType().GetMethod("Clear").Invoke(events, null);
-            Server.Start(0);
         }
 
         public override void Dispose()
@@ -67,9 +73,9 @@ namespace Ixvalin.Tests.Start
         }
 
         // What the scene wired into a serialized field of the view (the loader's placeholder).
-        protected static T Field<T>(Root root, string name)
+        protected static T Field<T>(object view, string name)
         {
-            return (T)typeof(Root).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(root);
+            return (T)view.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view);
         }
     }
 }
