@@ -13,8 +13,10 @@ namespace Ixvalin.Player
     // placeholders: the links between screens, the slideshow's pages and dots, and the panels that start hidden.
     public static class ShellScreens
     {
-        // Under the Canvas, after Root: later siblings draw over earlier ones.
+        // Under the Canvas, after Root: later siblings draw over earlier ones. "Tracking" holds TrackingViewModel
+        // alone (StopTracking; Paused/Resumed stop and start the camera) until its view, TargetTracking, joins.
         public const string Canvas = @",
+    { ""name"": ""Tracking"", ""components"": [ ""Ixvalin.ComponentModel.TrackingViewModel"" ] },
     { ""name"": ""Background"", ""components"": [ ""Ixvalin.ComponentModel.View.Background"" ] },
     { ""name"": ""Home"", ""components"": [ ""Ixvalin.ComponentModel.View.Home"" ], ""children"": [
       { ""name"": ""SlideShow"", ""components"": [ ""Ixvalin.ComponentModel.View.SlideShow"" ], ""children"": [

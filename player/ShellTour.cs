@@ -54,7 +54,8 @@ namespace Ixvalin.Player
             Step(710, () => { Debug.Log("tour"); Debug.Log("tour"); EngineHost.SetTouches(TouchPhase.Ended, TouchPhase.Ended, TouchPhase.Ended); }),
             Step(711, () => { EngineHost.SetTouches(); Show("three touches end"); }),
             Step(720, () => Swipe(View<Home>(), 540, 540)),
-            Step(760, () => Show("tap on Home")),
+            Step(760, () => { Show("tap on Home"); View<Home>().SendCommand(ApplicationCommand.StopTracking); }),
+            Step(800, () => Show("StopTracking")),
         };
 
         public static void Run(int frame)

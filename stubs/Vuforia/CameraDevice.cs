@@ -1,4 +1,5 @@
-// Stand-in for Vuforia's CameraDevice (not Vuforia's code): the device camera's direction and running state.
+// Stand-in for Vuforia's CameraDevice (not Vuforia's code): the device camera's direction, running state and
+// focus mode (every mode is supported).
 namespace Vuforia
 {
     public sealed class CameraDevice
@@ -8,6 +9,12 @@ namespace Vuforia
             CAMERA_DEFAULT,
             CAMERA_BACK,
             CAMERA_FRONT
+        }
+
+        public enum FocusMode
+        {
+            FOCUS_MODE_TRIGGERAUTO = 1,
+            FOCUS_MODE_CONTINUOUSAUTO = 2
         }
 
         private static CameraDevice s_instance = new CameraDevice();
@@ -50,6 +57,11 @@ namespace Vuforia
         public bool IsActive()
         {
             return _active;
+        }
+
+        public bool SetFocusMode(FocusMode mode)
+        {
+            return true;
         }
 
         public CameraDirection GetCameraDirection()

@@ -107,7 +107,7 @@ namespace Ixvalin.Tests.Shell
             EngineHost.RunFrames(30);
             Assert.Equal(VuforiaState.Tracking, home.Context.VuforiaState);
             Assert.False(home.IsVisible);
-            Add<RootTests.Recognition>().Set(VuforiaState.Idle); // as StopTracking does (TrackingViewModel)
+            home.SendCommand(ApplicationCommand.StopTracking); // TargetTracking's button
             EngineHost.RunFrames(30);
             Assert.True(home.IsVisible);
 
