@@ -87,7 +87,7 @@ namespace Ixvalin.Tests.Shell
         [Fact]
         public void HomeSlidesPagesTapStartsTrackingStopBringsItBackDiscoveryOpensTheBrowser()
         {
-            var home = Started<Home>(("interface.homeview.discovery.url", "http://127.0.0.1:1/discovery.html"));
+            var home = Started<Home>(("interface.homeview.discovery.url", Server.BaseUrl + "news.html"));
             RunUntil(() => home.IsVisible);
             var slides = Object.FindObjectOfType<SlideShow>();
             var pages = Get<RectTransform[]>(slides, "_images");
@@ -112,7 +112,9 @@ namespace Ixvalin.Tests.Shell
             Assert.True(home.IsVisible);
 
             home.OpenDiscovery();
-            Assert.Equal("http://127.0.0.1:1/discovery.html", Object.FindObjectOfType<WebBrowserViewModel>().Url);
+            var browser = Object.FindObjectOfType<WebBrowser>();
+            RunUntil(() => browser.GetComponent<UniWebView>().LoadedUrl == Server.BaseUrl + "news.html");
+            Assert.True(browser.IsVisible);
         }
 
         [Fact]
