@@ -60,6 +60,7 @@ namespace Ixvalin.Player
                 if (tour)
                 {
                     ShellTour.Run(frame);
+                    AccountTour.Run(frame);
                 }
                 int wait = (int)(frame * frameTime * 1000 - clock.ElapsedMilliseconds);
                 if (wait > 0)

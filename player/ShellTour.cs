@@ -69,17 +69,17 @@ namespace Ixvalin.Player
             }
         }
 
-        private static Tuple<int, Action> Step(int frame, Action action)
+        internal static Tuple<int, Action> Step(int frame, Action action)
         {
             return Tuple.Create(frame, action);
         }
 
-        private static T View<T>() where T : Component
+        internal static T View<T>() where T : Component
         {
             return Object.FindObjectOfType<T>();
         }
 
-        private static T Field<T>(object target, string name)
+        internal static T Field<T>(object target, string name)
         {
             for (Type type = target.GetType(); type != null; type = type.BaseType)
             {
@@ -97,7 +97,7 @@ namespace Ixvalin.Player
             View<RootViewModel>().QueueEvent(e, data);
         }
 
-        private static void Swipe(Component view, float fromX, float toX)
+        internal static void Swipe(Component view, float fromX, float toX)
         {
             TouchManager.Swipe(view.transform.Find("GestureArea").gameObject, new Vector2(fromX, 900), new Vector2(toX, 900), 0.05f);
         }
@@ -140,7 +140,7 @@ namespace Ixvalin.Player
                 + console.GetComponentInChildren<Text>(true).text.Replace(Environment.NewLine, " | ") : "off"));
         }
 
-        private static string Visible(UIView view)
+        internal static string Visible(UIView view)
         {
             return view.IsVisible ? "shown" : "hidden";
         }

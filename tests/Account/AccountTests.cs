@@ -1,6 +1,7 @@
 using System.IO;
 using Ixvalin.ComponentModel;
 using Ixvalin.ComponentModel.EventSystem;
+using Ixvalin.ComponentModel.Observable;
 using Ixvalin.ComponentModel.View;
 using Ixvalin.Tests.Start;
 using TouchScript;
@@ -69,11 +70,14 @@ namespace Ixvalin.Tests.Account
             SignIn("demo", "wrong");
             RunUntil(() => Toast == "Username and password do not match");
 
+            var mask = View<Mask>().Context;
+            bool masked = false;
+            ((INotifyPropertyChanged)mask).PropertyChanged += (s, e) => masked |= mask.IsVisible;
             SignIn("demo", "demo1234");
-            RunUntil(() => View<Mask>().Context.IsVisible);
             RunUntil(() => account.Context.CurrentUser != null);
             EngineHost.RunFrames(2);
-            Assert.False(View<Mask>().Context.IsVisible);
+            Assert.True(masked);
+            Assert.False(mask.IsVisible);
             Assert.False(View<SignIn>().IsVisible);
             Assert.True(info.IsVisible);
             Assert.Equal("demo", Field<Text>(info, "_userName").text);
