@@ -12,13 +12,12 @@ namespace Ixvalin.Player
     // The host's part of a run: engine folders, the main scene, then frames until the app quits or a limit.
     public static class Program
     {
-        private const string Usage = "usage: player [--mode Local|Cloud|Remote] [--server URL] [--no-camera] [--frames N] [--seconds S] [--set key=value] [--tour]";
+        private const string Usage = "usage: player [--mode Local|Cloud|Remote] [--server URL] [--no-camera] [--frames N] [--seconds S] [--set key=value]";
 
         public static int Main(string[] args)
         {
             var config = new Dictionary<string, object>();
             bool camera = true;
-            bool tour = false;
             int frames = -1;
             double seconds = -1;
             for (int i = 0; i < args.Length; i++)
@@ -30,7 +29,6 @@ namespace Ixvalin.Player
                     case "--server" when value != null: config["server.host"] = value; i++; break;
                     case "--no-camera": camera = false; break;
                     case "--set" when value != null && value.Contains('='): config[value.Split('=')[0]] = value.Substring(value.IndexOf('=') + 1); i++; break;
-                    case "--tour": tour = true; break;
                     case "--frames" when int.TryParse(value, out frames): i++; break;
                     case "--seconds" when double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds): i++; break;
                     default: Console.Error.WriteLine(Usage); return 2;
@@ -57,11 +55,6 @@ namespace Ixvalin.Player
             {
                 EngineHost.Frame(frameTime);
                 frame++;
-                if (tour)
-                {
-                    ShellTour.Run(frame);
-                    AccountTour.Run(frame);
-                }
                 int wait = (int)(frame * frameTime * 1000 - clock.ElapsedMilliseconds);
                 if (wait > 0)
                 {
