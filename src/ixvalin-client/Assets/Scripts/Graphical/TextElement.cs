@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using Ixvalin.Networking.Policy;
+using WWW = Ixvalin.Networking.Policy.WWW;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;

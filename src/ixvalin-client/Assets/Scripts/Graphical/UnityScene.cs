@@ -1,6 +1,7 @@
 using Ixvalin.ComponentModel;
 using Ixvalin.ComponentModel.Configuration;
 using Ixvalin.Networking.Policy;
+using WWW = Ixvalin.Networking.Policy.WWW;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections;

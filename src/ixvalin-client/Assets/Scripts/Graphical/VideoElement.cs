@@ -1,6 +1,7 @@
 using System.Collections;
 using Ixvalin.ComponentModel;
 using Ixvalin.Networking.Policy;
+using WWW = Ixvalin.Networking.Policy.WWW;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 
