@@ -14,6 +14,8 @@
 //   POST /account/resetpassword  email -> Success; Unregistered (no account has that e-mail)
 //   Pages (PageRoutes.cs): GET /discovery.html, GET /news.html -> 200 text/html, two pages that link each other,
 //   for the in-app web browser (`interface.homeview.discovery.url`).
+//   Data (DataRoutes.cs): GET /<path> that no route above takes -> 200 with the file at <path> under DataFolder
+//   (stubs/Server/data, copied beside the server; tests set their own folder), else 404.
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -124,7 +126,8 @@ namespace Ixvalin.Server
             {
                 reply = _routes.TryGetValue(method + " " + request.Url.AbsolutePath, out var handler)
                     ? handler(request)
-                    : new Reply { Status = 404, Body = Encoding.UTF8.GetBytes("not found") };
+                    : (method == "GET" ? DataFile(request.Url.AbsolutePath) : null)
+                        ?? new Reply { Status = 404, Body = Encoding.UTF8.GetBytes("not found") };
             }
             catch (Exception e)
             {
