@@ -16,6 +16,19 @@
 //   for the in-app web browser (`interface.homeview.discovery.url`).
 //   Data (DataRoutes.cs): GET /<path> that no route above takes -> 200 with the file at <path> under DataFolder
 //   (stubs/Server/data, copied beside the server; tests set their own folder), else 404.
+//   Remote albums (RemoteRoutes.cs; Remote mode, `vuforia.remote.host`):
+//   GET /remote/map.json   the RemoteMap JSON of <data>/remote/map.json with "Host" set to this server's /remote/:
+//                          {"Host":"http://127.0.0.1:N/remote/","Database":[{"File":"albums/demo.unitypackage",
+//                          "Cover":"covers/demo.png","Title":"..","Build":2,"Collection":{"<targetId>":"<image name>"}}],
+//                          "Assets":[{"File":"bundles/a.bundle","Targets":["<targetId>"]}]}; 404 without that file
+//   GET /remote/albums/<name>.unitypackage   the folder <data>/remote/albums/<name>/ packed on request: a gzip tar in
+//                          Unity-package layout (<guid>/pathname = "Assets/StreamingAssets/QCAR/<file>", <guid>/asset =
+//                          its bytes) of the Vuforia dataset <name>.xml, the <target>_scaled.png covers and <name>.dat,
+//                          a zip holding the folder's config.info (<QCARInfo><TargetSet><ImageTarget name targetId/>);
+//                          404 for an album with no folder. Covers are data files.
+//   GET /remote/bundles/<file>   the data file (AssetBundle stand-in format) with "http://127.0.0.1:8765/" (the media
+//                          URLs of its scenes' fields) replaced by this server's address; 404 without it.
+//   A route whose path ends in "/*" takes every path in that folder.
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -49,6 +62,7 @@ namespace Ixvalin.Server
             };
             AddAccountRoutes();
             AddPageRoutes();
+            AddRemoteRoutes();
         }
 
         public int Port { get; private set; }
@@ -124,7 +138,8 @@ namespace Ixvalin.Server
             Reply reply;
             try
             {
-                reply = _routes.TryGetValue(method + " " + request.Url.AbsolutePath, out var handler)
+                string path = request.Url.AbsolutePath;
+                reply = _routes.TryGetValue(method + " " + path, out var handler) || _routes.TryGetValue(method + " " + path.Remove(path.LastIndexOf('/') + 1) + "*", out handler)
                     ? handler(request)
                     : (method == "GET" ? DataFile(request.Url.AbsolutePath) : null)
                         ?? new Reply { Status = 404, Body = Encoding.UTF8.GetBytes("not found") };

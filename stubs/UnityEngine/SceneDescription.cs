@@ -137,9 +137,11 @@ namespace UnityEngine
         {
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
-                var child = new GameObject(name);
+                // A child of the field's name in the description is the object the scene file wired there.
+                Transform named = owner.transform.Find(name);
+                var child = named != null ? named.gameObject : new GameObject(name);
                 child.transform.SetParent(owner.transform, false);
-                return type == typeof(GameObject) ? (Object)child : child.AddComponent(type);
+                return type == typeof(GameObject) ? (Object)child : child.GetComponent(type) ?? child.AddComponent(type);
             }
             return type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
                 ? (Object)Activator.CreateInstance(type, true)

@@ -165,7 +165,7 @@ namespace Ixvalin.ComponentModel
                         }
                     }
                 }
-                State = AlbumState.UpToDate;
+                State = PlayerPrefs.GetInt(item.Url) == item.Build ? AlbumState.UpToDate : item.State;
             }
         }
     }
