@@ -25,6 +25,7 @@ namespace UnityEngine
             var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             GameObject copy = CopyTree(source, map);
             copy.name = source.name + "(Clone)";
+            copy._activeSelf = Prefabs.ActiveOf(source);
             foreach (KeyValuePair<Object, Object> pair in map)
             {
                 if (pair.Key is Component from && !(from is Transform))
