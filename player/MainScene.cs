@@ -36,7 +36,7 @@ namespace Ixvalin.Player
             EngineHost.AddScene(Name, Description);
             foreach (string scene in VuforiaScenes)
             {
-                EngineHost.AddScene(scene, "[]");
+                EngineHost.AddScene(scene, VuforiaScene.Description(scene));
             }
         }
 

@@ -14,3 +14,11 @@ namespace IxbeNix.MVVM
 namespace Ixvalin.Storage.Provider
 {
 }
+
+namespace Ixvalin.Video
+{
+}
+
+namespace Ixvalin.ComponentModel.Exceptions
+{
+}

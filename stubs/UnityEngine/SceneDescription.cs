@@ -3,6 +3,8 @@
 // UnityEngine.Object type gets a blank placeholder; a field of an abstract type gets the first such component on
 // the object or its children. Format: a JSON array of objects
 //   { "name": "Canvas", "tag": "Untagged", "active": true, "components": ["Canvas", "Ns.Type"], "children": [ ... ] }
+// A component entry may instead be { "type": "Ns.Type", "fields": { "_url": "media/clip.mp4", "_autoPlay": true } }:
+// those serialized or public fields are set (string, number, bool, enum by name, arrays of these) before the wiring.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -66,7 +68,12 @@ namespace UnityEngine
             {
                 foreach (JsonElement type in types.EnumerateArray())
                 {
-                    go.AddComponent(Resolve(type.GetString()));
+                    bool withFields = type.ValueKind == JsonValueKind.Object;
+                    Component component = go.AddComponent(Resolve(withFields ? type.GetProperty("type").GetString() : type.GetString()));
+                    if (withFields && type.TryGetProperty("fields", out JsonElement fields))
+                    {
+                        SetFields(component, fields);
+                    }
                 }
             }
             components.AddRange(go._components);
@@ -78,6 +85,51 @@ namespace UnityEngine
                 }
             }
             return go;
+        }
+
+        private static void SetFields(Component component, JsonElement fields)
+        {
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            foreach (JsonProperty value in fields.EnumerateObject())
+            {
+                FieldInfo field = null;
+                for (Type type = component.GetType(); field == null && type != null; type = type.BaseType)
+                {
+                    field = type.GetField(value.Name, flags | BindingFlags.DeclaredOnly);
+                }
+                if (field == null)
+                {
+                    throw new ArgumentException("No field '" + value.Name + "' on " + component.GetType().FullName + ".");
+                }
+                field.SetValue(component, Convert(value.Value, field.FieldType));
+            }
+        }
+
+        private static object Convert(JsonElement value, Type type)
+        {
+            if (type.IsArray)
+            {
+                JsonElement[] items = value.EnumerateArray().ToArray();
+                Array array = Array.CreateInstance(type.GetElementType(), items.Length);
+                for (int i = 0; i < items.Length; i++)
+                {
+                    array.SetValue(Convert(items[i], type.GetElementType()), i);
+                }
+                return array;
+            }
+            if (type.IsEnum)
+            {
+                return Enum.Parse(type, value.GetString());
+            }
+            if (type == typeof(string))
+            {
+                return value.ValueKind == JsonValueKind.Null ? null : value.GetString();
+            }
+            if (type == typeof(bool))
+            {
+                return value.GetBoolean();
+            }
+            return System.Convert.ChangeType(value.GetDouble(), type, System.Globalization.CultureInfo.InvariantCulture);
         }
 
         // A component type by full name, or by its name alone when that is unique (engine and script assemblies).

@@ -1,5 +1,5 @@
 // Stand-in for Vuforia's CameraDevice (not Vuforia's code): the device camera's direction, running state and
-// focus mode (every mode is supported).
+// focus mode (every mode is supported; each trigger-auto request, a focus trigger, is counted).
 namespace Vuforia
 {
     public sealed class CameraDevice
@@ -26,6 +26,11 @@ namespace Vuforia
         public static CameraDevice Instance
         {
             get { return s_instance; }
+        }
+
+        internal static void Reset()
+        {
+            s_instance = new CameraDevice();
         }
 
         public bool Init(CameraDirection direction)
@@ -59,8 +64,14 @@ namespace Vuforia
             return _active;
         }
 
+        public int FocusTriggers { get; private set; }
+
         public bool SetFocusMode(FocusMode mode)
         {
+            if (mode == FocusMode.FOCUS_MODE_TRIGGERAUTO)
+            {
+                FocusTriggers++;
+            }
             return true;
         }
 

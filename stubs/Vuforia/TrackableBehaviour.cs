@@ -1,4 +1,6 @@
-// Stand-in for Vuforia's trackable behaviours (not Vuforia's code): what the app's trackable view models register with.
+// Stand-in for Vuforia's trackable behaviours (not Vuforia's code): what the app's trackable view models register
+// with. Each frame, while the object tracker runs, an enabled target goes TRACKED when the host has put its name
+// in view (VuforiaHost) and NOT_FOUND when it leaves; its handlers hear each change.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -23,9 +25,34 @@ namespace Vuforia
 
         internal readonly List<ITrackableEventHandler> _handlers = new List<ITrackableEventHandler>();
 
+        [SerializeField]
+        private string _trackableName;
+
+        public virtual string TrackableName
+        {
+            get { return _trackableName; }
+        }
+
+        public Status CurrentStatus { get; private set; } = Status.UNKNOWN;
+
         public void RegisterTrackableEventHandler(ITrackableEventHandler handler)
         {
             _handlers.Add(handler);
+        }
+
+        private void Update()
+        {
+            bool seen = TrackerManager.Instance.GetTracker<ObjectTracker>().IsActive && VuforiaHost.IsInView(TrackableName);
+            if (seen == (CurrentStatus == Status.TRACKED))
+            {
+                return;
+            }
+            Status previous = CurrentStatus;
+            CurrentStatus = seen ? Status.TRACKED : Status.NOT_FOUND;
+            foreach (ITrackableEventHandler handler in _handlers.ToArray())
+            {
+                handler.OnTrackableStateChanged(previous, CurrentStatus);
+            }
         }
     }
 
