@@ -11,6 +11,10 @@ namespace IxbeNix.MVVM
 {
 }
 
+namespace Ixvalin.Cloud
+{
+}
+
 namespace Ixvalin.Storage.Provider
 {
 }

@@ -123,6 +123,12 @@ namespace UnityEngine.SceneManagement
             return new Scene(s_loaded.Find(s => s.Name == name));
         }
 
+        // The index-th loaded scene, in load order.
+        public static Scene GetSceneAt(int index)
+        {
+            return new Scene(s_loaded[index]);
+        }
+
         private static void Unload(Loaded scene)
         {
             s_loaded.Remove(scene);

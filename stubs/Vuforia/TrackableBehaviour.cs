@@ -30,8 +30,11 @@ namespace Vuforia
 
         public virtual string TrackableName
         {
-            get { return _trackableName; }
+            get { return Trackable != null ? Trackable.Name : _trackableName; }
         }
+
+        // The dataset's target when an activated dataset created this behaviour (DataSet.cs).
+        public Trackable Trackable { get; internal set; }
 
         public Status CurrentStatus { get; private set; } = Status.UNKNOWN;
 

@@ -1,4 +1,0 @@
-// Imported by RemoteAlbumListViewModel (and RecognitionViewModel); no type of it is used.
-namespace Ixvalin.ComponentModel.Exceptions
-{
-}

@@ -1,0 +1,144 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using Ixvalin.ComponentModel;
+using Ixvalin.ComponentModel.Observable;
+using Ixvalin.ComponentModel.View;
+using Ixvalin.Tests.Start;
+using UnityEngine;
+using UnityEngine.UI;
+using Vuforia;
+using Xunit;
+using AlbumTile = Ixvalin.ComponentModel.View.RemoteAlbum;
+
+namespace Ixvalin.Tests.Remote
+{
+    // Remote mode from the player's start against the server stand-in's remote albums, made here: album "a" of
+    // targets One and Two (bundle of One on the server), "b" and "c" listed with the same package folder.
+    public class RemoteTests : StartTest
+    {
+        private static readonly byte[] Png = { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10, 0, 0, 0, 13, 73, 72, 68, 82, 0, 0, 0, 4, 0, 0, 0, 3 };
+
+        public RemoteTests()
+        {
+            VuforiaHost.Reset();
+            Server.DataFolder = Path.Combine(DataFolder, "server");
+            Write("remote/cover.png", Png);
+            Write("remote/albums/a/a.xml", "<QCARConfig><Tracking><ImageTarget name=\"One\"/><ImageTarget name=\"Two\"/></Tracking></QCARConfig>");
+            Write("remote/albums/a/config.info", "<QCARInfo><TargetSet><ImageTarget name=\"One\" targetId=\"t1\"/><ImageTarget name=\"Two\" targetId=\"t2\"/></TargetSet></QCARInfo>");
+            Write("remote/albums/a/One_scaled.png", Png);
+            Write("remote/albums/a/Two_scaled.png", Png);
+            Write("remote/bundles/one.bundle", "{\"scenes\":{\"Assets/one.unity\":[{\"name\":\"Player\",\"tag\":\"Player\"},{\"name\":\"Gizmo\",\"tag\":\"EditorOnly\"}]}}");
+        }
+
+        private void Write(string path, object content)
+        {
+            string file = Path.Combine(Server.DataFolder, path);
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllBytes(file, content as byte[] ?? Encoding.UTF8.GetBytes((string)content));
+        }
+
+        // The catalogue: album name and build of each entry.
+        private void Map(params (string Name, int Build)[] albums)
+        {
+            Write("remote/map.json", "{\"Database\":[" + string.Join(",", albums.Select(a => "{\"File\":\"albums/" + a.Name
+                + ".unitypackage\",\"Cover\":\"cover.png\",\"Title\":\"Album " + a.Name + "\",\"Build\":" + a.Build
+                + ",\"Collection\":{\"t1\":\"First\",\"t2\":\"Second\"}}")) + "],\"Assets\":[{\"File\":\"bundles/one.bundle\",\"Targets\":[\"t1\"]},{\"File\":\"bundles/two.bundle\",\"Targets\":[\"t2\"]}]}");
+        }
+
+        private string Url(string album) => Server.BaseUrl + "remote/albums/" + album + ".unitypackage";
+
+        // The album as a finished download leaves it: its folder under vuforia.remote.root and its build stored.
+        private void Installed(string album, int build)
+        {
+            string folder = Path.Combine(Application.persistentDataPath, "remote", Convert.ToBase64String(Encoding.UTF8.GetBytes(Url(album))));
+            Directory.CreateDirectory(folder);
+            foreach (string file in Directory.GetFiles(Path.Combine(Server.DataFolder, "remote/albums/a")))
+            {
+                File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
+            }
+            PlayerPrefs.SetInt(Url(album), build);
+        }
+
+        private Root Started(string host = null)
+        {
+            Root root = Play(("vuforia.mode", "Remote"), ("vuforia.remote.host", host ?? Server.BaseUrl + "remote/map.json"));
+            RunUntil(() => host != null || root.Context.ApplicationState == ApplicationState.Loaded);
+            return root;
+        }
+
+        private static T View<T>() where T : Component => UnityEngine.Object.FindObjectOfType<T>();
+
+        private static AlbumTile[] Tiles()
+        {
+            Transform list = Field<LayoutGroup>(View<RemoteAlbumList>(), "_list").transform;
+            RunUntil(() => list.childCount > 0 && Field<RawImage>(list.GetChild(list.childCount - 1).GetComponent<AlbumTile>(), "_image").texture != null);
+            return Enumerable.Range(0, list.childCount).Select(i => list.GetChild(i).GetComponent<AlbumTile>()).ToArray();
+        }
+
+        private static string Indicator(AlbumTile tile)
+        {
+            Sprite sprite = Field<Image>(tile, "_indicator").sprite;
+            return new[] { "_downloadable", "_updatable", "_uptodate" }.Single(f => Field<Sprite>(tile, f) == sprite);
+        }
+
+        [Fact]
+        public void CatalogueListsEachAlbumWithItsCoverAndItsStateFromTheStoredBuild()
+        {
+            Map(("a", 2), ("b", 2), ("c", 3));
+            Installed("b", 2);
+            Installed("c", 2);
+            Started();
+
+            AlbumTile[] tiles = Tiles();
+            Assert.Equal(new[] { "Album a", "Album b", "Album c" }, tiles.Select(t => Field<Text>(t, "_title").text));
+            Assert.All(tiles, t => Assert.Equal(4, Field<RawImage>(t, "_image").texture.width));
+            Assert.All(tiles, t => Assert.Equal(4f / 3, Field<RawImage>(t, "_image").GetComponent<AspectRatioFitter>().aspectRatio, 3));
+            Assert.Equal(new[] { "_downloadable", "_uptodate", "_updatable" }, tiles.Select(Indicator));
+            Assert.Equal(new[] { true, false, true }, tiles.Select(t => Field<GameObject>(t, "_mask").activeSelf));
+            Assert.True(UnityEngine.SceneManagement.SceneManager.GetSceneByName("vuforia_remote").isLoaded);
+        }
+
+        [Fact]
+        public void CatalogueWithTheRemoteHostDownShowsTheRemoteCheckFailedToast()
+        {
+            var closed = new TcpListener(IPAddress.Loopback, 0);
+            closed.Start();
+            closed.Stop();
+            Started("http://127.0.0.1:" + ((IPEndPoint)closed.LocalEndpoint).Port + "/remote/map.json");
+            RunUntil(() => Field<Text>(View<Toast>(), "_text").text == "RemoteCheckFailed");
+            Assert.Equal(0, Field<LayoutGroup>(View<RemoteAlbumList>(), "_list").transform.childCount);
+        }
+
+        [Fact]
+        public void DownloadUnpacksWithProgressStoresTheBuildAndShowsUpToDateAMissingPackageStaysDownloadable()
+        {
+            Map(("a", 2), ("x", 1));
+            Started();
+            AlbumTile[] tiles = Tiles();
+            var seen = new List<string>();
+            ((INotifyPropertyChanged)tiles[0].Context).PropertyChanged += (s, e) =>
+                seen.Add((tiles[0].Context.State + " " + (Field<GameObject>(tiles[0], "_progress").activeSelf ? Field<Text>(tiles[0], "_progressText").text : "")).Trim());
+
+            tiles[0].OnClick();
+            RunUntil(() => tiles[0].Context.State == AlbumState.UpToDate);
+            Assert.Equal("Downloading", seen[0]);
+            Assert.Contains("Downloading 100", seen);
+            Assert.Equal("_uptodate", Indicator(tiles[0]));
+            Assert.False(Field<GameObject>(tiles[0], "_mask").activeSelf);
+            Assert.Equal(2, PlayerPrefs.GetInt(Url("a")));
+            string folder = Path.ChangeExtension(tiles[0].Context.Item.Path, null);
+            Assert.Equal(new[] { "One_scaled.png", "Two_scaled.png", "a.dat", "a.xml", "config.info" },
+                Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(f => f, StringComparer.Ordinal));
+
+            tiles[1].OnClick();
+            RunUntil(() => tiles[1].Context.State != AlbumState.Downloading);
+            Assert.Equal("_downloadable", Indicator(tiles[1]));
+            Assert.False(PlayerPrefs.HasKey(Url("x")));
+        }
+    }
+}
