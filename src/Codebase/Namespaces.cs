@@ -1,4 +1,12 @@
 // namespaces that the tree imports but that hold no types
+namespace Ixvalin.Scripting
+{
+}
+
+namespace Ixvalin.Video
+{
+}
+
 namespace IxbeNix.Tween.Extensions
 {
 }

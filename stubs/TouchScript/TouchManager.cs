@@ -6,7 +6,7 @@ using TouchScript.Gestures;
 
 namespace TouchScript
 {
-    public sealed class TouchManager : MonoBehaviour
+    public sealed partial class TouchManager : MonoBehaviour
     {
         // Stand-in only: a finger down at screen point `from`, moved to `to` in `seconds`, then lifted.
         public static void Swipe(GameObject target, Vector2 from, Vector2 to, float seconds)

@@ -59,7 +59,7 @@ namespace UnityEngine.UI
     }
 
     [RequireComponent(typeof(Canvas))]
-    public class GraphicRaycaster : MonoBehaviour
+    public partial class GraphicRaycaster : MonoBehaviour
     {
     }
 }

@@ -212,6 +212,7 @@ namespace Ixvalin.ComponentModel
             if (!Interactable) return;
             if (TouchManager.Instance == null) return;
             if (!enabled) return;
+            TouchManager.Instance.TouchesMoved -= OnTouchesMoved;
             TouchManager.Instance.TouchesMoved += OnTouchesMoved;
         }
     }
