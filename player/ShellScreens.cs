@@ -41,6 +41,7 @@ namespace Ixvalin.Player
       { ""name"": ""Spinner"", ""components"": [ ""IxbeNix.Tween.Components.TweenRotation"" ] }
     ] },
     { ""name"": ""Popup"", ""components"": [ ""Ixvalin.ComponentModel.View.Popup"" ] },
+    { ""name"": ""FullScreenPlayer"", ""components"": [ ""Ixvalin.ComponentModel.View.FullScreenPlayer"" ] },
     { ""name"": ""Toast"", ""components"": [ ""Ixvalin.ComponentModel.View.Toast"" ] }";
 
         // Beside the Canvas: the camera that Background renders and blurs.
@@ -61,7 +62,7 @@ namespace Ixvalin.Player
             Set(slides, "_images", new[] { "Page1", "Page2", "Page3" }.Select(n => (RectTransform)slides.Find(n)).ToArray());
             Set(slides, "_toggles", new[] { "Dot1", "Dot2", "Dot3" }.Select(n => slides.Find(n).GetComponent<Toggle>()).ToArray());
             at("Content").GetComponent<Content>().Hide(); // slides out: its alpha stays
-            foreach (string hidden in new[] { "Content/Settings", "Content/About", "Content/OverlayMenu", "WebBrowser", "Mask", "Popup", "Toast" })
+            foreach (string hidden in new[] { "Content/Settings", "Content/About", "Content/OverlayMenu", "WebBrowser", "Mask", "Popup", "FullScreenPlayer", "Toast" })
             {
                 at(hidden).GetComponent<CanvasGroup>().alpha = 0f;
             }

@@ -14,3 +14,7 @@ namespace IxbeNix.MVVM
 namespace Ixvalin.Storage.Provider
 {
 }
+
+namespace Ixvalin.Coroutines
+{
+}

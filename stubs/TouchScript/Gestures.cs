@@ -24,16 +24,68 @@ namespace TouchScript.Gestures
         }
     }
 
-    // Tapped when the finger is lifted where it went down.
+    // Tapped when the finger is lifted where it went down, NumberOfTapsRequired times within TimeLimit seconds
+    // of the first tap (else the taps are dropped: the gesture failed). With RequireGestureToFail, a recognized
+    // tap waits until that gesture has failed, and is dropped if it is recognized instead.
     public class TapGesture : Gesture
     {
         public event EventHandler<EventArgs> Tapped;
 
+        public int NumberOfTapsRequired { get; set; } = 1;
+
+        public float TimeLimit { get; set; } = float.PositiveInfinity;
+
+        public Gesture RequireGestureToFail { get; set; }
+
+        private int _taps;
+        private float _firstTap;
+        private int _recognized;
+        private bool _waiting;
+        private int _seen;
+
         internal override void Touched(Vector2 from, Vector2 to, float seconds)
         {
-            if ((to - from).magnitude < 10f)
+            if ((to - from).magnitude >= 10f)
             {
-                Tapped?.Invoke(this, EventArgs.Empty);
+                return;
+            }
+            if (_taps++ == 0)
+            {
+                _firstTap = Time.time;
+            }
+            if (_taps < NumberOfTapsRequired)
+            {
+                return;
+            }
+            _taps = 0;
+            if (RequireGestureToFail is TapGesture other)
+            {
+                _waiting = true;
+                _seen = other._recognized;
+                return;
+            }
+            Recognize();
+        }
+
+        private void Recognize()
+        {
+            _recognized++;
+            Tapped?.Invoke(this, EventArgs.Empty);
+        }
+
+        private void Update()
+        {
+            if (_taps > 0 && Time.time - _firstTap > TimeLimit)
+            {
+                _taps = 0;
+            }
+            if (_waiting && RequireGestureToFail is TapGesture other && other._taps == 0)
+            {
+                _waiting = false;
+                if (other._recognized == _seen)
+                {
+                    Recognize();
+                }
             }
         }
     }

@@ -118,7 +118,7 @@ namespace Ixvalin.Tests.Networking
         }
 
         // A mono 16-bit PCM WAV file with the given rate and number of samples.
-        private static byte[] Wav(int rate, int samples)
+        internal static byte[] Wav(int rate, int samples)
         {
             var stream = new MemoryStream();
             var writer = new BinaryWriter(stream);

@@ -35,7 +35,7 @@ namespace Ixvalin.ComponentModel {
 			GetComponent<MediaPlayerCtrl>().Stop();
 		}
 
-		protected override void OnDoubleTapped(object sender, EventArgs e) {
+		protected override void OnDoubleTapped(object sender, System.EventArgs e) {
 			EventDispatcher.SendCommand(this, ApplicationCommand.PlayInFullScreen, this);
 		}
 
@@ -61,7 +61,7 @@ namespace Ixvalin.ComponentModel {
 		}
 
 		[EventCallback(ApplicationCommand.PlayInFullScreen)]
-		private void OnPlayInFullScreen(VideoPlayerViewModel player) {
+		private void OnPlayInFullScreen(MediaPlayerViewModel player) {
 			if (player != this && IsPlaying) Pause();
 		}
 	}

@@ -71,6 +71,7 @@ namespace Ixvalin.ComponentModel
                 {
                     return;
                 }
+                IsLoading = false;
                 _failed = value;
                 OnPropertyChanged("Failed");
             }
@@ -165,7 +166,7 @@ namespace Ixvalin.ComponentModel
             GetComponent<MediaPlayerCtrl>().Stop();
         }
 
-        protected override void OnDoubleTapped(object sender, EventArgs e)
+        protected override void OnDoubleTapped(object sender, System.EventArgs e)
         {
             EventDispatcher.SendCommand(this, ApplicationCommand.PlayInFullScreen, this);
         }
@@ -180,7 +181,7 @@ namespace Ixvalin.ComponentModel
         }
 
         [EventCallback(ApplicationCommand.PlayInFullScreen)]
-        private void OnPlayInFullScreen(VideoPlayerViewModel player)
+        private void OnPlayInFullScreen(MediaPlayerViewModel player)
         {
             if (player != this && IsPlaying)
             {
