@@ -34,3 +34,7 @@ namespace Ixvalin.Video
 namespace Ixvalin.ComponentModel.Exceptions
 {
 }
+
+namespace Ixvalin.Coroutines
+{
+}
