@@ -22,4 +22,12 @@ namespace Ixvalin.Player
             at("RemoteAlbumItem").GetComponent<CanvasGroup>().alpha = 0f;
         }
     }
+
+    public static partial class VuforiaScene
+    {
+        // Remote mode: RemoteReco with its view model; the image targets come from the downloaded albums' datasets.
+        private const string Remote = "[" + ARCamera + @",
+  { ""name"": ""RemoteReco"", ""components"": [ ""Ixvalin.ComponentModel.View.RemoteReco"" ] }
+]";
+    }
 }

@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using Ixvalin.ComponentModel;
+using Ixvalin.ComponentModel.EventSystem;
 using Ixvalin.ComponentModel.Observable;
 using Ixvalin.ComponentModel.View;
 using Ixvalin.Tests.Start;
@@ -139,6 +140,92 @@ namespace Ixvalin.Tests.Remote
             RunUntil(() => tiles[1].Context.State != AlbumState.Downloading);
             Assert.Equal("_downloadable", Indicator(tiles[1]));
             Assert.False(PlayerPrefs.HasKey(Url("x")));
+        }
+
+        private static Transform[] Children(Component view)
+        {
+            Transform list = Field<LayoutGroup>(view, "_list").transform;
+            return Enumerable.Range(0, list.childCount).Select(list.GetChild).ToArray();
+        }
+
+        [Fact]
+        public void OpenShowsTheImagesWithTheirCoversAnImagePreviewsItsContentAndCloseReturnsToThem()
+        {
+            Map(("a", 2));
+            Installed("a", 2);
+            Started();
+            Tiles()[0].OnClick();
+            var album = View<RemoteAlbumItem>();
+            RunUntil(() => album.IsVisible && Children(album).All(i => Field<RawImage>(i.GetComponent<RemoteImage>(), "_image").texture != null));
+            RemoteImage[] images = Children(album).Select(i => i.GetComponent<RemoteImage>()).ToArray();
+            Assert.Equal("Album a", Field<Text>(album, "_title").text);
+            Assert.Equal(new[] { "First", "Second" }, images.Select(i => Field<Text>(i, "_title").text));
+            Assert.All(images, i => Assert.Equal(4, Field<RawImage>(i, "_image").texture.width));
+            Assert.False(View<RemoteAlbumList>().IsVisible);
+
+            images[0].OnClick();
+            RunUntil(() => GameObject.Find("One/Player") != null && View<RemoteReco>().Context.TargetState == TargetState.Loaded);
+            Assert.False(album.IsVisible);
+            Assert.Equal(VuforiaState.Lost, album.Context.VuforiaState);
+            Assert.False(VuforiaHost.IsInView("One"));
+
+            album.SendCommand(ApplicationCommand.CloseTarget);
+            RunUntil(() => album.IsVisible);
+            Assert.Null(GameObject.Find("One/Player"));
+            Assert.Equal(TargetState.Destroyed, View<RemoteReco>().Context.TargetState);
+        }
+
+        [Fact]
+        public void TrackingSignsInLoadsTheDatasetsATargetInViewShowsItsBundleSceneOutOfViewAndCloseUnloadIt()
+        {
+            Map(("a", 2));
+            Installed("a", 2);
+            Root root = Started();
+            RunUntil(() => root.Context.CurrentUser != null);
+            Assert.Equal("demo", root.Context.CurrentUser.Name);
+            View<Home>().SendCommand(ApplicationCommand.StartTracking);
+            RunUntil(() => View<RemoteReco>().Context.Initialized);
+            Assert.Equal(new[] { "t1", "t2" }, UnityEngine.Object.FindObjectsOfType<RemoteTrackableViewModel>().Select(t => t.tid).OrderBy(t => t));
+
+            var pie = new List<string>();
+            VuforiaHost.InView("One");
+            Assert.True(EngineHost.RunUntil(() =>
+            {
+                ProgressPie shown = GameObject.Find("One").GetComponentInChildren<ProgressPie>();
+                if (shown) pie.Add(Field<Text>(shown, "_text").text.Trim());
+                return View<RemoteReco>().Context.TargetState == TargetState.Loaded;
+            }, 5000));
+            GameObject player = GameObject.Find("One/Player");
+            Assert.NotNull(player.GetComponent<UnitySceneViewModel>());
+            Assert.Contains("100", pie);
+            EngineHost.RunFrames(40);
+            Assert.Null(GameObject.Find("Gizmo"));
+            Assert.Null(GameObject.Find("One").GetComponentInChildren<ProgressPie>());
+
+            VuforiaHost.OutOfView("One");
+            EngineHost.RunFrames(2);
+            Assert.Equal(VuforiaState.Lost, root.Context.VuforiaState);
+            Assert.True(player);
+            root.SendCommand(ApplicationCommand.CloseTarget);
+            EngineHost.RunFrames(2);
+            Assert.False(player);
+            Assert.False(UnityEngine.SceneManagement.SceneManager.GetSceneByName("one").isLoaded);
+            Assert.Equal(VuforiaState.Tracking, root.Context.VuforiaState);
+        }
+
+        [Fact]
+        public void ATargetWhoseBundleIsMissingFailsWithTheToastAndItsLoadingPieGoes()
+        {
+            Map(("a", 2));
+            Installed("a", 2);
+            Root root = Started();
+            View<Home>().SendCommand(ApplicationCommand.StartTracking);
+            RunUntil(() => View<RemoteReco>().Context.Initialized);
+            VuforiaHost.InView("Two");
+            RunUntil(() => Field<Text>(View<Toast>(), "_text").text == "Failed to download resources");
+            Assert.Equal(TargetState.Error, View<RemoteReco>().Context.TargetState);
+            EngineHost.RunFrames(40);
+            Assert.Null(GameObject.Find("Two").GetComponentInChildren<ProgressPie>());
         }
     }
 }

@@ -122,13 +122,13 @@ namespace Ixvalin.ComponentModel
                 if (!string.IsNullOrEmpty(www.error))
                 {
                     Debug.LogError(www.error);
-                    RaiseError(ApplicationError.DownloadScenesFailed);
+                    RaiseError(ApplicationError.DownloadScenesFailed); TargetState = TargetState.Error;
                     yield break;
                 }
                 var asset = www.assetBundle;
                 if (!asset)
                 {
-                    RaiseError(ApplicationError.DownloadScenesFailed);
+                    RaiseError(ApplicationError.DownloadScenesFailed); TargetState = TargetState.Error;
                     yield break;
                 }
                 sceneNames = asset.GetAllScenePaths().Select(scene => Path.GetFileNameWithoutExtension(scene)).ToArray();
