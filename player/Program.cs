@@ -12,7 +12,7 @@ namespace Ixvalin.Player
     // The host's part of a run: engine folders, the main scene, then frames until the app quits or a limit.
     public static class Program
     {
-        private const string Usage = "usage: player [--mode Local|Cloud|Remote] [--server URL] [--no-camera] [--frames N] [--seconds S] [--set key=value]";
+        private const string Usage = "usage: player [--mode Local|Cloud|Remote] [--server URL] [--no-camera] [--frames N] [--seconds S] [--set key=value] [--at S ACTION]";
 
         public static int Main(string[] args)
         {
@@ -29,6 +29,7 @@ namespace Ixvalin.Player
                     case "--server" when value != null: config["server.host"] = value; i++; break;
                     case "--no-camera": camera = false; break;
                     case "--set" when value != null && value.Contains('='): config[value.Split('=')[0]] = value.Substring(value.IndexOf('=') + 1); i++; break;
+                    case "--at" when value != null && i + 2 < args.Length: HostActions.Add(value, args[i + 2]); i += 2; break;
                     case "--frames" when int.TryParse(value, out frames): i++; break;
                     case "--seconds" when double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds): i++; break;
                     default: Console.Error.WriteLine(Usage); return 2;
@@ -53,6 +54,7 @@ namespace Ixvalin.Player
             int frame = 0;
             while (!EngineHost.QuitRequested && frame != frames && (seconds < 0 || clock.Elapsed.TotalSeconds < seconds))
             {
+                HostActions.Run(frame * frameTime);
                 EngineHost.Frame(frameTime);
                 frame++;
                 int wait = (int)(frame * frameTime * 1000 - clock.ElapsedMilliseconds);
