@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using Ixvalin.ComponentModel;
+using Ixvalin.ComponentModel.EventSystem;
+using Ixvalin.ComponentModel.View;
 using UnityEngine;
 using UnityEngine.UI;
 using Vuforia;
@@ -12,9 +15,10 @@ namespace Ixvalin.Player
     // Stand-in-only host actions of a run (`--at SECONDS ACTION`): what the user or the camera does at that time.
     //   call OBJECT.METHOD   a tap on a button: the public method without arguments of a component of the active
     //                        object named OBJECT (a name or a path, such as Home or One/Player; "#N" takes the Nth)
+    //   send COMMAND         the app command that a button of a screen not in the build yet sends (e.g. CloseTarget)
     //   in-view NAME, out-of-view NAME   the camera sees or loses the image target NAME (VuforiaHost)
     //   show OBJECT          prints the object's tree: names, "hidden" (inactive or CanvasGroup alpha 0), Text
-    //                        contents and RawImage texture sizes
+    //                        contents, RawImage texture sizes and the simple values of a view's view model
     public static class HostActions
     {
         private static readonly List<(double At, string Action)> s_actions = new List<(double, string)>();
@@ -38,6 +42,7 @@ namespace Ixvalin.Player
                         int dot = words[1].LastIndexOf('.');
                         Call(Find(words[1].Substring(0, dot)), words[1].Substring(dot + 1));
                         break;
+                    case "send": UnityEngine.Object.FindObjectOfType<View>().SendCommand((ApplicationCommand)Enum.Parse(typeof(ApplicationCommand), words[1])); break;
                     case "in-view": VuforiaHost.InView(words[1]); break;
                     case "out-of-view": VuforiaHost.OutOfView(words[1]); break;
                     case "show": Show(Find(words[1]).transform, "  "); break;
@@ -88,11 +93,26 @@ namespace Ixvalin.Player
             Console.WriteLine(indent + node.name
                 + (!node.gameObject.activeSelf || (group != null && group.alpha == 0f) ? " (hidden)" : "")
                 + (text != null ? " \"" + text.text + "\"" : "")
-                + (image != null && image.texture != null ? " [" + image.texture.width + "x" + image.texture.height + "]" : ""));
+                + (image != null && image.texture != null ? " [" + image.texture.width + "x" + image.texture.height + "]" : "")
+                + Context(node));
             foreach (Transform child in node)
             {
                 Show(child, indent + "  ");
             }
+        }
+
+        // " {State=UpToDate, Progress=1}": the view model's own properties of simple types, for a view.
+        private static string Context(Transform node)
+        {
+            object context = node.GetComponents<Component>().Select(c => c.GetType().GetProperty("Context")?.GetValue(c)).FirstOrDefault(c => c != null);
+            if (context == null)
+            {
+                return "";
+            }
+            IEnumerable<string> values = context.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
+                .Where(p => p.PropertyType.IsEnum || p.PropertyType.IsPrimitive || p.PropertyType == typeof(string))
+                .Select(p => p.Name + "=" + p.GetValue(context));
+            return " {" + string.Join(", ", values) + "}";
         }
     }
 }
