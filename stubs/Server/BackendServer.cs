@@ -12,6 +12,17 @@
 //   POST /account/signup         username, email, password -> Success (the account is created, confirmed at once);
 //                                UserNameRegisterd, EmailRegistered
 //   POST /account/resetpassword  email -> Success; Unregistered (no account has that e-mail)
+//   Bookmarks (BookmarkRoutes.cs; Messages.Request.GetBookmarks/SyncBookmarks, and the Cloud mode's add/remove):
+//   POST of a form as above; every route takes userid (an account's ID) and answers {"State":"UnknownUser"} for
+//   no such account. A bookmark is {"ID":<image ID>,"VuforiaID":"..","Name":"..","Size":0.3,"Source":"<server>/images/..
+//   .png" (the thumbnail, a data file),"DateTime":"2026-12-01T00:00:00Z"}. The server knows the images of its
+//   table (BookmarkRoutes.cs: 1 poster, 2 postcard, 3 cover); demo starts with the poster bookmarked.
+//   POST /bookmarks/get     userid -> {"State":"Success","Bookmarks":[bookmark,..]} (in the order they were added)
+//   POST /bookmarks/sync    userid, bookmarks=[{"ID":1,"Size":0.3},..] (JSON) -> the user's list after adding the
+//                           sent IDs it lacked (IDs of unknown images are dropped): {"State":"Success","Bookmarks":[..]}
+//   POST /bookmarks/add     userid, imageid -> {"State":"Success","Bookmark":bookmark} (the existing one if already
+//                           there); UnknownImage
+//   POST /bookmarks/remove  userid, imageid -> {"State":"Success","ID":<imageid>}; UnknownImage
 //   Pages (PageRoutes.cs): GET /discovery.html, GET /news.html -> 200 text/html, two pages that link each other,
 //   for the in-app web browser (`interface.homeview.discovery.url`).
 //   Data (DataRoutes.cs): GET /<path> that no route above takes -> 200 with the file at <path> under DataFolder
@@ -49,6 +60,7 @@ namespace Ixvalin.Server
             };
             AddAccountRoutes();
             AddPageRoutes();
+            AddBookmarkRoutes();
         }
 
         public int Port { get; private set; }

@@ -175,7 +175,7 @@ namespace Ixvalin.ComponentModel
                     Debug.LogError(response.State);
                     Debug.LogError(request.RawResponse);
                     Debug.LogError(request.RawPostData);
-                    Debug.LogError(request.PosData);
+                    Debug.LogError(request.RawPostData);
 
                     RaiseError(ApplicationError.SyncBookmarksFailed, response.State);
                     yield break;

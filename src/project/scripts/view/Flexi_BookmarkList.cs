@@ -65,7 +65,7 @@ namespace Ixvalin.ComponentModel.View
 
 				if (_prefab) 
 				{
-					foreach (Bookmark bookmark in Context.Bookmarks) 
+					foreach (var bookmark in Context.Bookmarks) 
 					{
 						var bookmarkObject = Instantiate (_prefab);
 						bookmarkObject.transform.SetParent (_list.transform, false);
@@ -84,7 +84,7 @@ namespace Ixvalin.ComponentModel.View
 					_prefab = Resources.Load<GameObject> ("Views/Bookmark");
 				}
 
-				foreach (Bookmark newitem in args.NewItems) 
+				foreach (ComponentModel.Bookmark newitem in args.NewItems) 
 				{
 					var bookmark = Instantiate (_prefab);
 					bookmark.transform.SetParent (_list.transform, false);
