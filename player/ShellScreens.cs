@@ -34,7 +34,7 @@ namespace Ixvalin.Player
       { ""name"": ""Options"", ""components"": [ ""Ixvalin.ComponentModel.View.Options"" ] },
       { ""name"": ""Settings"", ""components"": [ ""Ixvalin.ComponentModel.View.Settings"" ] },
       { ""name"": ""About"", ""components"": [ ""Ixvalin.ComponentModel.View.About"" ] },
-      { ""name"": ""OverlayMenu"", ""components"": [ ""Ixvalin.ComponentModel.View.OverlayMenu"" ] }" + AccountScreens.Content + @"
+      { ""name"": ""OverlayMenu"", ""components"": [ ""Ixvalin.ComponentModel.View.OverlayMenu"" ] }" + AccountScreens.Content + BookmarkScreens.Content + @"
     ] },
     { ""name"": ""WebBrowser"", ""components"": [ ""Ixvalin.ComponentModel.View.WebBrowser"" ] },
     { ""name"": ""Mask"", ""components"": [ ""Ixvalin.ComponentModel.View.Mask"" ], ""children"": [
@@ -66,6 +66,7 @@ namespace Ixvalin.Player
                 at(hidden).GetComponent<CanvasGroup>().alpha = 0f;
             }
             AccountScreens.Link(at);
+            BookmarkScreens.Link(at);
         }
 
         // Points a serialized field of the screen at an object of the scene, in place of the loader's placeholder.

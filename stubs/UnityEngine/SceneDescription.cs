@@ -5,6 +5,7 @@
 //   { "name": "Canvas", "tag": "Untagged", "active": true, "components": ["Canvas", "Ns.Type"], "children": [ ... ] }
 // A component entry may instead be { "type": "Ns.Type", "fields": { "_url": "media/clip.mp4", "_autoPlay": true } }:
 // those serialized or public fields are set (string, number, bool, enum by name, arrays of these) before the wiring.
+// A child named as a field ("_thumbImage") that holds a component of the field's type fills it in place of a placeholder.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -202,6 +203,11 @@ namespace UnityEngine
         {
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
+                Transform named = owner.transform.Find(name);
+                if (named != null && (type == typeof(GameObject) || named.GetComponent(type)))
+                {
+                    return type == typeof(GameObject) ? (Object)named.gameObject : named.GetComponent(type);
+                }
                 var child = new GameObject(name);
                 child.transform.SetParent(owner.transform, false);
                 return type == typeof(GameObject) ? (Object)child : child.AddComponent(type);
