@@ -12,7 +12,7 @@ namespace Ixvalin.Player
     // The host's part of a run: engine folders, the main scene, then frames until the app quits or a limit.
     public static class Program
     {
-        private const string Usage = "usage: player [--mode Local|Cloud|Remote] [--server URL] [--no-camera] [--frames N] [--seconds S] [--set key=value]";
+        private const string Usage = "usage: player [--mode Local|Cloud|Remote] [--server URL] [--no-camera] [--frames N] [--seconds S] [--set key=value] [--sign-in NAME:PASSWORD]";
 
         public static int Main(string[] args)
         {
@@ -20,6 +20,7 @@ namespace Ixvalin.Player
             bool camera = true;
             int frames = -1;
             double seconds = -1;
+            string signIn = null;
             for (int i = 0; i < args.Length; i++)
             {
                 string value = i + 1 < args.Length ? args[i + 1] : null;
@@ -29,6 +30,7 @@ namespace Ixvalin.Player
                     case "--server" when value != null: config["server.host"] = value; i++; break;
                     case "--no-camera": camera = false; break;
                     case "--set" when value != null && value.Contains('='): config[value.Split('=')[0]] = value.Substring(value.IndexOf('=') + 1); i++; break;
+                    case "--sign-in" when value != null && value.Contains(':'): signIn = value; i++; break;
                     case "--frames" when int.TryParse(value, out frames): i++; break;
                     case "--seconds" when double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds): i++; break;
                     default: Console.Error.WriteLine(Usage); return 2;
@@ -47,6 +49,10 @@ namespace Ixvalin.Player
                 MainScene.Configure(config);
             }
             MainScene.Start();
+            if (signIn != null)
+            {
+                BookmarkScreens.SignIn(signIn);
+            }
 
             const float frameTime = 1f / 60f;
             var clock = Stopwatch.StartNew();
@@ -66,6 +72,7 @@ namespace Ixvalin.Player
             loaded.AddRange(Array.FindAll(MainScene.VuforiaScenes, s => SceneManager.GetSceneByName(s).isLoaded));
             Console.WriteLine("player: " + frame + " frames, " + clock.Elapsed.TotalSeconds.ToString("0.0", CultureInfo.InvariantCulture)
                 + " s; scenes loaded: " + string.Join(", ", loaded) + "; active: " + SceneManager.GetActiveScene().name);
+            Console.WriteLine("player: " + BookmarkScreens.State());
             if (!EngineHost.QuitRequested)
             {
                 EngineHost.Quit();
