@@ -13,10 +13,8 @@ namespace Ixvalin.Player
     // placeholders: the links between screens, the slideshow's pages and dots, and the panels that start hidden.
     public static class ShellScreens
     {
-        // Under the Canvas, after Root: later siblings draw over earlier ones. "Tracking" holds TrackingViewModel
-        // alone (StopTracking; Paused/Resumed stop and start the camera) until its view, TargetTracking, joins.
-        public const string Canvas = @",
-    { ""name"": ""Tracking"", ""components"": [ ""Ixvalin.ComponentModel.TrackingViewModel"" ] },
+        // Under the Canvas, after Root: later siblings draw over earlier ones. "Tracking" is the scanning HUD.
+        public const string Canvas = @"," + TrackingScreens.Canvas + @",
     { ""name"": ""Background"", ""components"": [ ""Ixvalin.ComponentModel.View.Background"" ] },
     { ""name"": ""Home"", ""components"": [ ""Ixvalin.ComponentModel.View.Home"" ], ""children"": [
       { ""name"": ""SlideShow"", ""components"": [ ""Ixvalin.ComponentModel.View.SlideShow"" ], ""children"": [
@@ -66,6 +64,7 @@ namespace Ixvalin.Player
                 at(hidden).GetComponent<CanvasGroup>().alpha = 0f;
             }
             AccountScreens.Link(at);
+            TrackingScreens.Link(at);
         }
 
         // Points a serialized field of the screen at an object of the scene, in place of the loader's placeholder.

@@ -3,8 +3,10 @@ using Ixvalin.ComponentModel;
 using Ixvalin.ComponentModel.EventSystem;
 using Ixvalin.ComponentModel.View;
 using Ixvalin.Tests.Start;
+using TouchScript;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Vuforia;
 using Xunit;
 
@@ -31,13 +33,70 @@ namespace Ixvalin.Tests.Recognition
         {
             var values = new List<(string, object)>(config) { ("vuforia.mode", "Local") };
             Root root = Play(values.ToArray());
-            RunUntil(() => root.Context.VuforiaState == VuforiaState.Started);
+            RunUntil(() => root.Context.VuforiaState == VuforiaState.Idle && CameraDevice.Instance.IsActive());
             return root;
         }
 
         private static LocalTrackableViewModel Target(string name)
         {
             return GameObject.Find("ImageTarget " + name).GetComponent<LocalTrackableViewModel>();
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void StartUpInitializesThenStartsVuforiaAndReachesHomeOrToastsCameraNotFound(bool camera)
+        {
+            if (!camera) EngineHost.Cameras = new string[0];
+            var root = Play(("vuforia.mode", "Local"), ("vuforia.applicensekey", "KEY-1"));
+            var home = Object.FindObjectOfType<Home>();
+            var toast = Object.FindObjectOfType<Toast>();
+            RunUntil(() => camera ? home.IsVisible && CameraDevice.Instance.IsActive() : toast.IsVisible);
+
+            if (camera)
+            {
+                Assert.Equal(new[] { "Log: VuforiaState.Initialized", "Log: VuforiaState.Started" }, Log.FindAll(l => l.Contains("VuforiaState.")));
+                Assert.Equal("KEY-1", VuforiaBehaviour.Instance.AppLicenseKey);
+            }
+            else
+            {
+                Assert.Equal("CameraNotFound", Field<Text>(toast, "_text").text);
+                Assert.False(SceneManager.GetSceneByName("vuforia_local").isLoaded);
+                Assert.Null(VuforiaBehaviour.Instance);
+            }
+            Assert.Equal(camera, CameraDevice.Instance.IsActive());
+            Assert.Equal(camera, TrackerManager.Instance.GetTracker<ObjectTracker>().IsActive);
+        }
+
+        [Fact]
+        public void ScanningHudShowsOnStartTapTriggersFocusSwitchFlipsTheCameraStopReturnsHome()
+        {
+            EngineHost.Cameras = new[] { "Back", "Front" };
+            var root = Started(("vuforia.camera.autofocus", false));
+            var home = Object.FindObjectOfType<Home>();
+            var hud = Object.FindObjectOfType<TargetTracking>();
+            RunUntil(() => home.IsVisible);
+            TouchManager.Swipe(home.transform.Find("GestureArea").gameObject, new Vector2(540, 900), new Vector2(540, 900), 0.05f);
+            EngineHost.RunFrames(30);
+            Assert.True(hud.IsVisible);
+            Assert.False(home.IsVisible);
+
+            TouchManager.Swipe(hud.gameObject, new Vector2(540, 900), new Vector2(540, 900), 0.05f);
+            EngineHost.RunFrames(10);
+            Assert.Equal(1, CameraDevice.Instance.FocusTriggers);
+
+            hud.transform.Find("Header/SwitchCamera").GetComponent<Button>().onClick.Invoke();
+            var tracker = TrackerManager.Instance.GetTracker<ObjectTracker>();
+            Assert.False(tracker.IsActive);
+            EngineHost.RunFrames(3);
+            Assert.Equal(CameraDevice.CameraDirection.CAMERA_FRONT, CameraDevice.Instance.GetCameraDirection());
+            Assert.True(CameraDevice.Instance.IsActive());
+            Assert.True(tracker.IsActive);
+
+            hud.transform.Find("Header/Stop").GetComponent<Button>().onClick.Invoke();
+            EngineHost.RunFrames(30);
+            Assert.False(hud.IsVisible);
+            Assert.True(home.IsVisible);
         }
 
         [Fact]

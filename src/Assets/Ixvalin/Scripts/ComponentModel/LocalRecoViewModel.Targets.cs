@@ -4,8 +4,8 @@ using Vuforia;
 
 namespace Ixvalin.ComponentModel
 {
-    // The other half of LocalRecoViewModel: the scene's local dataset is ready once Vuforia has started, and its
-    // image targets then follow the configured persistence; a camera switch restarts the object tracker, and closing
+    // The other half of LocalRecoViewModel: the scene's local dataset is ready once Vuforia has started; its image
+    // targets then follow the configured persistence and the app waits at Home (Idle) for StartTracking; a camera switch restarts the object tracker, and closing
     // a target returns to Tracking, as RemoteRecoViewModel does for downloaded targets.
     public sealed partial class LocalRecoViewModel
     {
@@ -22,6 +22,7 @@ namespace Ixvalin.ComponentModel
                 trackable.persistent = persistent;
             }
             Initialized = true;
+            VuforiaState = VuforiaState.Idle;
         }
 
         protected override IEnumerator OnSwitchCamera()
