@@ -12,12 +12,12 @@ namespace Ixvalin.Player
     // The host's part of a run: engine folders, the main scene, then frames until the app quits or a limit.
     public static class Program
     {
-        private const string Usage = "usage: player [--mode Local|Cloud|Remote] [--server URL] [--no-camera] [--frames N] [--seconds S] [--set key=value]";
+        private const string Usage = "usage: player [--mode Local|Cloud|Remote] [--server URL] [--no-camera] [--cameras A,B] [--at S ACTION] [--frames N] [--seconds S] [--set key=value]";
 
         public static int Main(string[] args)
         {
             var config = new Dictionary<string, object>();
-            bool camera = true;
+            string[] cameras = null;
             int frames = -1;
             double seconds = -1;
             for (int i = 0; i < args.Length; i++)
@@ -27,7 +27,9 @@ namespace Ixvalin.Player
                 {
                     case "--mode" when value != null: config["vuforia.mode"] = value; i++; break;
                     case "--server" when value != null: config["server.host"] = value; i++; break;
-                    case "--no-camera": camera = false; break;
+                    case "--no-camera": cameras = new string[0]; break;
+                    case "--cameras" when value != null: cameras = value.Split(','); i++; break;
+                    case "--at" when i + 2 < args.Length && HostActions.Add(value, args[i + 2]): i += 2; break;
                     case "--set" when value != null && value.Contains('='): config[value.Split('=')[0]] = value.Substring(value.IndexOf('=') + 1); i++; break;
                     case "--frames" when int.TryParse(value, out frames): i++; break;
                     case "--seconds" when double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds): i++; break;
@@ -37,9 +39,9 @@ namespace Ixvalin.Player
 
             EngineHost.Reset(Path.Combine(AppContext.BaseDirectory, "data"));
             EngineHost.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
-            if (!camera)
+            if (cameras != null)
             {
-                EngineHost.Cameras = new string[0];
+                EngineHost.Cameras = cameras;
             }
             MainScene.Register();
             if (config.Count > 0)
@@ -55,6 +57,7 @@ namespace Ixvalin.Player
             {
                 EngineHost.Frame(frameTime);
                 frame++;
+                HostActions.Run(frame * frameTime);
                 int wait = (int)(frame * frameTime * 1000 - clock.ElapsedMilliseconds);
                 if (wait > 0)
                 {
@@ -65,7 +68,7 @@ namespace Ixvalin.Player
             var loaded = new List<string> { MainScene.Name };
             loaded.AddRange(Array.FindAll(MainScene.VuforiaScenes, s => SceneManager.GetSceneByName(s).isLoaded));
             Console.WriteLine("player: " + frame + " frames, " + clock.Elapsed.TotalSeconds.ToString("0.0", CultureInfo.InvariantCulture)
-                + " s; scenes loaded: " + string.Join(", ", loaded) + "; active: " + SceneManager.GetActiveScene().name);
+                + " s; " + HostActions.State() + "; scenes loaded: " + string.Join(", ", loaded) + "; active: " + SceneManager.GetActiveScene().name);
             if (!EngineHost.QuitRequested)
             {
                 EngineHost.Quit();

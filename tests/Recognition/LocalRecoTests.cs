@@ -21,6 +21,7 @@ namespace Ixvalin.Tests.Recognition
 
             [EventCallback(ApplicationEvent.TargetTracked)]
             [EventCallback(ApplicationEvent.TargetDisposing)]
+            [EventCallback(ApplicationEvent.TargetLost)]
             private void On(EventArgs e) { Events.Add(e.Event); }
         }
 
@@ -121,6 +122,36 @@ namespace Ixvalin.Tests.Recognition
                 Assert.Equal(new object[] { ApplicationEvent.TargetTracked, ApplicationEvent.TargetDisposing }, heard.Events);
                 Assert.Equal(VuforiaState.Tracking, root.Context.VuforiaState);
             }
+        }
+
+        [Fact]
+        public void PersistentTargetOutOfViewIsLostAndStaysCurrent()
+        {
+            var root = Started(("vuforia.target.persistent", true));
+            var heard = Add<Heard>();
+            root.SendCommand(ApplicationCommand.StartTracking);
+            VuforiaHost.InView("A");
+            EngineHost.RunFrames(2);
+            VuforiaHost.OutOfView("A");
+            EngineHost.RunFrames(3);
+            Assert.Equal(new object[] { ApplicationEvent.TargetTracked, ApplicationEvent.TargetLost }, heard.Events);
+            Assert.Equal(VuforiaState.Lost, root.Context.VuforiaState);
+            Assert.Same(Target("A"), Target("A").CurrentTrackable);
+        }
+
+        [Fact]
+        public void CameraPausedByTheAppStaysOffWhenVuforiaResumesAfterAnApplicationPause()
+        {
+            var root = Started();
+            root.SendCommand(ApplicationCommand.PauseCamera);
+            EngineHost.RunFrames(2);
+            Assert.False(CameraDevice.Instance.IsActive());
+            EngineHost.Pause(true);
+            EngineHost.Pause(false);
+            Assert.False(CameraDevice.Instance.IsActive());
+            root.SendCommand(ApplicationCommand.ResumeCamera);
+            EngineHost.RunFrames(2);
+            Assert.True(CameraDevice.Instance.IsActive());
         }
     }
 }

@@ -1,0 +1,73 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Ixvalin.ComponentModel;
+using Ixvalin.ComponentModel.View;
+using TouchScript;
+using UnityEngine;
+using UnityEngine.UI;
+using Vuforia;
+
+namespace Ixvalin.Player
+{
+    // The host's input during a run (--at S ACTION): what the camera sees (view:NAME, unview:NAME, VuforiaHost) and
+    // the user's taps and button presses on the main scene's Canvas (tap:PATH, press:PATH). Each action (or state:) is
+    // printed with the state the app has reached before it.
+    public static class HostActions
+    {
+        private static readonly List<(double At, string Action)> s_actions = new List<(double, string)>();
+
+        public static bool Add(string seconds, string action)
+        {
+            if (!double.TryParse(seconds, NumberStyles.Float, CultureInfo.InvariantCulture, out double at) || !action.Contains(':'))
+            {
+                return false;
+            }
+            s_actions.Add((at, action));
+            s_actions.Sort((a, b) => a.At.CompareTo(b.At));
+            return true;
+        }
+
+        // Runs the actions due by this time of the run.
+        public static void Run(double now)
+        {
+            while (s_actions.Count > 0 && s_actions[0].At <= now)
+            {
+                string action = s_actions[0].Action;
+                s_actions.RemoveAt(0);
+                Console.WriteLine("player: " + now.ToString("0.0", CultureInfo.InvariantCulture) + " s " + action + "; " + State());
+                string arg = action.Substring(action.IndexOf(':') + 1);
+                switch (action.Substring(0, action.IndexOf(':')))
+                {
+                    case "view": VuforiaHost.InView(arg); break;
+                    case "unview": VuforiaHost.OutOfView(arg); break;
+                    case "tap": TouchManager.Swipe(Canvas(arg).gameObject, new Vector2(540, 900), new Vector2(540, 900), 0.05f); break;
+                    case "press": Canvas(arg).GetComponent<Button>().onClick.Invoke(); break;
+                    case "state": break;
+                    default: Console.WriteLine("player: unknown action " + action); break;
+                }
+            }
+        }
+
+        // VuforiaState, current target, camera, tracker, focus triggers and the screens shown.
+        public static string State()
+        {
+            var target = UnityEngine.Object.FindObjectOfType<TrackingViewModel>();
+            var current = UnityEngine.Object.FindObjectOfType<LocalTrackableViewModel>()?.CurrentTrackable;
+            string shown = string.Join(" ", UnityEngine.Object.FindObjectsOfType<UIView>().Where(v => v.IsVisible)
+                .Select(v => v is Toast toast ? "Toast(" + toast.Context.Content + ")" : v.name));
+            return "VuforiaState " + (target ? target.VuforiaState.ToString() : "-")
+                + ", target " + (current ? current.GetComponent<ImageTargetBehaviour>().TrackableName : "-")
+                + ", camera " + CameraDevice.Instance.GetCameraDirection() + (CameraDevice.Instance.IsActive() ? " on" : " off")
+                + ", tracker " + (TrackerManager.Instance.GetTracker<ObjectTracker>().IsActive ? "on" : "off")
+                + ", focus triggers " + CameraDevice.Instance.FocusTriggers
+                + ", shown: " + shown;
+        }
+
+        private static Transform Canvas(string path)
+        {
+            return GameObject.Find("Canvas").transform.Find(path);
+        }
+    }
+}
