@@ -54,7 +54,7 @@ namespace Ixvalin.Player
         public static string State()
         {
             var target = UnityEngine.Object.FindObjectOfType<TrackingViewModel>();
-            var current = UnityEngine.Object.FindObjectOfType<LocalTrackableViewModel>()?.CurrentTrackable;
+            var current = UnityEngine.Object.FindObjectOfType<TargetViewModel>()?.CurrentTrackable;
             string shown = string.Join(" ", UnityEngine.Object.FindObjectsOfType<UIView>().Where(v => v.IsVisible)
                 .Select(v => v is Toast toast ? "Toast(" + toast.Context.Content + ")" : v.name));
             return "VuforiaState " + (target ? target.VuforiaState.ToString() : "-")

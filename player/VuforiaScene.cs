@@ -1,7 +1,9 @@
 namespace Ixvalin.Player
 {
-    // The vuforia_* scenes the app loads by mode: each holds its ARCamera (VuforiaBehaviour) and its mode's
-    // recognition view and view model. A mode without a description here is registered empty.
+    // The vuforia_* scenes the app loads by mode: each holds its ARCamera (VuforiaBehaviour) first, whose Awake makes
+    // it VuforiaBehaviour.Instance before the recognition view model's Awake uses it, then its mode's recognition view
+    // and view model. A mode adds its description (a const in its own part of this class) and a case below; a mode
+    // without one is registered empty.
     public static partial class VuforiaScene
     {
         private const string ARCamera = @"

@@ -25,10 +25,11 @@ namespace Vuforia
 
         internal readonly List<ITrackableEventHandler> _handlers = new List<ITrackableEventHandler>();
 
+        // Set by a scene description, or by the stand-in for the targets it creates.
         [SerializeField]
-        private string _trackableName;
+        internal string _trackableName;
 
-        public virtual string TrackableName
+        public string TrackableName
         {
             get { return _trackableName; }
         }

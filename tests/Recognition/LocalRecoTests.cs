@@ -25,11 +25,6 @@ namespace Ixvalin.Tests.Recognition
             private void On(EventArgs e) { Events.Add(e.Event); }
         }
 
-        public LocalRecoTests()
-        {
-            VuforiaHost.Reset();
-        }
-
         private Root Started(params (string, object)[] config)
         {
             var values = new List<(string, object)>(config) { ("vuforia.mode", "Local") };
@@ -73,7 +68,7 @@ namespace Ixvalin.Tests.Recognition
         public void ScanningHudShowsOnStartTapTriggersFocusSwitchFlipsTheCameraStopReturnsHome()
         {
             EngineHost.Cameras = new[] { "Back", "Front" };
-            var root = Started(("vuforia.camera.autofocus", false));
+            Started(("vuforia.camera.autofocus", false));
             var home = Object.FindObjectOfType<Home>();
             var hud = Object.FindObjectOfType<TargetTracking>();
             RunUntil(() => home.IsVisible);
@@ -105,8 +100,7 @@ namespace Ixvalin.Tests.Recognition
         {
             var root = Started();
             var heard = Add<Heard>();
-            var home = Object.FindObjectOfType<Home>();
-            home.SendCommand(ApplicationCommand.StartTracking);
+            root.SendCommand(ApplicationCommand.StartTracking);
             EngineHost.RunFrames(2);
             Assert.Equal(VuforiaState.Tracking, root.Context.VuforiaState);
 

@@ -37,6 +37,7 @@ namespace Ixvalin.Tests.Start
             }
             object events = typeof(EventDispatcher).GetField("Events", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             events.GetType().GetMethod("Clear").Invoke(events, null);
+            Vuforia.VuforiaHost.Reset();
         }
 
         public override void Dispose()

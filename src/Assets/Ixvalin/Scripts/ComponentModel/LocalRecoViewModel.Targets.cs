@@ -5,8 +5,9 @@ using Vuforia;
 namespace Ixvalin.ComponentModel
 {
     // The other half of LocalRecoViewModel: the scene's local dataset is ready once Vuforia has started; its image
-    // targets then follow the configured persistence and the app waits at Home (Idle) for StartTracking; a camera switch restarts the object tracker, and closing
-    // a target returns to Tracking, as RemoteRecoViewModel does for downloaded targets.
+    // targets then follow the configured persistence and the app waits at Home (Idle) for StartTracking. A camera
+    // switch restarts the object tracker, and closing a target returns to Tracking, as RemoteRecoViewModel does for
+    // downloaded targets.
     public sealed partial class LocalRecoViewModel
     {
         protected override void OnVuforiaStateChanged(VuforiaState state)
