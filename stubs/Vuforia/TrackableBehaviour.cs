@@ -25,11 +25,10 @@ namespace Vuforia
 
         internal readonly List<ITrackableEventHandler> _handlers = new List<ITrackableEventHandler>();
 
-        // Set by a scene description, or by the stand-in for the targets it creates.
         [SerializeField]
-        internal string _trackableName;
+        private string _trackableName;
 
-        public string TrackableName
+        public virtual string TrackableName
         {
             get { return _trackableName; }
         }

@@ -11,7 +11,7 @@ namespace Vuforia
     {
         public enum InitError
         {
-            INIT_NO_CAMERA_ACCESS = -5
+            INIT_NO_CAMERA
         }
     }
 
@@ -57,7 +57,7 @@ namespace Vuforia
             yield return null;
             if (WebCamTexture.devices.Length == 0)
             {
-                _onInitError?.Invoke(VuforiaUnity.InitError.INIT_NO_CAMERA_ACCESS);
+                _onInitError?.Invoke(VuforiaUnity.InitError.INIT_NO_CAMERA);
                 yield break;
             }
             CameraDevice.Instance.Init(CameraDevice.CameraDirection.CAMERA_DEFAULT);
