@@ -47,11 +47,11 @@ namespace Ixvalin.Tests.Media
         // A downloaded scene's RemotePlayer with its URL, under the target.
         private RemotePlayerViewModel Remote(string url)
         {
-            EngineHost.AddScene("content", @"[ { ""name"": ""Player"", ""components"": [
+            EngineHost.AddScene(url, @"[ { ""name"": ""Player"", ""components"": [
   { ""type"": ""Ixvalin.ComponentModel.RemotePlayerViewModel"", ""fields"": { ""_url"": """ + url + @""", ""_autoPlay"": true } },
   ""Ixvalin.ComponentModel.View.RemotePlayer"" ] } ]");
-            SceneManager.LoadScene("content", LoadSceneMode.Additive);
-            GameObject player = SceneManager.GetSceneByName("content").GetRootGameObjects()[0];
+            SceneManager.LoadScene(url, LoadSceneMode.Additive);
+            GameObject player = SceneManager.GetSceneByName(url).GetRootGameObjects()[0];
             player.transform.SetParent(_target.transform, false);
             return player.GetComponent<RemotePlayerViewModel>();
         }
@@ -102,5 +102,88 @@ namespace Ixvalin.Tests.Media
             EngineHost.RunFrames(2);
             Assert.False(source.isPlaying);
         }
-    }
+    
+        [Fact]
+        public void VideoLoadPlaysTapTogglesUnloadClears()
+        {
+            var view = Prefab<VideoPlayer>("VideoPlayer");
+            var player = view.Context;
+            var video = player.GetComponent<MediaPlayerCtrl>();
+            EngineHost.RunFrames(2);
+            player.Load(Server.BaseUrl + "clip.mp4", true, false);
+            _target.Set(TargetState.Loaded);
+            EngineHost.RunFrames(30);
+            Assert.Equal(MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, video.GetCurrentState());
+            Assert.Same(video.GetVideoTexture(), player.Texture);
+            Assert.InRange(player.Progress, 0.04f, 0.06f); // 0.5 s of 10
+            Assert.Equal(0f, PlaySign(view));
+
+            Tap(view);
+            EngineHost.RunFrames(40); // a tap waits 0.3 s for a second one
+            Assert.Equal(MediaPlayerCtrl.MEDIAPLAYER_STATE.PAUSED, video.GetCurrentState());
+            Assert.Equal(1f, PlaySign(view));
+
+            player.Unload();
+            Assert.Equal(MediaPlayerCtrl.MEDIAPLAYER_STATE.NOT_READY, video.GetCurrentState());
+            Assert.Null(video.GetVideoTexture());
+        }
+
+        [Fact]
+        public void RemotePlayerShowsLoadingWithPercentageCachesThenPlaysUnknownUrlFails()
+        {
+            var player = Remote(Server.BaseUrl + "clip.mp4");
+            var view = player.GetComponent<RemotePlayer>();
+            EngineHost.RunFrames(1);
+            Assert.True(player.IsLoading);
+            RunUntil(() => player.GetComponent<MediaPlayerCtrl>() != null);
+            var video = player.GetComponent<MediaPlayerCtrl>();
+            Assert.False(player.IsLoading);
+            Assert.Equal("100", Field<Text>(view, "_progressText").text.Trim()); // "100 %" less its sign
+            Assert.True(PolicyWWW.GetCacheUrl(Server.BaseUrl + "clip.mp4", out string file));
+            Assert.Equal(file, video.m_strFileName);
+            Assert.Equal(MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, video.GetCurrentState());
+
+            var missing = Remote(Server.BaseUrl + "missing.mp4");
+            RunUntil(() => missing.Failed);
+            Assert.False(missing.IsLoading);
+            Assert.Null(missing.GetComponent<MediaPlayerCtrl>());
+            var empty = Remote("");
+            EngineHost.RunFrames(2);
+            Assert.True(empty.Failed);
+            Assert.Contains("Warning: Empty source url", Log);
+        }
+
+        [Fact]
+        public void DoubleTapPlaysInFullScreenPausingTheOthersItsButtonTogglesTheSourceQuitHides()
+        {
+            var full = Object.FindObjectOfType<FullScreenPlayer>();
+            var video = Prefab<VideoPlayerViewModel>("VideoPlayer");
+            EngineHost.RunFrames(2);
+            video.Load(Server.BaseUrl + "clip.mp4", true, false);
+            var remote = Remote(Server.BaseUrl + "clip.mp4");
+            RunUntil(() => remote.GetComponent<MediaPlayerCtrl>() != null);
+            _target.Set(TargetState.Loaded);
+            EngineHost.RunFrames(20);
+            Assert.True(video.IsPlaying && remote.IsPlaying);
+            Assert.False(full.IsVisible);
+
+            Tap(remote);
+            EngineHost.RunFrames(5);
+            Tap(remote);
+            EngineHost.RunFrames(30);
+            Assert.False(video.IsPlaying);
+            Assert.True(remote.IsPlaying);
+            Assert.True(full.IsVisible);
+            Assert.Same(remote.GetComponent<MediaPlayerCtrl>().GetVideoTexture(), Field<RawImage>(full, "_videoTexture").texture);
+            Assert.InRange(Field<Slider>(full, "_slider").value, 0.01f, 1f);
+            Assert.Equal(remote.Progress, Field<Slider>(full, "_slider").value);
+
+            full.TogglePlay();
+            EngineHost.RunFrames(2);
+            Assert.Equal(MediaPlayerCtrl.MEDIAPLAYER_STATE.PAUSED, remote.GetComponent<MediaPlayerCtrl>().GetCurrentState());
+            full.Close();
+            EngineHost.RunFrames(30);
+            Assert.False(full.IsVisible);
+        }
+}
 }
