@@ -88,7 +88,7 @@ namespace Ixvalin.Tests.Media
 
             _target.Set(TargetState.Loaded);
             EngineHost.RunFrames(20);
-            Assert.True(source.isPlaying, string.Join("\n", Log));
+            Assert.True(source.isPlaying);
             Assert.Equal(0f, PlaySign(view));
 
             Tap(view);
@@ -102,7 +102,7 @@ namespace Ixvalin.Tests.Media
             EngineHost.RunFrames(2);
             Assert.False(source.isPlaying);
         }
-    
+
         [Fact]
         public void VideoLoadPlaysTapTogglesUnloadClears()
         {
@@ -185,5 +185,5 @@ namespace Ixvalin.Tests.Media
             EngineHost.RunFrames(30);
             Assert.False(full.IsVisible);
         }
-}
+    }
 }
