@@ -22,3 +22,7 @@ namespace IxbeNix.MVVM
 namespace Ixvalin.Storage.Provider
 {
 }
+
+namespace Ixvalin.Coroutines
+{
+}
