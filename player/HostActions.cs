@@ -6,49 +6,76 @@ using System.Reflection;
 using Ixvalin.ComponentModel;
 using Ixvalin.ComponentModel.EventSystem;
 using Ixvalin.ComponentModel.View;
+using TouchScript;
 using UnityEngine;
 using UnityEngine.UI;
 using Vuforia;
 
 namespace Ixvalin.Player
 {
-    // Stand-in-only host actions of a run (`--at SECONDS ACTION`): what the user or the camera does at that time.
-    //   call OBJECT.METHOD   a tap on a button: the public method without arguments of a component of the active
-    //                        object named OBJECT (a name or a path, such as Home or One/Player; "#N" takes the Nth)
-    //   send COMMAND         the app command that a button of a screen not in the build yet sends (e.g. CloseTarget)
-    //   in-view NAME, out-of-view NAME   the camera sees or loses the image target NAME (VuforiaHost)
-    //   show OBJECT          prints the object's tree: names, "hidden" (inactive or CanvasGroup alpha 0), Text
-    //                        contents, RawImage texture sizes and the simple values of a view's view model
+    // The host's input during a run (--at S ACTION): what the camera sees (view:NAME, unview:NAME, VuforiaHost) and
+    // the user's taps and button presses on the main scene's Canvas (tap:PATH, press:PATH). Each action (or state:) is
+    // printed with the state the app has reached before it. A click on a tile that a prefab built (no Button there) is
+    // call:OBJECT.METHOD, the view's public method (OBJECT: a name or path of an active object, "#N" the Nth of them);
+    // send:COMMAND is the app command of a button whose screen is not in the build yet (e.g. send:CloseTarget);
+    // show:OBJECT prints the object's tree (hidden ones, Text contents, RawImage sizes, a view's view-model values).
     public static class HostActions
     {
         private static readonly List<(double At, string Action)> s_actions = new List<(double, string)>();
 
-        public static void Add(string seconds, string action)
+        public static bool Add(string seconds, string action)
         {
-            s_actions.Add((double.Parse(seconds, CultureInfo.InvariantCulture), action));
+            if (!double.TryParse(seconds, NumberStyles.Float, CultureInfo.InvariantCulture, out double at) || !action.Contains(':'))
+            {
+                return false;
+            }
+            s_actions.Add((at, action));
+            s_actions.Sort((a, b) => a.At.CompareTo(b.At));
+            return true;
         }
 
-        // The actions due by this time of the run, in their order on the command line.
-        public static void Run(double seconds)
+        // Runs the actions due by this time of the run.
+        public static void Run(double now)
         {
-            foreach (var action in s_actions.Where(a => a.At <= seconds).ToArray())
+            while (s_actions.Count > 0 && s_actions[0].At <= now)
             {
-                s_actions.Remove(action);
-                string[] words = action.Action.Split(new[] { ' ' }, 2);
-                Console.WriteLine("player: at " + seconds.ToString("0.0", CultureInfo.InvariantCulture) + " s: " + action.Action);
-                switch (words[0])
+                string action = s_actions[0].Action;
+                s_actions.RemoveAt(0);
+                Console.WriteLine("player: " + now.ToString("0.0", CultureInfo.InvariantCulture) + " s " + action + "; " + State());
+                string arg = action.Substring(action.IndexOf(':') + 1);
+                switch (action.Substring(0, action.IndexOf(':')))
                 {
-                    case "call":
-                        int dot = words[1].LastIndexOf('.');
-                        Call(Find(words[1].Substring(0, dot)), words[1].Substring(dot + 1));
-                        break;
-                    case "send": UnityEngine.Object.FindObjectOfType<View>().SendCommand((ApplicationCommand)Enum.Parse(typeof(ApplicationCommand), words[1])); break;
-                    case "in-view": VuforiaHost.InView(words[1]); break;
-                    case "out-of-view": VuforiaHost.OutOfView(words[1]); break;
-                    case "show": Show(Find(words[1]).transform, "  "); break;
-                    default: throw new ArgumentException("unknown host action: " + action.Action);
+                    case "view": VuforiaHost.InView(arg); break;
+                    case "unview": VuforiaHost.OutOfView(arg); break;
+                    case "tap": TouchManager.Swipe(Canvas(arg).gameObject, new Vector2(540, 900), new Vector2(540, 900), 0.05f); break;
+                    case "press": Canvas(arg).GetComponent<Button>().onClick.Invoke(); break;
+                    case "call": Call(Find(arg.Substring(0, arg.LastIndexOf('.'))), arg.Substring(arg.LastIndexOf('.') + 1)); break;
+                    case "send": UnityEngine.Object.FindObjectOfType<View>().SendCommand((ApplicationCommand)Enum.Parse(typeof(ApplicationCommand), arg)); break;
+                    case "show": Show(Find(arg).transform, "  "); break;
+                    case "state": break;
+                    default: Console.WriteLine("player: unknown action " + action); break;
                 }
             }
+        }
+
+        // VuforiaState, current target, camera, tracker, focus triggers and the screens shown.
+        public static string State()
+        {
+            var target = UnityEngine.Object.FindObjectOfType<TrackingViewModel>();
+            var current = UnityEngine.Object.FindObjectOfType<TargetViewModel>()?.CurrentTrackable;
+            string shown = string.Join(" ", UnityEngine.Object.FindObjectsOfType<UIView>().Where(v => v.IsVisible)
+                .Select(v => v is Toast toast ? "Toast(" + toast.Context.Content + ")" : v.name));
+            return "VuforiaState " + (target ? target.VuforiaState.ToString() : "-")
+                + ", target " + (current ? current.GetComponent<ImageTargetBehaviour>().TrackableName : "-")
+                + ", camera " + CameraDevice.Instance.GetCameraDirection() + (CameraDevice.Instance.IsActive() ? " on" : " off")
+                + ", tracker " + (TrackerManager.Instance.GetTracker<ObjectTracker>().IsActive ? "on" : "off")
+                + ", focus triggers " + CameraDevice.Instance.FocusTriggers
+                + ", shown: " + shown;
+        }
+
+        private static Transform Canvas(string path)
+        {
+            return GameObject.Find("Canvas").transform.Find(path);
         }
 
         private static GameObject Find(string name)

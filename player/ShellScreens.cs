@@ -13,10 +13,8 @@ namespace Ixvalin.Player
     // placeholders: the links between screens, the slideshow's pages and dots, and the panels that start hidden.
     public static class ShellScreens
     {
-        // Under the Canvas, after Root: later siblings draw over earlier ones. "Tracking" holds TrackingViewModel
-        // alone (StopTracking; Paused/Resumed stop and start the camera) until its view, TargetTracking, joins.
-        public const string Canvas = @",
-    { ""name"": ""Tracking"", ""components"": [ ""Ixvalin.ComponentModel.TrackingViewModel"" ] },
+        // Under the Canvas, after Root: later siblings draw over earlier ones. "Tracking" is the scanning HUD.
+        public const string Canvas = @"," + TrackingScreens.Canvas + @",
     { ""name"": ""Background"", ""components"": [ ""Ixvalin.ComponentModel.View.Background"" ] },
     { ""name"": ""Home"", ""components"": [ ""Ixvalin.ComponentModel.View.Home"" ], ""children"": [
       { ""name"": ""SlideShow"", ""components"": [ ""Ixvalin.ComponentModel.View.SlideShow"" ], ""children"": [
@@ -34,7 +32,7 @@ namespace Ixvalin.Player
       { ""name"": ""Options"", ""components"": [ ""Ixvalin.ComponentModel.View.Options"" ] },
       { ""name"": ""Settings"", ""components"": [ ""Ixvalin.ComponentModel.View.Settings"" ] },
       { ""name"": ""About"", ""components"": [ ""Ixvalin.ComponentModel.View.About"" ] },
-      { ""name"": ""OverlayMenu"", ""components"": [ ""Ixvalin.ComponentModel.View.OverlayMenu"" ] }" + AccountScreens.Content + @"
+      { ""name"": ""OverlayMenu"", ""components"": [ ""Ixvalin.ComponentModel.View.OverlayMenu"" ] }" + AccountScreens.Content + BookmarkScreens.Content + @"
     ] }" + RemoteScreens.Canvas + @",
     { ""name"": ""WebBrowser"", ""components"": [ ""Ixvalin.ComponentModel.View.WebBrowser"" ] },
     { ""name"": ""Mask"", ""components"": [ ""Ixvalin.ComponentModel.View.Mask"" ], ""children"": [
@@ -67,6 +65,8 @@ namespace Ixvalin.Player
                 at(hidden).GetComponent<CanvasGroup>().alpha = 0f;
             }
             AccountScreens.Link(at);
+            BookmarkScreens.Link(at);
+            TrackingScreens.Link(at);
             RemoteScreens.Link(at);
         }
 

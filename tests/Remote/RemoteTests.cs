@@ -26,7 +26,6 @@ namespace Ixvalin.Tests.Remote
 
         public RemoteTests()
         {
-            VuforiaHost.Reset();
             Server.DataFolder = Path.Combine(DataFolder, "server");
             Write("remote/cover.png", Png);
             Write("remote/albums/a/a.xml", "<QCARConfig><Tracking><ImageTarget name=\"One\"/><ImageTarget name=\"Two\"/></Tracking></QCARConfig>");

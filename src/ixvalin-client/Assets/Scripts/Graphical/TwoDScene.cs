@@ -78,7 +78,7 @@ namespace Ixvalin.Graphical
 				switch (kind.ToObject<ElementType>())
 				{
 					case ElementType.Image:
-						return new ImageElement(token, _canvas);
+						return (Element)new ImageElement(token, _canvas);
 					case ElementType.Text:
 						return new TextElement(token, _canvas);
 					case ElementType.Audio:
