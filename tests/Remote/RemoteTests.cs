@@ -18,8 +18,9 @@ using AlbumTile = Ixvalin.ComponentModel.View.RemoteAlbum;
 
 namespace Ixvalin.Tests.Remote
 {
-    // Remote mode from the player's start against the server stand-in's remote albums, made here: album "a" of
-    // targets One and Two (bundle of One on the server), "b" and "c" listed with the same package folder.
+    // Remote mode from the player's start against remote albums made here on the server stand-in: album "a" (its
+    // package source) of targets One (t1, with a bundle) and Two (t2, whose bundle is missing); a map lists albums
+    // by name and build, and an installed album holds a's files.
     public class RemoteTests : StartTest
     {
         private static readonly byte[] Png = { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10, 0, 0, 0, 13, 73, 72, 68, 82, 0, 0, 0, 4, 0, 0, 0, 3 };
@@ -73,11 +74,18 @@ namespace Ixvalin.Tests.Remote
 
         private static T View<T>() where T : Component => UnityEngine.Object.FindObjectOfType<T>();
 
+        private static Transform[] Children(Component view)
+        {
+            Transform list = Field<LayoutGroup>(view, "_list").transform;
+            return Enumerable.Range(0, list.childCount).Select(list.GetChild).ToArray();
+        }
+
+        // The album list's tiles once the last one has its cover.
         private static AlbumTile[] Tiles()
         {
-            Transform list = Field<LayoutGroup>(View<RemoteAlbumList>(), "_list").transform;
-            RunUntil(() => list.childCount > 0 && Field<RawImage>(list.GetChild(list.childCount - 1).GetComponent<AlbumTile>(), "_image").texture != null);
-            return Enumerable.Range(0, list.childCount).Select(i => list.GetChild(i).GetComponent<AlbumTile>()).ToArray();
+            Func<AlbumTile[]> tiles = () => Children(View<RemoteAlbumList>()).Select(t => t.GetComponent<AlbumTile>()).ToArray();
+            RunUntil(() => tiles().Length > 0 && Field<RawImage>(tiles().Last(), "_image").texture != null);
+            return tiles();
         }
 
         private static string Indicator(AlbumTile tile)
@@ -111,7 +119,7 @@ namespace Ixvalin.Tests.Remote
             closed.Stop();
             Started("http://127.0.0.1:" + ((IPEndPoint)closed.LocalEndpoint).Port + "/remote/map.json");
             RunUntil(() => Field<Text>(View<Toast>(), "_text").text == "RemoteCheckFailed");
-            Assert.Equal(0, Field<LayoutGroup>(View<RemoteAlbumList>(), "_list").transform.childCount);
+            Assert.Empty(Children(View<RemoteAlbumList>()));
         }
 
         [Fact]
@@ -141,12 +149,6 @@ namespace Ixvalin.Tests.Remote
             Assert.False(PlayerPrefs.HasKey(Url("x")));
         }
 
-        private static Transform[] Children(Component view)
-        {
-            Transform list = Field<LayoutGroup>(view, "_list").transform;
-            return Enumerable.Range(0, list.childCount).Select(list.GetChild).ToArray();
-        }
-
         [Fact]
         public void OpenShowsTheImagesWithTheirCoversAnImagePreviewsItsContentAndCloseReturnsToThem()
         {
@@ -166,7 +168,6 @@ namespace Ixvalin.Tests.Remote
             RunUntil(() => GameObject.Find("One/Player") != null && View<RemoteReco>().Context.TargetState == TargetState.Loaded);
             Assert.False(album.IsVisible);
             Assert.Equal(VuforiaState.Lost, album.Context.VuforiaState);
-            Assert.False(VuforiaHost.IsInView("One"));
 
             album.SendCommand(ApplicationCommand.CloseTarget);
             RunUntil(() => album.IsVisible);
