@@ -14,6 +14,9 @@
 //   POST /account/resetpassword  email -> Success; Unregistered (no account has that e-mail)
 //   Pages (PageRoutes.cs): GET /discovery.html, GET /news.html -> 200 text/html, two pages that link each other,
 //   for the in-app web browser (`interface.homeview.discovery.url`).
+//   Capture (CaptureRoutes.cs; Messages.Request.UploadVideo): a form as above, answered with {"State":"<UploadVideo.States>"}.
+//   POST /capture/upload         user (account ID), name, data (the file, base64) -> {"State":"Success","Url":"<BaseUrl>shared/<n>/<name>"}
+//                                (kept in Uploads); Unauthorized (no such account), InvalidRequest (no name or no data)
 //   Data (DataRoutes.cs): GET /<path> that no route above takes -> 200 with the file at <path> under DataFolder
 //   (stubs/Server/data, copied beside the server; tests set their own folder), else 404.
 using System;
@@ -49,6 +52,7 @@ namespace Ixvalin.Server
             };
             AddAccountRoutes();
             AddPageRoutes();
+            AddCaptureRoutes();
         }
 
         public int Port { get; private set; }

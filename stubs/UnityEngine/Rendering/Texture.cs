@@ -6,6 +6,19 @@ namespace UnityEngine
         public virtual int width { get; protected set; }
 
         public virtual int height { get; protected set; }
+
+        public TextureWrapMode wrapMode { get; set; }
+    }
+
+    public enum TextureWrapMode
+    {
+        Repeat = 0,
+        Clamp = 1
+    }
+
+    public enum TextureFormat
+    {
+        RGBA32 = 4
     }
 
     public class Texture2D : Texture
@@ -14,6 +27,10 @@ namespace UnityEngine
         {
             this.width = width;
             this.height = height;
+        }
+
+        public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height)
+        {
         }
 
         // Takes the size from a PNG or JPEG header; false (and an 8x8 texture, as the engine shows an error

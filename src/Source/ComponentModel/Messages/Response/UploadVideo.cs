@@ -1,14 +1,17 @@
 namespace Ixvalin.ComponentModel.Messages.Response
 {
-    // Reply states of a video upload, as the Toast names them.
-    public sealed class UploadVideo
+    // Reply to a video upload: the address of the shared file, or the state the Toast names.
+    public sealed class UploadVideo : Reply<UploadVideo.States>
     {
         public enum States
         {
             Failed,
             InvalidRequest,
             AccessDenied,
-            Unauthorized
+            Unauthorized,
+            Success
         }
+
+        public string Url { get; set; }
     }
 }
