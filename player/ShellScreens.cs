@@ -18,6 +18,7 @@ namespace Ixvalin.Player
         public const string Canvas = @",
     { ""name"": ""Tracking"", ""components"": [ ""Ixvalin.ComponentModel.TrackingViewModel"" ] },
     { ""name"": ""Background"", ""components"": [ ""Ixvalin.ComponentModel.View.Background"" ] },
+" + TrackedScreens.Canvas + @"
     { ""name"": ""Home"", ""components"": [ ""Ixvalin.ComponentModel.View.Home"" ], ""children"": [
       { ""name"": ""SlideShow"", ""components"": [ ""Ixvalin.ComponentModel.View.SlideShow"" ], ""children"": [
         { ""name"": ""Page1"", ""components"": [ ""RectTransform"" ] },
@@ -66,6 +67,7 @@ namespace Ixvalin.Player
                 at(hidden).GetComponent<CanvasGroup>().alpha = 0f;
             }
             AccountScreens.Link(at);
+            TrackedScreens.Link(at);
         }
 
         // Points a serialized field of the screen at an object of the scene, in place of the loader's placeholder.
