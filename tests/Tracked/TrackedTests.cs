@@ -131,5 +131,17 @@ namespace Ixvalin.Tests.Tracked
             EngineHost.RunFrames(2);
             Assert.Equal(new object[] { ApplicationCommand.DeleteTargetFromAlbum, ApplicationCommand.AddTarget2Album }, _heard.Commands);
         }
+
+        [Fact]
+        public void WithoutRecordingSupportTheToggleIsOffAndNothingRecords()
+        {
+            Everyplay.Supported = false;
+            Track();
+
+            Assert.False(Field<Toggle>(_hud, "_recodingToggle").interactable);
+            _hud.ToggleRecordScreen();
+            EngineHost.RunFrames(2);
+            Assert.False(Everyplay.IsRecording);
+        }
     }
 }
