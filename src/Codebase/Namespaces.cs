@@ -22,3 +22,7 @@ namespace Ixvalin.Video
 namespace Ixvalin.ComponentModel.Exceptions
 {
 }
+
+namespace Ixvalin.Coroutines
+{
+}
