@@ -12,7 +12,8 @@ namespace Ixvalin.Player
         // Under the Canvas, after Background: the HUD (its album list in a layout group) and the capture result.
         public const string Canvas = @"    { ""name"": ""TargetTracked"", ""components"": [ ""Ixvalin.ComponentModel.View.TargetTracked"" ], ""children"": [
       { ""name"": ""Albums"", ""components"": [ ""UnityEngine.UI.VerticalLayoutGroup"" ] }
-    ] },";
+    ] },
+    { ""name"": ""Capture"", ""components"": [ ""Ixvalin.ComponentModel.View.Capture"" ] },";
 
         // In ShellScreens.Link.
         public static void Link(Func<string, Transform> at)
@@ -21,6 +22,7 @@ namespace Ixvalin.Player
             Field<Toggle>(hud, "_recodingToggle").onValueChanged.AddPersistentListener(on => hud.ToggleRecordScreen());
             Field<Toggle>(hud, "_bookmarkToggle").onValueChanged.AddPersistentListener(hud.BookmarkTarget);
             hud.GetComponent<CanvasGroup>().alpha = 0f;
+            at("Capture").GetComponent<CanvasGroup>().alpha = 0f;
         }
 
         private static T Field<T>(object view, string name)

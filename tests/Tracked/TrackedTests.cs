@@ -3,6 +3,7 @@ using System.IO;
 using Ixvalin.ComponentModel;
 using Ixvalin.ComponentModel.EventSystem;
 using Ixvalin.ComponentModel.View;
+using Ixvalin.ComponentModel.Observable;
 using Ixvalin.Tests.Start;
 using UnityEngine;
 using UnityEngine.UI;
@@ -142,6 +143,83 @@ namespace Ixvalin.Tests.Tracked
             _hud.ToggleRecordScreen();
             EngineHost.RunFrames(2);
             Assert.False(Everyplay.IsRecording);
+        }
+
+        [Fact]
+        public void RecordingStopsByToggleOrMaxLengthShowsTheVideoMutesSceneAudioUntilDiscard()
+        {
+            Track();
+            var content = GameObject.Find("ImageTarget A").transform.Find("Content").gameObject;
+            content.AddComponent<eVolumeMananger>();
+            var audio = new GameObject("Music").AddComponent<AudioSource>();
+            audio.transform.SetParent(content.transform);
+            audio.volume = 0.6f;
+            var toggle = Field<Toggle>(_hud, "_recodingToggle");
+            var capture = View<Capture>();
+            var player = Field<VideoPlayerViewModel>(capture, "_player").GetComponent<MediaPlayerCtrl>();
+
+            toggle.isOn = true;
+            EngineHost.RunFrames(10);
+            Assert.True(Everyplay.IsRecording);
+            Assert.InRange(Field<Image>(_hud, "_fill").fillAmount, 0.1f, 0.3f); // of recording.maxlength 0.9 s
+            toggle.isOn = false;
+            RunUntil(() => capture.IsVisible);
+            Assert.True(File.Exists(capture.Context.VideoPath));
+            Assert.Equal("file://" + capture.Context.VideoPath, player.LoadedFile);
+            Assert.Equal(0f, audio.volume);
+
+            capture.Discard();
+            EngineHost.RunFrames(30);
+            Assert.False(capture.IsVisible);
+            Assert.Equal(0.6f, audio.volume);
+
+            toggle.isOn = true;
+            RunUntil(() => capture.IsVisible);
+            Assert.False(toggle.isOn);
+            Assert.Equal(0f, Field<Image>(_hud, "_fill").fillAmount);
+            Assert.EndsWith("session2/screens.mp4", capture.Context.VideoPath);
+        }
+
+        [Fact]
+        public void ScreenshotShowsSavesAndIsSharedOnlyBySignedInUsersWhileTheServerIsUp()
+        {
+            Track();
+            var capture = View<Capture>();
+            var toast = View<Toast>();
+            var mask = View<Mask>().Context;
+            bool masked = false;
+            ((INotifyPropertyChanged)mask).PropertyChanged += (s, e) => masked |= mask.IsVisible;
+
+            _hud.CaptureScreen();
+            RunUntil(() => capture.IsVisible);
+            Assert.Equal(1920, Field<RawImage>(capture, "_preview").texture.height);
+
+            capture.SaveScreenshotOrRecording();
+            RunUntil(() => Field<Text>(toast, "_text").text == "Successfully saved to your device");
+            Assert.True(masked);
+            string saved = Assert.Single(Directory.GetFiles(Application.persistentDataPath, "*.png"));
+            var png = new Texture2D(1, 1);
+            Assert.True(png.LoadImage(File.ReadAllBytes(saved)));
+            Assert.Equal(1080, png.width);
+
+            capture.ShareToWeibo();
+            RunUntil(() => Field<Text>(toast, "_text").text == "You must log in first to upload video");
+            Field<InputField>(View<SignIn>(), "_account").text = "demo";
+            Field<InputField>(View<SignIn>(), "_password").text = "demo1234";
+            View<SignIn>().SendSignIn();
+            RunUntil(() => _root.Context.SignedIn);
+
+            capture.ShareToWeChatTimeline();
+            System.Func<string[]> shares = () => EngineHost.AndroidCalls.FindAll(c => c.Contains(".share(")).ToArray();
+            RunUntil(() => shares().Length > 0);
+            var upload = Assert.Single(Server.Uploads);
+            Assert.Equal(File.ReadAllBytes(saved), upload.Data);
+            Assert.Equal("com.ixvalin.libeyesar.UMeng.instance.share(wechat.timeline, " + Server.BaseUrl + "shared/1/" + upload.Name + ")", shares()[0]);
+
+            Server.Stop();
+            capture.ShareToWeChatSession();
+            RunUntil(() => Field<Text>(toast, "_text").text == "Failed to upload video");
+            Assert.Single(shares());
         }
     }
 }
