@@ -43,7 +43,7 @@ namespace Ixvalin.Tests.Tracked
         private void Track(bool persistent = true)
         {
             _root = Play(("vuforia.mode", "Local"), ("vuforia.target.persistent", persistent));
-            RunUntil(() => _root.Context.VuforiaState == VuforiaState.Started);
+            RunUntil(() => _root.Context.VuforiaState == VuforiaState.Idle && CameraDevice.Instance.IsActive());
             _hud = View<TargetTracked>();
             _heard = Add<Heard>();
             _hud.SendCommand(ApplicationCommand.StartTracking);
