@@ -12,7 +12,7 @@ namespace Ixvalin.Player
     // The host's part of a run: engine folders, the main scene, then frames until the app quits or a limit.
     public static class Program
     {
-        private const string Usage = "usage: player [--mode Local|Cloud|Remote] [--server URL] [--no-camera] [--cameras A,B] [--at S ACTION] [--frames N] [--seconds S] [--set key=value]";
+        private const string Usage = "usage: player [--mode Local|Cloud|Remote] [--server URL] [--no-camera] [--cameras A,B] [--at S ACTION] [--frames N] [--seconds S] [--set key=value] [--sign-in NAME:PASSWORD]";
 
         public static int Main(string[] args)
         {
@@ -20,6 +20,7 @@ namespace Ixvalin.Player
             string[] cameras = null;
             int frames = -1;
             double seconds = -1;
+            string signIn = null;
             for (int i = 0; i < args.Length; i++)
             {
                 string value = i + 1 < args.Length ? args[i + 1] : null;
@@ -31,6 +32,7 @@ namespace Ixvalin.Player
                     case "--cameras" when value != null: cameras = value.Split(','); i++; break;
                     case "--at" when i + 2 < args.Length && HostActions.Add(value, args[i + 2]): i += 2; break;
                     case "--set" when value != null && value.Contains('='): config[value.Split('=')[0]] = value.Substring(value.IndexOf('=') + 1); i++; break;
+                    case "--sign-in" when value != null && value.Contains(':'): signIn = value; i++; break;
                     case "--frames" when int.TryParse(value, out frames): i++; break;
                     case "--seconds" when double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds): i++; break;
                     default: Console.Error.WriteLine(Usage); return 2;
@@ -49,6 +51,10 @@ namespace Ixvalin.Player
                 MainScene.Configure(config);
             }
             MainScene.Start();
+            if (signIn != null)
+            {
+                BookmarkScreens.SignIn(signIn);
+            }
 
             const float frameTime = 1f / 60f;
             var clock = Stopwatch.StartNew();
@@ -69,6 +75,7 @@ namespace Ixvalin.Player
             loaded.AddRange(Array.FindAll(MainScene.VuforiaScenes, s => SceneManager.GetSceneByName(s).isLoaded));
             Console.WriteLine("player: " + frame + " frames, " + clock.Elapsed.TotalSeconds.ToString("0.0", CultureInfo.InvariantCulture)
                 + " s; " + HostActions.State() + "; scenes loaded: " + string.Join(", ", loaded) + "; active: " + SceneManager.GetActiveScene().name);
+            Console.WriteLine("player: " + BookmarkScreens.State());
             if (!EngineHost.QuitRequested)
             {
                 EngineHost.Quit();
