@@ -38,6 +38,7 @@ namespace Ixvalin.Tests.Start
             object events = typeof(EventDispatcher).GetField("Events", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             events.GetType().GetMethod("Clear").Invoke(events, null);
             Vuforia.VuforiaHost.Reset();
+            Everyplay.Reset();
         }
 
         public override void Dispose()

@@ -32,8 +32,6 @@ namespace Ixvalin.Tests.Tracked
 
         public TrackedTests()
         {
-            VuforiaHost.Reset();
-            Everyplay.Reset();
             Server.DataFolder = Path.Combine(DataFolder, "server");
         }
 
