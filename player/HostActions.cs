@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using Ixvalin.ComponentModel;
-using Ixvalin.ComponentModel.EventSystem;
 using Ixvalin.ComponentModel.View;
 using TouchScript;
 using UnityEngine;
@@ -14,10 +13,9 @@ using Vuforia;
 namespace Ixvalin.Player
 {
     // The host's input during a run (--at S ACTION): what the camera sees (view:NAME, unview:NAME, VuforiaHost) and
-    // the user's taps and button presses on the main scene's Canvas (tap:PATH, press:PATH). Each action (or state:) is
+    // the user's taps and button presses on the main scene's Canvas (tap:PATH, press:PATH, toggle:PATH). Each action (or state:) is
     // printed with the state the app has reached before it. A click on a tile that a prefab built (no Button there) is
     // call:OBJECT.METHOD, the view's public method (OBJECT: a name or path of an active object, "#N" the Nth of them);
-    // send:COMMAND is the app command of a button whose screen is not in the build yet (e.g. send:CloseTarget);
     // show:OBJECT prints the object's tree (hidden ones, Text contents, RawImage sizes, a view's view-model values).
     public static class HostActions
     {
@@ -49,8 +47,8 @@ namespace Ixvalin.Player
                     case "unview": VuforiaHost.OutOfView(arg); break;
                     case "tap": TouchManager.Swipe(Canvas(arg).gameObject, new Vector2(540, 900), new Vector2(540, 900), 0.05f); break;
                     case "press": Canvas(arg).GetComponent<Button>().onClick.Invoke(); break;
+                    case "toggle": Canvas(arg).GetComponent<Toggle>().isOn ^= true; break;
                     case "call": Call(Find(arg.Substring(0, arg.LastIndexOf('.'))), arg.Substring(arg.LastIndexOf('.') + 1)); break;
-                    case "send": UnityEngine.Object.FindObjectOfType<View>().SendCommand((ApplicationCommand)Enum.Parse(typeof(ApplicationCommand), arg)); break;
                     case "show": Show(Find(arg).transform, "  "); break;
                     case "state": break;
                     default: Console.WriteLine("player: unknown action " + action); break;

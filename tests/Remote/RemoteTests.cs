@@ -169,7 +169,7 @@ namespace Ixvalin.Tests.Remote
             Assert.False(album.IsVisible);
             Assert.Equal(VuforiaState.Lost, album.Context.VuforiaState);
 
-            album.SendCommand(ApplicationCommand.CloseTarget);
+            View<TargetTracked>().CloseTarget(); // the HUD's Close button
             RunUntil(() => album.IsVisible);
             Assert.Null(GameObject.Find("One/Player"));
             Assert.Equal(TargetState.Destroyed, View<RemoteReco>().Context.TargetState);
@@ -206,7 +206,7 @@ namespace Ixvalin.Tests.Remote
             EngineHost.RunFrames(2);
             Assert.Equal(VuforiaState.Lost, root.Context.VuforiaState);
             Assert.True(player);
-            root.SendCommand(ApplicationCommand.CloseTarget);
+            View<TargetTracked>().CloseTarget();
             EngineHost.RunFrames(2);
             Assert.False(player);
             Assert.False(UnityEngine.SceneManagement.SceneManager.GetSceneByName("one").isLoaded);
