@@ -21,7 +21,7 @@ namespace Ixvalin.Tests.Networking
         protected readonly string Host;
 
         // The start of a 3x2 PNG: what Texture2D.LoadImage reads the size from.
-        protected static readonly byte[] Png = { 0x89, 0x50, 0x4E, 0x47, 13, 10, 26, 10, 0, 0, 0, 13, 0x49, 0x48, 0x44, 0x52, 0, 0, 0, 3, 0, 0, 0, 2, 8, 6, 0, 0, 0 };
+        internal static readonly byte[] Png = { 0x89, 0x50, 0x4E, 0x47, 13, 10, 26, 10, 0, 0, 0, 13, 0x49, 0x48, 0x44, 0x52, 0, 0, 0, 3, 0, 0, 0, 2, 8, 6, 0, 0, 0 };
 
         protected HttpTest()
         {

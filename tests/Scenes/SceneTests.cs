@@ -4,6 +4,7 @@ using Ixvalin.ComponentModel;
 using Ixvalin.ComponentModel.EventSystem;
 using Ixvalin.ComponentModel.View;
 using Ixvalin.Graphical;
+using Ixvalin.Tests.Networking;
 using Ixvalin.Tests.Start;
 using Newtonsoft.Json.Linq;
 using TouchScript;
@@ -48,6 +49,90 @@ namespace Ixvalin.Tests.Scenes
             _target.StartCoroutine(scene);
             RunUntil(() => scene.IsDone);
             return scene;
+        }
+
+        // A TwoD scene 1000 x 500 px with these elements (JSON objects), its sources on the server stand-in.
+        private string TwoD(params string[] elements)
+        {
+            return @"{ ""category"": ""TwoD"", ""width"": 1000, ""height"": 500, ""elements"": [ " + string.Join(", ", elements).Replace("~/", Server.BaseUrl) + " ] }";
+        }
+
+        private static RectTransform Placed(Transform canvas, string name, Vector3 position, Vector2 size)
+        {
+            var rect = (RectTransform)canvas.Find(name);
+            Assert.Equal(position, rect.localPosition);
+            Assert.Equal(size, rect.sizeDelta);
+            return rect;
+        }
+
+        [Fact]
+        public void TwoDSceneDownloadsItsElementsOntoTheCanvasFadesInAndUnloads()
+        {
+            Started();
+            File.WriteAllBytes(Path.Combine(Server.DataFolder, "pic.png"), HttpTest.Png);
+            File.WriteAllBytes(Path.Combine(Server.DataFolder, "clip.wav"), DownloaderTests.Wav(8000, 8000));
+            File.WriteAllBytes(Path.Combine(Server.DataFolder, "clip.mp4"), new byte[64]);
+            var progress = new System.Collections.Generic.List<float>();
+
+            Scene scene = SceneFactory.Build(JToken.Parse(TwoD(
+                @"{ ""type"": ""Image"", ""source"": ""~/pic.png"", ""color"": ""#FF0000"", ""position"": { ""x"": -200, ""y"": 100, ""z"": 0 }, ""size"": { ""width"": 300, ""height"": 200 } }",
+                @"{ ""type"": ""Text"", ""text"": ""Hello"", ""color"": ""#00FF00"", ""fontsize"": 24, ""position"": { ""x"": 200, ""y"": 100, ""z"": 0 }, ""size"": { ""width"": 300, ""height"": 100 } }",
+                @"{ ""type"": ""Audio"", ""source"": ""~/clip.wav"", ""autoplay"": true, ""position"": { ""x"": -200, ""y"": -150, ""z"": 0 }, ""size"": { ""width"": 200, ""height"": 100 } }",
+                @"{ ""type"": ""Video"", ""source"": ""~/clip.mp4"", ""loop"": true, ""position"": { ""x"": 200, ""y"": -150, ""z"": -1 }, ""size"": { ""width"": 320, ""height"": 180 } }")), _target);
+            scene.ProgressChanged += progress.Add;
+            _target.StartCoroutine(scene);
+            RunUntil(() => scene.IsDone);
+
+            Assert.True(scene.Success);
+            Assert.Equal(1f, progress[progress.Count - 1]);
+            Transform canvas = _target.transform.Find("TwoD");
+            Assert.Equal(1f, canvas.GetComponent<CanvasGroup>().alpha);
+            Assert.NotNull(canvas.GetComponent<TwoDSceneViewModel>());
+            var image = Placed(canvas, "Image", new Vector3(-200, 100, 0), new Vector2(300, 200)).GetComponent<RawImage>();
+            Assert.Equal(3, image.texture.width);
+            Assert.Equal(Color.red, image.color);
+            var text = Placed(canvas, "Text", new Vector3(200, 100, 0), new Vector2(300, 100)).Find("Text").GetComponent<Text>();
+            Assert.Equal(("Hello", new Color(0, 1, 0, 1), 24), (text.text, text.color, text.fontSize));
+            var audio = Placed(canvas, "AudioPlayer(Clone)", new Vector3(-200, -150, 0), new Vector2(200, 100)).GetComponent<AudioPlayerViewModel>();
+            Assert.Equal(1f, audio.GetComponent<AudioSource>().clip.length);
+            var video = Placed(canvas, "VideoPlayer(Clone)", new Vector3(200, -150, -1), new Vector2(320, 180)).GetComponent<MediaPlayerCtrl>();
+            Assert.True(video.GetComponent<VideoPlayerViewModel>() && video.m_bLoop && video.LoadedFile.StartsWith("file://"));
+
+            scene.Unload();
+            EngineHost.RunFrames(1);
+            Assert.Equal(0, _target.transform.childCount);
+        }
+
+        [Fact]
+        public void AnElementMissingOnTheServerFailsTheScene()
+        {
+            Started();
+            File.WriteAllBytes(Path.Combine(Server.DataFolder, "pic.png"), HttpTest.Png);
+
+            Scene scene = Built(TwoD(
+                @"{ ""type"": ""Image"", ""source"": ""~/pic.png"", ""position"": { ""x"": 0, ""y"": 0, ""z"": 0 }, ""size"": { ""width"": 10, ""height"": 10 } }",
+                @"{ ""type"": ""Video"", ""source"": ""~/gone.mp4"", ""position"": { ""x"": 0, ""y"": 0, ""z"": 0 }, ""size"": { ""width"": 10, ""height"": 10 } }"));
+
+            Assert.False(scene.Success);
+            Assert.Null(_target.transform.Find("TwoD").GetComponent<TwoDSceneViewModel>());
+        }
+
+        [Fact]
+        public void TappingAnImageOrTextWithOpenUrlOpensItInTheBrowser()
+        {
+            Started();
+            Built(TwoD(
+                @"{ ""type"": ""Image"", ""position"": { ""x"": 0, ""y"": 0, ""z"": 0 }, ""size"": { ""width"": 10, ""height"": 10 }, ""command"": { ""type"": ""OpenUrl"", ""data"": ""~/news.html"" } }",
+                @"{ ""type"": ""Text"", ""text"": ""More"", ""position"": { ""x"": 0, ""y"": 0, ""z"": 0 }, ""size"": { ""width"": 10, ""height"": 10 }, ""command"": { ""type"": ""OpenUrl"", ""data"": ""discovery.html"" } }"));
+            Transform canvas = _target.transform.Find("TwoD");
+            var browser = Object.FindObjectOfType<WebBrowser>();
+
+            TouchManager.Swipe(canvas.Find("Image").gameObject, new Vector2(500, 500), new Vector2(500, 500), 0.05f);
+            RunUntil(() => browser.GetComponent<UniWebView>().LoadedUrl == Server.BaseUrl + "news.html");
+            browser.CloseWebBrowser();
+            EngineHost.RunFrames(30);
+            TouchManager.Swipe(canvas.Find("Text/Text").gameObject, new Vector2(500, 500), new Vector2(500, 500), 0.05f);
+            RunUntil(() => browser.GetComponent<UniWebView>().LoadedUrl == Server.BaseUrl + "discovery.html");
         }
 
         [Fact]
@@ -125,6 +210,21 @@ namespace Ixvalin.Tests.Scenes
             Assert.Equal(Camera.main.transform.TransformPoint(new Vector3(0, 1, 3)), scene.position);
             Raise(ApplicationEvent.TargetTracked);
             Assert.Equal(new Vector3(0, 0, 5), scene.position);
+        }
+
+        [Fact]
+        public void ResumedWithoutAPauseLeavesOneHandlerPerDrag()
+        {
+            Started();
+            Built(@"{ ""category"": ""ThreeJs"" }");
+            Transform scene = _target.transform.Find("ThreeJs");
+            EngineHost.RunFrames(1);
+            TouchManager.Move((new Vector2(100, 500), new Vector2(200, 500)));
+            float once = Quaternion.Angle(Quaternion.identity, scene.rotation);
+
+            Raise(ApplicationEvent.Resumed);
+            TouchManager.Move((new Vector2(100, 500), new Vector2(200, 500)));
+            Assert.Equal(2 * once, Quaternion.Angle(Quaternion.identity, scene.rotation), 1);
         }
 
         [Fact]
