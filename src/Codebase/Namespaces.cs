@@ -3,10 +3,6 @@ namespace Ixvalin.Scripting
 {
 }
 
-namespace Ixvalin.Video
-{
-}
-
 namespace IxbeNix.Tween.Extensions
 {
 }
@@ -24,5 +20,13 @@ namespace Ixvalin.Storage.Provider
 }
 
 namespace Ixvalin.Coroutines
+{
+}
+
+namespace Ixvalin.Video
+{
+}
+
+namespace Ixvalin.ComponentModel.Exceptions
 {
 }
