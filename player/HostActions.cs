@@ -45,7 +45,7 @@ namespace Ixvalin.Player
                     case "tap": TouchManager.Swipe(Canvas(arg).gameObject, new Vector2(540, 900), new Vector2(540, 900), 0.05f); break;
                     case "press": Canvas(arg).GetComponent<Button>().onClick.Invoke(); break;
                     case "state": break;
-                    default: Console.WriteLine("player: unknown action " + action); break;
+                    default: if (!SceneActions.Run(action.Substring(0, action.IndexOf(':')), arg)) Console.WriteLine("player: unknown action " + action); break;
                 }
             }
         }

@@ -16,6 +16,8 @@
 //   for the in-app web browser (`interface.homeview.discovery.url`).
 //   Data (DataRoutes.cs): GET /<path> that no route above takes -> 200 with the file at <path> under DataFolder
 //   (stubs/Server/data, copied beside the server; tests set their own folder), else 404.
+//   data/scenes: scene JSON (twod, unity, threejs; the Graphical scene format, absolute URLs on port 8765), the
+//   files they name and content.bundle (asset bundle stand-in format: {"scenes":{path: scene description}}).
 using System;
 using System.Collections.Generic;
 using System.Net;
