@@ -46,7 +46,7 @@ namespace Ixvalin.Player
                     case "press": Canvas(arg).GetComponent<Button>().onClick.Invoke(); break;
                     case "toggle": Canvas(arg).GetComponent<Toggle>().isOn ^= true; break;
                     case "state": break;
-                    default: Console.WriteLine("player: unknown action " + action); break;
+                    default: if (!SceneActions.Run(action.Substring(0, action.IndexOf(':')), arg)) Console.WriteLine("player: unknown action " + action); break;
                 }
             }
         }

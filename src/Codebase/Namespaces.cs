@@ -3,10 +3,6 @@ namespace Ixvalin.Scripting
 {
 }
 
-namespace Ixvalin.Video
-{
-}
-
 namespace IxbeNix.Tween.Extensions
 {
 }
