@@ -51,7 +51,7 @@ namespace Ixvalin.Player
                     case "call": Call(Find(arg.Substring(0, arg.LastIndexOf('.'))), arg.Substring(arg.LastIndexOf('.') + 1)); break;
                     case "show": Show(Find(arg).transform, "  "); break;
                     case "state": break;
-                    default: Console.WriteLine("player: unknown action " + action); break;
+                    default: if (!SceneActions.Run(action.Substring(0, action.IndexOf(':')), arg)) Console.WriteLine("player: unknown action " + action); break;
                 }
             }
         }

@@ -30,6 +30,8 @@
 //                                (kept in Uploads); Unauthorized (no such account), InvalidRequest (no name or no data)
 //   Data (DataRoutes.cs): GET /<path> that no route above takes -> 200 with the file at <path> under DataFolder
 //   (stubs/Server/data, copied beside the server; tests set their own folder), else 404.
+//   data/scenes: scene JSON (twod, unity, threejs; the Graphical scene format, absolute URLs on port 8765), the
+//   files they name and content.bundle (asset bundle stand-in format: {"scenes":{path: scene description}}).
 //   Remote albums (RemoteRoutes.cs; Remote mode, `vuforia.remote.host`):
 //   GET /remote/map.json   the RemoteMap JSON of <data>/remote/map.json with "Host" set to this server's /remote/:
 //                          {"Host":"http://127.0.0.1:N/remote/","Database":[{"File":"albums/demo.unitypackage",
