@@ -80,11 +80,11 @@ namespace Ixvalin.Tests.Remote
             return Enumerable.Range(0, list.childCount).Select(list.GetChild).ToArray();
         }
 
-        // The album list's tiles once the last one has its cover.
+        // The album list's tiles once they have their covers.
         private static AlbumTile[] Tiles()
         {
             Func<AlbumTile[]> tiles = () => Children(View<RemoteAlbumList>()).Select(t => t.GetComponent<AlbumTile>()).ToArray();
-            RunUntil(() => tiles().Length > 0 && Field<RawImage>(tiles().Last(), "_image").texture != null);
+            RunUntil(() => tiles().Length > 0 && tiles().All(t => Field<RawImage>(t, "_image").texture != null));
             return tiles();
         }
 
