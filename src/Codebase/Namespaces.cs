@@ -1,4 +1,8 @@
 // namespaces that the tree imports but that hold no types
+namespace Ixvalin.sdk
+{
+}
+
 namespace IxbeNix.Tween.Extensions
 {
 }

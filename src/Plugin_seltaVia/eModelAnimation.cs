@@ -1,4 +1,4 @@
-using ACTIONDATA;
+using static ACTIONDATA;
 using UnityEngine;
 
 public class eModelAnimation : MonoBehaviour {

@@ -35,6 +35,7 @@ namespace UnityEngine
             AndroidCalls.Clear();
             SetScreen(1080, 1920);
             SetTouches();
+            s_click = null;
             SceneManager.Reset();
         }
     }

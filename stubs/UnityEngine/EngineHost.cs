@@ -88,6 +88,7 @@ namespace UnityEngine
                         Lifecycle.Send(c, "LateUpdate");
                     }
                 }
+                RunOnGUI();
                 Scheduler.ResumeEndOfFrame();
                 Lifecycle.ProcessDestroyQueue();
                 Lifecycle.Compact();

@@ -13,6 +13,7 @@ public class ACTIONDATA
    [Serializable]
    public enum MonoMsgMod : int{
      No_Parameters,
+     None = No_Parameters,
      Boolean,
      Integer
    }

@@ -22,6 +22,31 @@ namespace UnityEngine
             }
             return shader;
         }
+
+        private static readonly List<string> PropertyNames = new List<string>();
+
+        // A number for each property name; Material's methods taking an id read the name back.
+        public static int PropertyToID(string name)
+        {
+            lock (PropertyNames)
+            {
+                int id = PropertyNames.IndexOf(name);
+                if (id < 0)
+                {
+                    PropertyNames.Add(name);
+                    id = PropertyNames.Count - 1;
+                }
+                return id;
+            }
+        }
+
+        internal static string PropertyName(int id)
+        {
+            lock (PropertyNames)
+            {
+                return PropertyNames[id];
+            }
+        }
     }
 
     public class Material : Object
@@ -81,6 +106,7 @@ namespace UnityEngine
 
         public Vector4 GetVector(string propertyName) { return Get(propertyName, Vector4.zero); }
         public void SetVector(string propertyName, Vector4 value) { _properties[propertyName] = value; }
+        public void SetVector(int nameID, Vector4 value) { SetVector(Shader.PropertyName(nameID), value); }
 
         private Texture GetTexture(string propertyName) { return Get<Texture>(propertyName, null); }
         public void SetTexture(string propertyName, Texture value) { _properties[propertyName] = value; }
