@@ -13,7 +13,7 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-    internal static class SceneDescription
+    internal static partial class SceneDescription
     {
         private static readonly Dictionary<string, Type> s_types = new Dictionary<string, Type>();
 
@@ -37,6 +37,7 @@ namespace UnityEngine
                     roots.Add(root);
                     active.Add(isActive);
                 }
+                SetFields(roots);
             }
             foreach (Component component in components)
             {
@@ -85,7 +86,7 @@ namespace UnityEngine
                     Component component = go.AddComponent(Resolve(withFields ? type.GetProperty("type").GetString() : type.GetString()));
                     if (withFields && type.TryGetProperty("fields", out JsonElement fields))
                     {
-                        SetFields(component, fields);
+                        s_fields.Add((component, fields));
                     }
                 }
             }
@@ -141,6 +142,10 @@ namespace UnityEngine
             if (type == typeof(bool))
             {
                 return value.GetBoolean();
+            }
+            if (value.ValueKind != JsonValueKind.Number)
+            {
+                return ConvertData(value, type);
             }
             return System.Convert.ChangeType(value.GetDouble(), type, System.Globalization.CultureInfo.InvariantCulture);
         }

@@ -1,0 +1,129 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Ixvalin.Tests.SceneComponents
+{
+    // The scene components as a content scene brings them: objects built by the loader from a scene description
+    // with field values, then run on the engine loop.
+    public class SceneComponentTests : EngineTest
+    {
+        private static GameObject Load(string description)
+        {
+            EngineHost.AddScene("content", description);
+            SceneManager.LoadScene("content", LoadSceneMode.Additive);
+            return SceneManager.GetSceneByName("content").GetRootGameObjects()[0];
+        }
+
+        private static void Run(float seconds)
+        {
+            EngineHost.RunFrames((int)Math.Round(seconds * 60));
+        }
+
+        private static bool Shown(GameObject go)
+        {
+            return go.GetComponent<Renderer>().enabled && go.GetComponent<Collider>().enabled;
+        }
+
+        private static GameObject Find(string name)
+        {
+            return SceneManager.GetSceneByName("content").GetRootGameObjects().SelectMany(r => r.GetComponentsInChildren<Transform>(true)).First(t => t.name == name).gameObject;
+        }
+
+        [Fact]
+        public void TargetPlayerPlaysListZeroOnStartThenJumpsLoopsStopsAndPlaysOnce()
+        {
+            var player = Load("""
+[ { "name": "Player", "tag": "Player", "components": [ "PlayTarget", { "type": "eTargetPlayer", "fields": { "actionList": [
+    { "playMode": "Custom", "loopIndex": 1, "length": 1, "action": [ { "time": 0.25,
+      "objectEnabled": [ { "objects": "Player/Cube", "enabledMode": "Renderer_ON" }, { "objects": "Player/Extra", "enabledMode": "Enabled_ON" } ],
+      "monoScript": [ { "gameobject": "Player/Model", "monos": [ "Player/Model:eModelAnimation" ], "method": [ "Play" ], "monoMod": "Integer", "intParameters": 0 } ] } ] },
+    { "playMode": "Loop", "length": 0.6, "action": [
+      { "time": 0.1, "objectEnabled": [ { "objects": "Player/Cube", "enabledMode": "Renderer_OFF" } ] },
+      { "time": 0.4, "objectEnabled": [ { "objects": "Player/Cube", "enabledMode": "Renderer_ON" } ] } ] },
+    { "playMode": "Once", "length": 0.5, "action": [ { "time": 0.1, "objectEnabled": [ { "objects": "Player/Spark", "enabledMode": "Instantiate" } ] } ] } ] } } ],
+  "children": [
+    { "name": "Cube", "components": [ "MeshRenderer", "Collider" ] },
+    { "name": "Extra", "active": false },
+    { "name": "Spark" },
+    { "name": "Model", "components": [
+      { "type": "Animation", "fields": { "_clips": [ { "name": "Spin", "_length": 0.5, "_events": [ { "time": 0.4, "functionName": "PlayAnimationEvents", "intParameter": 0 } ] } ] } },
+      { "type": "eModelAnimation", "fields": { "animationObject": "Player/Model", "animationClip": [ { "name": "Spin", "_length": 0.5 } ] } },
+      { "type": "eAnimationEvent", "fields": { "events": [ { "objectEnabled": [ { "objects": "Player/Extra", "enabledMode": "Enabled_OFF" } ] } ] } } ] } ] } ]
+""");
+            GameObject cube = Find("Cube"), extra = Find("Extra");
+            var target = player.GetComponent<eTargetPlayer>();
+
+            Run(0.1f);
+            Assert.False(Shown(cube)); // Start hides every renderer and collider
+            Run(0.2f);
+            Assert.True(Shown(cube));
+            Assert.True(extra.activeSelf);
+            Assert.True(Find("Model").GetComponent<Animation>().IsPlaying("Spin"));
+            Run(0.4f);
+            Assert.False(extra.activeSelf); // the clip's event at 0.4 s ran eAnimationEvent's list 0
+
+            Run(0.55f); // list 0 ended at 1 s and jumped to list 1 (Loop)
+            Assert.Equal(1, target.currentActionIndex);
+            Assert.False(Shown(cube));
+            Run(0.3f);
+            Assert.True(Shown(cube));
+            Run(0.3f);
+            Assert.False(Shown(cube)); // its second round
+
+            target.Play(1);
+            Run(0.35f);
+            target.Stop();
+            Assert.False(Shown(cube));
+            Run(1f);
+            Assert.False(Shown(cube));
+
+            target.Play(2);
+            Run(1.5f);
+            Assert.Single(Object.FindObjectsOfType<Transform>(), t => t.name == "Spark(Clone)");
+        }
+
+        [Fact]
+        public void ButtonManagerOpensThreeDButtonsStaggeredAndAClickRunsTheirListsAlsoOfTwoDButtons()
+        {
+            Load("""
+[ { "name": "Menu", "components": [ { "type": "eButtonManager", "fields": { "useUiMod": "Use3DUI", "uiPlayMod": "XYZ", "uiPlaySpeed": 10, "uiPlaySpace": 0.5 } } ],
+  "children": [
+    { "name": "B1", "components": [ "MeshRenderer", "Collider", "eButtonAnimation", { "type": "eButton", "fields": { "webUrl": "", "monoScript": [
+      { "gameobject": "Menu", "monos": [ "Menu" ], "method": [ "CloseUI" ], "monoMod": "None" } ] } } ] },
+    { "name": "B2", "components": [ "MeshRenderer", "Collider", "eButtonAnimation" ] } ] },
+  { "name": "Menu2D", "components": [ { "type": "eButtonManager", "fields": { "uiSkin": { "skin": { "_customStyles": [ {} ] }, "button": [
+    { "posX": 0.5, "posY": 0.5, "width": 200, "height": 0.05, "heightStyle": "UseScreenHeight", "pushMono": [
+      { "gameobject": "Menu2D", "monos": [ "Menu2D" ], "method": [ "OnMenu" ], "monoMod": "Boolean", "boolParameters": true } ] } ] } } } ] } ]
+""");
+            var menu = Find("Menu").GetComponent<eButtonManager>();
+            GameObject b1 = Find("B1"), b2 = Find("B2");
+            Run(0.1f);
+            Assert.Equal(Vector3.zero, b1.transform.localScale);
+            Assert.False(Shown(b1));
+
+            menu.OpenUI();
+            Run(0.6f);
+            Assert.True(Shown(b1));
+            Assert.False(Shown(b2)); // half a second later
+            Run(1f);
+            Assert.Equal(Vector3.one, b1.transform.localScale);
+            Assert.Equal(Vector3.one, b2.transform.localScale);
+
+            b1.GetComponent<eButton>().OnClick(); // its list: Menu.CloseUI
+            Run(2f);
+            Assert.Equal(Vector3.zero, b2.transform.localScale);
+            Assert.False(Shown(b1) || Shown(b2));
+
+            Find("Menu2D").GetComponent<eButtonManager>().OpenUI();
+            Run(0.1f);
+            Assert.Equal(new Rect(440, 912, 200, 96), EngineHost.GUIButtons.Single());
+            EngineHost.ClickGUI(new Vector2(540, 960)); // its list: Menu2D.OnMenu(true)
+            Run(0.1f);
+            Assert.Empty(EngineHost.GUIButtons);
+        }
+    }
+}
