@@ -125,5 +125,84 @@ namespace Ixvalin.Tests.SceneComponents
             Run(0.1f);
             Assert.Empty(EngineHost.GUIButtons);
         }
+
+        [Fact]
+        public void EffectsFadeFlipFollowFaceAnimateEmitAndEnd()
+        {
+            Load("""
+[ { "name": "Fx", "children": [
+    { "name": "Main Camera", "tag": "MainCamera", "components": [ "Camera" ] },
+    { "name": "Board", "components": [ "eBillborad" ] },
+    { "name": "Fader", "components": [ "MeshRenderer", { "type": "eFadeTween", "fields": { "inTime": 0.5, "outTime": 0.5 } } ] },
+    { "name": "Fade", "components": [ "MeshRenderer", { "type": "ObjectFade", "fields": { "fadeInTime": 0.5 } } ] },
+    { "name": "Skin", "components": [ "SkinnedMeshRenderer", { "type": "ObjectFade1", "fields": { "startTiime": 0.5 } } ] },
+    { "name": "Gone", "components": [ "MeshRenderer", { "type": "ObjectDestroy", "fields": { "_isDestroy": true, "lastTime": 1, "fadeOut": true, "fadeTime": 0.5 } } ] },
+    { "name": "Flip", "components": [ "MeshRenderer", { "type": "eFrameAnimation", "fields": { "_tex": [ { "name": "f1" }, { "name": "f2" }, { "name": "f3" } ] } } ] },
+    { "name": "Model", "components": [
+      { "type": "Animation", "fields": { "_clips": [ { "name": "Spin", "_length": 1 } ] } },
+      { "type": "eModelAnimation", "fields": { "animationObject": "Fx/Model", "animationClip": [ { "name": "Spin", "_length": 1 } ] } } ] },
+    { "name": "Ball" },
+    { "name": "Shadow", "components": [ { "type": "eModelShadow", "fields": { "followTransform": "Fx/Ball" } } ] },
+    { "name": "Sparks", "components": [ { "type": "ParticleSystem", "fields": { "_loop": true } } ] },
+    { "name": "Smoke", "components": [ { "type": "ParticleSystem", "fields": { "_playOnAwake": false } },
+      { "type": "ParticleCtrl", "fields": { "ppData": [ { "ps": "Fx/Smoke", "atCurrentTimeStop": 0.2, "curStatus": "Play" },
+        { "ps": "Fx/Sparks", "atCurrentTimeStop": 0.5, "curStatus": "Stop" } ] } } ] },
+    { "name": "Burst", "components": [ { "type": "ParticleSystem", "fields": { "_duration": 0.3 } }, "WFX_AutoDestructShuriken" ] },
+    { "name": "Puff", "components": [ { "type": "ParticleSystem", "fields": { "_duration": 0.3 } }, { "type": "WFX_AutoDestructShuriken", "fields": { "OnlyDeactivate": true } } ] },
+    { "name": "Field", "components": [ { "type": "Forcefield_Mobile", "fields": { "shield": "Fx/Field/Shield", "CollisionEnter": true } } ], "children": [
+      { "name": "Shield", "components": [ "MeshRenderer", "MeshFilter" ] } ] } ] } ]
+""");
+            GameObject camera = Find("Main Camera"), board = Find("Board");
+            camera.transform.position = new Vector3(10, 0, 0);
+            Find("Ball").transform.position = new Vector3(3, 7, 4);
+            Run(0.1f);
+            Assert.Equal(90f, board.transform.eulerAngles.y, 0.5f); // faces the camera about Y only
+            Assert.Equal(0f, board.transform.eulerAngles.x, 0.5f);
+            Assert.Equal(new Vector3(3, 0, 4), Find("Shadow").transform.localPosition);
+            Assert.True(Find("Sparks").GetComponent<ParticleSystem>().isPlaying);
+            Assert.False(Find("Smoke").GetComponent<ParticleSystem>().isPlaying);
+
+            Func<string, float> alpha = n => Find(n).GetComponent<Renderer>().material.color.a;
+            Assert.Equal(0f, alpha("Fader"));
+            var fader = Find("Fader").GetComponent<eFadeTween>();
+            fader.FadeIn();
+            var model = Find("Model").GetComponent<eModelAnimation>();
+            model.Play(0);
+            var flip = Find("Flip").GetComponent<eFrameAnimation>();
+            flip.Play();
+            Run(0.15f);
+            Assert.Equal("f2", Find("Flip").GetComponent<Renderer>().material.mainTexture.name); // sorted f3, f2, f1; the first shown is the second
+            model.Pause();
+            Run(0.2f);
+            AnimationState spin = Find("Model").GetComponent<Animation>()["Spin"];
+            Assert.Equal(0.15f, spin.time, 0.02f);
+            Assert.True(Find("Smoke").GetComponent<ParticleSystem>().isPlaying);
+            Assert.Equal("f1", Find("Flip").GetComponent<Renderer>().material.mainTexture.name);
+            model.Continue();
+            flip.Playback();
+            Run(0.35f);
+            Assert.Equal(0.5f, spin.time, 0.02f);
+            Assert.Equal("f3", Find("Flip").GetComponent<Renderer>().material.mainTexture.name);
+            Assert.Equal(0.4f, alpha("Gone"), 0.05f);
+            Assert.Equal(1f, alpha("Fader"));
+            Assert.False(Find("Sparks").GetComponent<ParticleSystem>().isPlaying);
+            Assert.False(Find("Puff").activeSelf);
+            Assert.Equal(1f, alpha("Fade"));
+            Assert.False(Find("Skin").GetComponent<Renderer>().enabled);
+
+            model.PlayBack(0);
+            fader.FadeOut();
+            Find("Fade").GetComponent<ObjectFade>().FadeOut();
+            Run(0.1f);
+            EngineHost.Collide(Find("Field"), new Vector3(1, 2, 3));
+            Run(0.02f);
+            Assert.Contains(Enumerable.Range(0, 6), i => Find("Shield").GetComponent<Renderer>().material.GetVector("_Pos_" + i) is var p && p.x == 1 && p.y == 2 && p.z == 3 && p.w > 0.9f);
+            Run(0.5f);
+            Assert.Equal(0.38f, spin.time, 0.03f); // back from its end
+            Assert.False(Find("Fade").GetComponent<Renderer>().enabled);
+            Assert.Equal(0f, alpha("Fader"));
+            Assert.Null(GameObject.Find("Gone"));
+            Assert.Null(GameObject.Find("Burst"));
+        }
     }
 }
