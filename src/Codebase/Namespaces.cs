@@ -18,3 +18,7 @@ namespace IxbeNix.MVVM
 namespace Ixvalin.Storage.Provider
 {
 }
+
+namespace Ixvalin.Coroutines
+{
+}
