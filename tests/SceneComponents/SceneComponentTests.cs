@@ -204,5 +204,64 @@ namespace Ixvalin.Tests.SceneComponents
             Assert.Null(GameObject.Find("Gone"));
             Assert.Null(GameObject.Find("Burst"));
         }
+
+        [Fact]
+        public void MediaHelpersDriveTheAudioSourceShowTheVideoLateAndSeekInFullScreen()
+        {
+            Load("""
+[ { "name": "Media", "children": [
+    { "name": "Sound", "components": [ { "type": "eAudioPlayer", "fields": { "audioClip": { "name": "beep", "_samples": 88200, "_channels": 1, "_frequency": 44100 } } } ] },
+    { "name": "Video", "components": [ "MeshRenderer", "MediaPlayerCtrl", "eShowVideoPlayer" ] },
+    { "name": "Full", "components": [ { "type": "FullVideoCtrl", "fields": { "mpc": "Media/Full/Element", "progress": "Media/Full/Bar", "ctrlUI": "Media/Full/Ctrl", "time": "Media/Full/Time" } } ], "children": [
+      { "name": "Element", "components": [ "MediaPlayerCtrl" ] },
+      { "name": "Bar", "components": [ "UnityEngine.UI.Slider" ] },
+      { "name": "Ctrl", "active": false },
+      { "name": "Time", "components": [ "UnityEngine.UI.Text" ] } ] } ] } ]
+""");
+            var audio = Find("Sound").GetComponent<eAudioPlayer>();
+            var source = Find("Sound").GetComponent<AudioSource>();
+            Run(0.1f);
+            Assert.Equal("beep", source.clip.name);
+            Assert.False(source.isPlaying); // autoPlay off
+            audio.SetLoop(true);
+            audio.Play();
+            Run(0.5f);
+            Assert.True(source.isPlaying && source.loop);
+            audio.Pause();
+            Run(0.5f);
+            Assert.False(source.isPlaying);
+            Assert.Equal(0.5f, source.time, 0.05f);
+            audio.Play();
+            audio.Stop();
+            Assert.Equal(0f, source.time);
+
+            var video = Find("Video").GetComponent<MediaPlayerCtrl>();
+            video.Load("http://127.0.0.1/clip.mp4");
+            Run(1.9f);
+            Assert.False(Find("Video").GetComponent<Renderer>().enabled); // hides the first frames
+            Run(0.2f);
+            Assert.True(Find("Video").GetComponent<Renderer>().enabled);
+
+            var full = Find("Full").GetComponent<FullVideoCtrl>();
+            var element = Find("Element").GetComponent<MediaPlayerCtrl>();
+            element.m_bFullScreen = true;
+            element.Load("http://127.0.0.1/clip.mp4");
+            EngineHost.SetTouches(TouchPhase.Began);
+            Run(1f);
+            var bar = Find("Bar").GetComponent<UnityEngine.UI.Slider>();
+            Assert.True(Find("Ctrl").activeSelf);
+            Assert.Equal(MediaPlayerCtrl.Duration, bar.maxValue);
+            Assert.Equal("0:10", Find("Time").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal(element.GetSeekPosition(), bar.value, 20f); // follows the position
+            full.OnUserContrlDown();
+            bar.value = 6000;
+            Run(0.1f);
+            full.OnSliderChanged();
+            EngineHost.SetTouches();
+            Run(0.1f);
+            Assert.Equal(6100f, bar.value, 20f);
+            full.OnQuitFullScreen();
+            Assert.False(element.m_bFullScreen);
+        }
     }
 }
