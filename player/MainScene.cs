@@ -20,14 +20,14 @@ namespace Ixvalin.Player
         // for their serialized fields (Root's background, dock and splash).
         private const string Description = @"[
   { ""name"": ""Canvas"", ""components"": [ ""Canvas"", ""Ixvalin.Diagnostics.DebugConsole"" ], ""children"": [
-    { ""name"": ""Root"", ""components"": [ ""Ixvalin.ComponentModel.View.Root"" ] }" + ShellScreens.Canvas + @"
+    { ""name"": ""Root"", ""components"": [ ""Ixvalin.ComponentModel.View.Root"" ] }" + ShellScreens.Canvas + HelpScreen.Canvas + @"
   ] }" + ShellScreens.Roots + @"
 ]";
 
         // Unity's start: the first scene loads, then every behaviour hears OnApplicationPause(false) after Awake.
         public static void Start()
         {
-            EngineHost.Start(() => { SceneManager.LoadScene(Name); ShellScreens.Link(); });
+            EngineHost.Start(() => { SceneManager.LoadScene(Name); ShellScreens.Link(); HelpScreen.Link(); });
             EngineHost.Pause(false);
         }
 
