@@ -3,6 +3,14 @@ namespace Ixvalin.sdk
 {
 }
 
+namespace Ixvalin.Scripting
+{
+}
+
+namespace Ixvalin.Video
+{
+}
+
 namespace IxbeNix.Tween.Extensions
 {
 }
