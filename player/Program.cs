@@ -12,13 +12,14 @@ namespace Ixvalin.Player
     // The host's part of a run: engine folders, the main scene, then frames until the app quits or a limit.
     public static class Program
     {
-        private const string Usage = "usage: player [--mode Local|Cloud|Remote] [--server URL] [--no-camera] [--frames N] [--seconds S] [--set key=value]";
+        private const string Usage = "usage: player [--mode Local|Cloud|Remote] [--server URL] [--no-camera] [--frames N] [--seconds S] [--set key=value] [--content URL]";
 
         public static int Main(string[] args)
         {
             var config = new Dictionary<string, object>();
             bool camera = true;
             int frames = -1;
+            string content = null;
             double seconds = -1;
             for (int i = 0; i < args.Length; i++)
             {
@@ -29,6 +30,7 @@ namespace Ixvalin.Player
                     case "--server" when value != null: config["server.host"] = value; i++; break;
                     case "--no-camera": camera = false; break;
                     case "--set" when value != null && value.Contains('='): config[value.Split('=')[0]] = value.Substring(value.IndexOf('=') + 1); i++; break;
+                    case "--content" when value != null: content = value; i++; break;
                     case "--frames" when int.TryParse(value, out frames): i++; break;
                     case "--seconds" when double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds): i++; break;
                     default: Console.Error.WriteLine(Usage); return 2;
@@ -47,6 +49,10 @@ namespace Ixvalin.Player
                 MainScene.Configure(config);
             }
             MainScene.Start();
+            if (content != null)
+            {
+                ContentHost.Place(content);
+            }
 
             const float frameTime = 1f / 60f;
             var clock = Stopwatch.StartNew();
@@ -54,6 +60,7 @@ namespace Ixvalin.Player
             while (!EngineHost.QuitRequested && frame != frames && (seconds < 0 || clock.Elapsed.TotalSeconds < seconds))
             {
                 EngineHost.Frame(frameTime);
+                ContentHost.Report();
                 frame++;
                 int wait = (int)(frame * frameTime * 1000 - clock.ElapsedMilliseconds);
                 if (wait > 0)

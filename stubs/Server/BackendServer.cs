@@ -16,6 +16,7 @@
 //   for the in-app web browser (`interface.homeview.discovery.url`).
 //   Data (DataRoutes.cs): GET /<path> that no route above takes -> 200 with the file at <path> under DataFolder
 //   (stubs/Server/data, copied beside the server; tests set their own folder), else 404.
+//   data/components.bundle: the scene components' demo, an asset bundle (stand-in format) with the scene "components".
 using System;
 using System.Collections.Generic;
 using System.Net;
