@@ -263,5 +263,26 @@ namespace Ixvalin.Tests.SceneComponents
             full.OnQuitFullScreen();
             Assert.False(element.m_bFullScreen);
         }
+
+        [Fact]
+        public void TimelineInstantiatesAtTheGivenSpotSendsBooleansAndAnUnknownListStopsIt()
+        {
+            var player = Load("""
+[ { "name": "Player", "components": [ { "type": "eTargetPlayer", "fields": { "actionList": [ { "playMode": "Loop", "length": 0.5, "action": [ { "time": 0.1,
+    "objectEnabled": [ { "objects": "Player/Spark", "enabledMode": "Instantiate", "enabledPos": "Player/Spot" } ],
+    "monoScript": [ { "gameobject": "Player/Sound", "monos": [ "Player/Sound" ], "method": [ "SetLoop" ], "monoMod": "Boolean", "boolParameters": true } ] } ] } ] } } ],
+  "children": [ { "name": "Spark" }, { "name": "Spot" }, { "name": "Sound", "components": [ "eAudioPlayer" ] } ] } ]
+""");
+            Find("Spot").transform.position = new Vector3(1, 2, 3);
+            var target = player.GetComponent<eTargetPlayer>();
+            target.Play(0);
+            Run(0.2f);
+            Assert.Equal(new Vector3(1, 2, 3), GameObject.Find("Spark(Clone)").transform.position);
+            Assert.True(Find("Sound").GetComponent<AudioSource>().loop);
+
+            target.Play(3); // no such list: the running one stops and nothing starts
+            Run(1f);
+            Assert.Single(Object.FindObjectsOfType<Transform>(), t => t.name == "Spark(Clone)");
+        }
     }
 }
