@@ -7,10 +7,6 @@ namespace Ixvalin.Scripting
 {
 }
 
-namespace Ixvalin.Video
-{
-}
-
 namespace IxbeNix.Tween.Extensions
 {
 }
@@ -28,5 +24,13 @@ namespace Ixvalin.Storage.Provider
 }
 
 namespace Ixvalin.Coroutines
+{
+}
+
+namespace Ixvalin.Video
+{
+}
+
+namespace Ixvalin.ComponentModel.Exceptions
 {
 }
