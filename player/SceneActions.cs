@@ -89,7 +89,15 @@ namespace Ixvalin.Player
             }
             if (node.GetComponent<AudioSource>() is AudioSource audio && audio.clip)
             {
-                line += " clip " + audio.clip.length + " s";
+                line += " clip " + audio.clip.length + " s" + (audio.isPlaying ? " playing" : "");
+            }
+            if (node.GetComponent<Renderer>() is Renderer renderer)
+            {
+                line += (renderer.enabled ? " shown" : " hidden") + " alpha " + renderer.material.color.a.ToString("0.00", CultureInfo.InvariantCulture) + " scale " + node.localScale;
+            }
+            if (node.GetComponent<ParticleSystem>() is ParticleSystem particles)
+            {
+                line += particles.isPlaying ? " emitting" : " not emitting";
             }
             if (node.GetComponent<PlayMakerFSM>() is PlayMakerFSM fsm)
             {

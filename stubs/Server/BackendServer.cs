@@ -32,6 +32,7 @@
 //   (stubs/Server/data, copied beside the server; tests set their own folder), else 404.
 //   data/scenes: scene JSON (twod, unity, threejs; the Graphical scene format, absolute URLs on port 8765), the
 //   files they name and content.bundle (asset bundle stand-in format: {"scenes":{path: scene description}}).
+//   data/scenes/components.json -> components.bundle: the scene components' demo (timeline, fade, audio, animation, menu, particles).
 //   Remote albums (RemoteRoutes.cs; Remote mode, `vuforia.remote.host`):
 //   GET /remote/map.json   the RemoteMap JSON of <data>/remote/map.json with "Host" set to this server's /remote/:
 //                          {"Host":"http://127.0.0.1:N/remote/","Database":[{"File":"albums/demo.unitypackage",
