@@ -14,6 +14,14 @@
 //   POST /account/resetpassword  email -> Success; Unregistered (no account has that e-mail)
 //   Pages (PageRoutes.cs): GET /discovery.html, GET /news.html -> 200 text/html, two pages that link each other,
 //   for the in-app web browser (`interface.homeview.discovery.url`).
+//   Cloud (CloudRoutes.cs; Messages.Request.GetRecoImage/GetMatches): POST forms as above. The records are
+//   DataFolder/cloud/images.json: [{"ID":1,"VuforiaID":"<cloud target id>","Name","Picture":"<data path>",
+//   "State":"Success|Pending|Locked|Overdraft" (default Success),"Albums":[{"Name","Icon","User":{"ID","Name"},
+//   "Scene":"<path of a scene JSON file>"}]}]. In a reply a string naming a data file is its URL on this server.
+//   POST /cloud/image            target (cloud target id) -> {"State":"Success","Image":{"ID","Name","Picture"}};
+//                                NotFound (no record), or the record's Pending, Locked, Overdraft
+//   POST /cloud/matches          image (image ID) -> {"State":"Success","Albums":[{"Name","Icon","User","Image":{"ID","Name"},
+//                                "Scene":<the scene file's JSON: a TwoD scene, or a Unity scene naming its asset bundle>}]}; NotFound
 //   Data (DataRoutes.cs): GET /<path> that no route above takes -> 200 with the file at <path> under DataFolder
 //   (stubs/Server/data, copied beside the server; tests set their own folder), else 404.
 using System;
@@ -49,6 +57,7 @@ namespace Ixvalin.Server
             };
             AddAccountRoutes();
             AddPageRoutes();
+            AddCloudRoutes();
         }
 
         public int Port { get; private set; }

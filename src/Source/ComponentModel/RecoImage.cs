@@ -6,5 +6,8 @@ namespace Ixvalin.ComponentModel
         public int ID { get; set; }
 
         public string Name { get; set; }
+
+        // The URL of the image's picture.
+        public string Picture { get; set; }
     }
 }

@@ -1,8 +1,14 @@
 namespace Ixvalin.ComponentModel.Messages.Response
 {
-    // The albums of a recognised image (RequestMatchesComplete).
-    public sealed class GetMatches
+    // The albums of a recognised image (Request.GetMatches; RequestMatchesComplete).
+    public sealed class GetMatches : Reply<GetMatches.States>
     {
+        public enum States
+        {
+            Success,
+            NotFound
+        }
+
         public RecoAlbum[] Albums { get; set; }
     }
 }

@@ -1,14 +1,19 @@
 namespace Ixvalin.ComponentModel.Messages.Response
 {
-    // Reply states of a recognised target image request, as the Toast names them.
-    public sealed class GetRecoImage
+    // The recognised image of a cloud target id (Request.GetRecoImage); the first four states are the Toast's.
+    public sealed class GetRecoImage : Reply<GetRecoImage.States>
     {
         public enum States
         {
             NotFound,
             Pending,
             Locked,
-            Overdraft
+            Overdraft,
+            Success,
+            NoResponse,
+            InvalidResponse
         }
+
+        public RecoImage Image { get; set; }
     }
 }
