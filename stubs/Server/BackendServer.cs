@@ -25,14 +25,14 @@
 //   POST /bookmarks/remove  userid, imageid -> {"State":"Success","ID":<imageid>}; UnknownImage
 //   Pages (PageRoutes.cs): GET /discovery.html, GET /news.html -> 200 text/html, two pages that link each other,
 //   for the in-app web browser (`interface.homeview.discovery.url`).
-//   Cloud (CloudRoutes.cs; Messages.Request.GetRecoImage/GetMatches): POST forms as above. The records are
-//   DataFolder/cloud/images.json: [{"ID":1,"VuforiaID":"<cloud target id>","Name","Picture":"<data path>",
-//   "State":"Success|Pending|Locked|Overdraft" (default Success),"Albums":[{"Name","Icon","User":{"ID","Name"},
-//   "Scene":"<path of a scene JSON file>"}]}]. In a reply a string naming a data file is its URL on this server.
-//   POST /cloud/image            target (cloud target id) -> {"State":"Success","Image":{"ID","Name","Picture"}};
-//                                NotFound (no record), or the record's Pending, Locked, Overdraft
-//   POST /cloud/matches          image (image ID) -> {"State":"Success","Albums":[{"Name","Icon","User","Image":{"ID","Name"},
-//                                "Scene":<the scene file's JSON: a TwoD scene, or a Unity scene naming its asset bundle>}]}; NotFound
+//   Cloud (CloudRoutes.cs; Messages.Request.GetRecoImage/GetMatches): POST forms as above, on the image table of
+//   BookmarkRoutes.cs (4 flyer answers Overdraft). An image's albums are the JSON file its record names (1 poster:
+//   cloud/poster.json): [{"Name","Icon":"<data path>","User":{"ID","Name"},"Scene":"<path of a scene JSON file>"}].
+//   POST /cloud/image     target (cloud target id = VuforiaID) -> {"State":"Success","Image":{"ID","Name","Picture":"<server>/images/..png"}};
+//                         NotFound (no such image), or the image's state (Pending, Locked, Overdraft)
+//   POST /cloud/matches   imageid -> {"State":"Success","Albums":[{"Name","Icon","User","Image":{"ID","Name"},"Scene":<the scene
+//                         file's JSON: a TwoD scene, or {"category":"Unity","assetbundle":..}>}]}; UnknownImage. In the
+//                         albums a string that names a data file is that file's URL on this server.
 //   Data (DataRoutes.cs): GET /<path> that no route above takes -> 200 with the file at <path> under DataFolder
 //   (stubs/Server/data, copied beside the server; tests set their own folder), else 404.
 using System;

@@ -10,7 +10,8 @@ namespace Ixvalin.Server
 {
     public sealed partial class BackendServer
     {
-        // An image the server knows (a cloud target's record). Thumb is a path under DataFolder.
+        // An image the server knows (a cloud target's record). Thumb is a path under DataFolder. State is what the
+        // cloud routes answer for it (Success when null); Albums the path of its album list (CloudRoutes.cs).
         private sealed class Image
         {
             internal int ID;
@@ -18,13 +19,16 @@ namespace Ixvalin.Server
             internal string Name;
             internal float Size;
             internal string Thumb;
+            internal string State;
+            internal string Albums;
         }
 
         private readonly List<Image> _images = new List<Image>
         {
-            new Image { ID = 1, VuforiaID = "poster", Name = "Poster", Size = 0.3f, Thumb = "images/poster.png" },
+            new Image { ID = 1, VuforiaID = "poster", Name = "Poster", Size = 0.3f, Thumb = "images/poster.png", Albums = "cloud/poster.json" },
             new Image { ID = 2, VuforiaID = "postcard", Name = "Postcard", Size = 0.15f, Thumb = "images/postcard.png" },
-            new Image { ID = 3, VuforiaID = "cover", Name = "Cover", Size = 0.2f, Thumb = "images/cover.png" }
+            new Image { ID = 3, VuforiaID = "cover", Name = "Cover", Size = 0.2f, Thumb = "images/cover.png" },
+            new Image { ID = 4, VuforiaID = "flyer", Name = "Flyer", Size = 0.1f, Thumb = "images/cover.png", State = "Overdraft" }
         };
 
         // Per account ID, the bookmarked images in the order they were added; demo starts with the poster.

@@ -4,7 +4,7 @@ namespace Ixvalin.ComponentModel.Messages.Request
     public sealed class GetMatches : Message<Response.GetMatches>
     {
         public GetMatches(int imageId)
-            : base("cloud/matches", "image", imageId.ToString())
+            : base("cloud/matches", "imageid", imageId.ToString())
         {
         }
     }

@@ -6,7 +6,7 @@ namespace Ixvalin.ComponentModel.Messages.Response
         public enum States
         {
             Success,
-            NotFound
+            UnknownImage
         }
 
         public RecoAlbum[] Albums { get; set; }
