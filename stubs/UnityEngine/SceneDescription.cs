@@ -20,6 +20,12 @@ namespace UnityEngine
         // The root objects, awake (if active) once everything in the description is built and wired.
         internal static List<GameObject> Build(string json)
         {
+            return Build(json, true);
+        }
+
+        // activate false: the roots stay inactive (a prefab asset); their "active" flags are returned in place.
+        internal static List<GameObject> Build(string json, bool activate)
+        {
             var roots = new List<GameObject>();
             var active = new List<bool>();
             var components = new List<Component>();
@@ -42,7 +48,14 @@ namespace UnityEngine
             }
             for (int i = 0; i < roots.Count; i++)
             {
-                roots[i].SetActive(active[i]);
+                if (activate)
+                {
+                    roots[i].SetActive(active[i]);
+                }
+                else
+                {
+                    Prefabs.s_active.AddOrUpdate(roots[i], active[i] ? Prefabs.Active : null);
+                }
             }
             return roots;
         }
