@@ -33,6 +33,9 @@
 //   POST /cloud/matches   imageid -> {"State":"Success","Albums":[{"Name","Icon","User","Image":{"ID","Name"},"Scene":<the scene
 //                         file's JSON: a TwoD scene, or {"category":"Unity","assetbundle":..}>}]}; UnknownImage. In the
 //                         albums a string that names a data file is that file's URL on this server.
+//   Capture (CaptureRoutes.cs; Messages.Request.UploadVideo): a form as above, answered with {"State":"<UploadVideo.States>"}.
+//   POST /capture/upload         user (account ID), name, data (the file, base64) -> {"State":"Success","Url":"<BaseUrl>shared/<n>/<name>"}
+//                                (kept in Uploads); Unauthorized (no such account), InvalidRequest (no name or no data)
 //   Data (DataRoutes.cs): GET /<path> that no route above takes -> 200 with the file at <path> under DataFolder
 //   (stubs/Server/data, copied beside the server; tests set their own folder), else 404.
 using System;
@@ -70,6 +73,7 @@ namespace Ixvalin.Server
             AddPageRoutes();
             AddBookmarkRoutes();
             AddCloudRoutes();
+            AddCaptureRoutes();
         }
 
         public int Port { get; private set; }
