@@ -30,3 +30,7 @@ namespace Ixvalin.Video
 namespace Ixvalin.ComponentModel.Exceptions
 {
 }
+
+namespace Ixvalin.Coroutines
+{
+}
