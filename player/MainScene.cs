@@ -38,6 +38,7 @@ namespace Ixvalin.Player
             {
                 EngineHost.AddScene(scene, VuforiaScene.Description(scene));
             }
+            VuforiaScene.AddCloudTargets();
         }
 
         // Replaces keys of Resources/Config/default.config (dotted paths) in the parsed configuration that

@@ -21,6 +21,7 @@ namespace Ixvalin.Player
             switch (scene)
             {
                 case "vuforia_local": return Local;
+                case "vuforia_cloud": return Cloud;
                 default: return "[]";
             }
         }

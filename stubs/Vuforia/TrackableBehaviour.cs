@@ -26,7 +26,7 @@ namespace Vuforia
         internal readonly List<ITrackableEventHandler> _handlers = new List<ITrackableEventHandler>();
 
         [SerializeField]
-        private string _trackableName;
+        internal string _trackableName;
 
         public virtual string TrackableName
         {

@@ -29,6 +29,7 @@ namespace Vuforia
             s_inView.Clear();
             TrackerManager.Instance.Reset();
             CameraDevice.Reset();
+            ResetCloud();
         }
     }
 }
