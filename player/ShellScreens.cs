@@ -66,9 +66,9 @@ namespace Ixvalin.Player
                 at(hidden).GetComponent<CanvasGroup>().alpha = 0f;
             }
             AccountScreens.Link(at);
+            BookmarkScreens.Link(at);
             TrackingScreens.Link(at);
             TrackedScreens.Link(at);
-            BookmarkScreens.Link(at);
         }
 
         // Points a serialized field of the screen at an object of the scene, in place of the loader's placeholder.

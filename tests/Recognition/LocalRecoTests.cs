@@ -21,12 +21,8 @@ namespace Ixvalin.Tests.Recognition
 
             [EventCallback(ApplicationEvent.TargetTracked)]
             [EventCallback(ApplicationEvent.TargetDisposing)]
+            [EventCallback(ApplicationEvent.TargetLost)]
             private void On(EventArgs e) { Events.Add(e.Event); }
-        }
-
-        public LocalRecoTests()
-        {
-            VuforiaHost.Reset();
         }
 
         private Root Started(params (string, object)[] config)
@@ -72,7 +68,7 @@ namespace Ixvalin.Tests.Recognition
         public void ScanningHudShowsOnStartTapTriggersFocusSwitchFlipsTheCameraStopReturnsHome()
         {
             EngineHost.Cameras = new[] { "Back", "Front" };
-            var root = Started(("vuforia.camera.autofocus", false));
+            Started(("vuforia.camera.autofocus", false));
             var home = Object.FindObjectOfType<Home>();
             var hud = Object.FindObjectOfType<TargetTracking>();
             RunUntil(() => home.IsVisible);
@@ -104,8 +100,7 @@ namespace Ixvalin.Tests.Recognition
         {
             var root = Started();
             var heard = Add<Heard>();
-            var home = Object.FindObjectOfType<Home>();
-            home.SendCommand(ApplicationCommand.StartTracking);
+            root.SendCommand(ApplicationCommand.StartTracking);
             EngineHost.RunFrames(2);
             Assert.Equal(VuforiaState.Tracking, root.Context.VuforiaState);
 
@@ -121,6 +116,36 @@ namespace Ixvalin.Tests.Recognition
                 Assert.Equal(new object[] { ApplicationEvent.TargetTracked, ApplicationEvent.TargetDisposing }, heard.Events);
                 Assert.Equal(VuforiaState.Tracking, root.Context.VuforiaState);
             }
+        }
+
+        [Fact]
+        public void PersistentTargetOutOfViewIsLostAndStaysCurrent()
+        {
+            var root = Started(("vuforia.target.persistent", true));
+            var heard = Add<Heard>();
+            root.SendCommand(ApplicationCommand.StartTracking);
+            VuforiaHost.InView("A");
+            EngineHost.RunFrames(2);
+            VuforiaHost.OutOfView("A");
+            EngineHost.RunFrames(3);
+            Assert.Equal(new object[] { ApplicationEvent.TargetTracked, ApplicationEvent.TargetLost }, heard.Events);
+            Assert.Equal(VuforiaState.Lost, root.Context.VuforiaState);
+            Assert.Same(Target("A"), Target("A").CurrentTrackable);
+        }
+
+        [Fact]
+        public void CameraPausedByTheAppStaysOffWhenVuforiaResumesAfterAnApplicationPause()
+        {
+            var root = Started();
+            root.SendCommand(ApplicationCommand.PauseCamera);
+            EngineHost.RunFrames(2);
+            Assert.False(CameraDevice.Instance.IsActive());
+            EngineHost.Pause(true);
+            EngineHost.Pause(false);
+            Assert.False(CameraDevice.Instance.IsActive());
+            root.SendCommand(ApplicationCommand.ResumeCamera);
+            EngineHost.RunFrames(2);
+            Assert.True(CameraDevice.Instance.IsActive());
         }
     }
 }
