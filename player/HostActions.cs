@@ -44,6 +44,8 @@ namespace Ixvalin.Player
                     case "unview": VuforiaHost.OutOfView(arg); break;
                     case "tap": TouchManager.Swipe(Canvas(arg).gameObject, new Vector2(540, 900), new Vector2(540, 900), 0.05f); break;
                     case "press": Canvas(arg).GetComponent<Button>().onClick.Invoke(); break;
+                    case "call": HostCalls.Call(arg); break;
+                    case "toggle": HostCalls.Toggle(arg); break;
                     case "state": break;
                     default: Console.WriteLine("player: unknown action " + action); break;
                 }
@@ -62,6 +64,7 @@ namespace Ixvalin.Player
                 + ", camera " + CameraDevice.Instance.GetCameraDirection() + (CameraDevice.Instance.IsActive() ? " on" : " off")
                 + ", tracker " + (TrackerManager.Instance.GetTracker<ObjectTracker>().IsActive ? "on" : "off")
                 + ", focus triggers " + CameraDevice.Instance.FocusTriggers
+                + HostCalls.State()
                 + ", shown: " + shown;
         }
 
