@@ -29,11 +29,13 @@ namespace Ixvalin.Tests.Cloud
             File.WriteAllBytes(Path.Combine(Server.DataFolder, "cloud", "clip.mp4"), new byte[16]);
             Write("cloud/poster.json", @"[
   { ""Name"": ""Tour"", ""Icon"": ""images/poster.png"", ""User"": { ""Name"": ""demo"" }, ""Scene"": ""cloud/tour.json"" },
-  { ""Name"": ""Model"", ""Icon"": ""images/poster.png"", ""User"": { ""Name"": ""demo"" }, ""Scene"": ""cloud/model.json"" } ]");
+  { ""Name"": ""Model"", ""Icon"": ""images/poster.png"", ""User"": { ""Name"": ""demo"" }, ""Scene"": ""cloud/model.json"" },
+  { ""Name"": ""Broken"", ""Icon"": ""images/poster.png"", ""User"": { ""Name"": ""demo"" }, ""Scene"": ""cloud/broken.json"" } ]");
             Write("cloud/tour.json", @"{ ""category"": ""TwoD"", ""width"": 100, ""height"": 100, ""elements"": [
   { ""type"": ""Image"", ""source"": ""images/poster.png"" }, { ""type"": ""Text"", ""text"": ""Hello"" },
   { ""type"": ""Audio"", ""source"": ""cloud/sound.wav"" }, { ""type"": ""Video"", ""source"": ""cloud/clip.mp4"" } ] }");
             Write("cloud/model.json", @"{ ""category"": ""Unity"", ""assetbundle"": ""cloud/model.bundle"" }");
+            Write("cloud/broken.json", @"{ ""category"": ""Unity"", ""assetbundle"": ""cloud/missing.bundle"" }");
             Write("cloud/model.bundle", @"{ ""scenes"": { ""Assets/Model.unity"": [ { ""name"": ""Model"", ""tag"": ""Player"" } ] } }");
         }
 
@@ -93,13 +95,13 @@ namespace Ixvalin.Tests.Cloud
             Assert.NotNull(scene.GetComponentInChildren<VideoPlayer>());
             Assert.Same(target.GetComponent<LocalTrackableViewModel>(), _reco.CurrentTrackable);
             RunUntil(() => Hud.IsVisible && Field<Toggle>(Hud, "_bookmarkToggle").isOn);
-            Assert.Equal(new[] { "Tour", "Model" }, Field<LayoutGroup>(Hud, "_group").GetComponentsInChildren<Album>().Select(a => a.Context.Album.Name));
+            Assert.Equal(new[] { "Tour", "Model", "Broken" }, Field<LayoutGroup>(Hud, "_group").GetComponentsInChildren<Album>().Select(a => a.Context.Album.Name));
             Assert.Equal("Tour", Hud.Context.CurrentAlbum.Name);
             Assert.False(Finder.IsRecognizing);
         }
 
         [Fact]
-        public void SwitchAlbumReplacesTheSceneWithTheBundleSceneOfTheChosenAlbum()
+        public void SwitchAlbumReplacesTheSceneWithTheBundleSceneOfTheChosenAlbumOrToastsAFailedDownload()
         {
             Scan();
             Transform target = Recognise("poster", TargetState.Loaded);
@@ -110,6 +112,10 @@ namespace Ixvalin.Tests.Cloud
             Assert.NotNull(target.Find("Model").GetComponent<UnitySceneViewModel>());
             Assert.Null(target.Find("TwoD"));
             Assert.Equal("Model", Hud.Context.CurrentAlbum.Name);
+
+            Field<LayoutGroup>(Hud, "_group").GetComponentsInChildren<Album>()[2].Switch();
+            RunUntil(() => _reco.TargetState == TargetState.Error && Toast == "Failed to download resources");
+            Assert.Null(target.Find("Model"));
         }
 
         [Fact]
