@@ -2,13 +2,12 @@ using System.Linq;
 using Ixvalin.ComponentModel;
 using Ixvalin.ComponentModel.View;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace Ixvalin.Player
 {
     // More host input on the main scene's Canvas (--at S ACTION): call:PATH.Method is the user pressing the button
     // that the scene wires to a view's public method (e.g. call:TargetTracked/Albums/1.Switch, the second album row);
-    // a number in the path is a child's index. toggle:PATH flips a Toggle. The state adds the current target's
+    // a number in the path is a child's index. The state adds the current target's
     // TargetState, its albums (the selected one in brackets) and what its scene put under it.
     public static class HostCalls
     {
@@ -16,12 +15,6 @@ namespace Ixvalin.Player
         {
             var view = At(arg.Substring(0, arg.LastIndexOf('.'))).GetComponent<View>();
             view.GetType().GetMethod(arg.Substring(arg.LastIndexOf('.') + 1)).Invoke(view, null);
-        }
-
-        public static void Toggle(string arg)
-        {
-            var toggle = At(arg).GetComponent<Toggle>();
-            toggle.isOn = !toggle.isOn;
         }
 
         public static string State()
