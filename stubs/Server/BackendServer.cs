@@ -12,11 +12,11 @@
 //   POST /account/signup         username, email, password -> Success (the account is created, confirmed at once);
 //                                UserNameRegisterd, EmailRegistered
 //   POST /account/resetpassword  email -> Success; Unregistered (no account has that e-mail)
-//   Bookmarks (BookmarkRoutes.cs; Messages.Request.GetBookmarks/SyncBookmarks, and the Cloud mode's add/remove):
+//   Bookmarks (BookmarkRoutes.cs; Messages.Request.GetBookmarks/SyncBookmarks, and the Cloud mode's AddBookmark/RemoveBookmark):
 //   POST of a form as above; every route takes userid (an account's ID) and answers {"State":"UnknownUser"} for
 //   no such account. A bookmark is {"ID":<image ID>,"VuforiaID":"..","Name":"..","Size":0.3,"Source":"<server>/images/..
 //   .png" (the thumbnail, a data file),"DateTime":"2026-12-01T00:00:00Z"}. The server knows the images of its
-//   table (BookmarkRoutes.cs: 1 poster, 2 postcard, 3 cover); demo starts with the poster bookmarked.
+//   table (BookmarkRoutes.cs: 1 poster, 2 postcard, 3 cover, 4 flyer); demo starts with the poster bookmarked.
 //   POST /bookmarks/get     userid -> {"State":"Success","Bookmarks":[bookmark,..]} (in the order they were added)
 //   POST /bookmarks/sync    userid, bookmarks=[{"ID":1,"Size":0.3},..] (JSON) -> the user's list after adding the
 //                           sent IDs it lacked (IDs of unknown images are dropped): {"State":"Success","Bookmarks":[..]}
