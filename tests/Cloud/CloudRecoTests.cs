@@ -13,14 +13,14 @@ using Row = Ixvalin.ComponentModel.View.Bookmark;
 namespace Ixvalin.Tests.Cloud
 {
     // Cloud mode (the default) through the player's main scene and its vuforia_cloud scene: the host puts the
-    // player's cloud targets in view; the server stand-in holds the images, the poster's two albums and their content.
+    // player's cloud targets in view; the server stand-in holds the images and the poster's albums (a TwoD scene,
+    // a bundle scene, one whose bundle is missing) with their content.
     public class CloudRecoTests : StartTest
     {
         private CloudRecoViewModel _reco;
 
         public CloudRecoTests()
         {
-            VuforiaHost.Reset();
             Server.DataFolder = Path.Combine(DataFolder, "server");
             Directory.CreateDirectory(Path.Combine(Server.DataFolder, "images"));
             Directory.CreateDirectory(Path.Combine(Server.DataFolder, "cloud"));
