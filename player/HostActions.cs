@@ -68,6 +68,7 @@ namespace Ixvalin.Player
                 + ", camera " + CameraDevice.Instance.GetCameraDirection() + (CameraDevice.Instance.IsActive() ? " on" : " off")
                 + ", tracker " + (TrackerManager.Instance.GetTracker<ObjectTracker>().IsActive ? "on" : "off")
                 + ", focus triggers " + CameraDevice.Instance.FocusTriggers
+                + TargetStatus.State()
                 + ", shown: " + shown;
         }
 

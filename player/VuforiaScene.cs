@@ -23,6 +23,7 @@ namespace Ixvalin.Player
             switch (scene)
             {
                 case "vuforia_local": return Local;
+                case "vuforia_cloud": return Cloud;
                 case "vuforia_remote": return Remote;
                 default: return "[]";
             }

@@ -12,11 +12,11 @@
 //   POST /account/signup         username, email, password -> Success (the account is created, confirmed at once);
 //                                UserNameRegisterd, EmailRegistered
 //   POST /account/resetpassword  email -> Success; Unregistered (no account has that e-mail)
-//   Bookmarks (BookmarkRoutes.cs; Messages.Request.GetBookmarks/SyncBookmarks, and the Cloud mode's add/remove):
+//   Bookmarks (BookmarkRoutes.cs; Messages.Request.GetBookmarks/SyncBookmarks, and the Cloud mode's AddBookmark/RemoveBookmark):
 //   POST of a form as above; every route takes userid (an account's ID) and answers {"State":"UnknownUser"} for
 //   no such account. A bookmark is {"ID":<image ID>,"VuforiaID":"..","Name":"..","Size":0.3,"Source":"<server>/images/..
 //   .png" (the thumbnail, a data file),"DateTime":"2026-12-01T00:00:00Z"}. The server knows the images of its
-//   table (BookmarkRoutes.cs: 1 poster, 2 postcard, 3 cover); demo starts with the poster bookmarked.
+//   table (BookmarkRoutes.cs: 1 poster, 2 postcard, 3 cover, 4 flyer); demo starts with the poster bookmarked.
 //   POST /bookmarks/get     userid -> {"State":"Success","Bookmarks":[bookmark,..]} (in the order they were added)
 //   POST /bookmarks/sync    userid, bookmarks=[{"ID":1,"Size":0.3},..] (JSON) -> the user's list after adding the
 //                           sent IDs it lacked (IDs of unknown images are dropped): {"State":"Success","Bookmarks":[..]}
@@ -25,6 +25,14 @@
 //   POST /bookmarks/remove  userid, imageid -> {"State":"Success","ID":<imageid>}; UnknownImage
 //   Pages (PageRoutes.cs): GET /discovery.html, GET /news.html -> 200 text/html, two pages that link each other,
 //   for the in-app web browser (`interface.homeview.discovery.url`).
+//   Cloud (CloudRoutes.cs; Messages.Request.GetRecoImage/GetMatches): POST forms as above, on the image table of
+//   BookmarkRoutes.cs (4 flyer answers Overdraft). An image's albums are the JSON file its record names (1 poster:
+//   cloud/poster.json): [{"Name","Icon":"<data path>","User":{"ID","Name"},"Scene":"<path of a scene JSON file>"}].
+//   POST /cloud/image     target (cloud target id = VuforiaID) -> {"State":"Success","Image":{"ID","Name","Picture":"<server>/images/..png"}};
+//                         NotFound (no such image), or the image's state (Pending, Locked, Overdraft)
+//   POST /cloud/matches   imageid -> {"State":"Success","Albums":[{"Name","Icon","User","Image":{"ID","Name"},"Scene":<the scene
+//                         file's JSON: a TwoD scene, or {"category":"Unity","assetbundle":..}>}]}; UnknownImage. In the
+//                         albums a string that names a data file is that file's URL on this server.
 //   Capture (CaptureRoutes.cs; Messages.Request.UploadVideo): a form as above, answered with {"State":"<UploadVideo.States>"}.
 //   POST /capture/upload         user (account ID), name, data (the file, base64) -> {"State":"Success","Url":"<BaseUrl>shared/<n>/<name>"}
 //                                (kept in Uploads); Unauthorized (no such account), InvalidRequest (no name or no data)
@@ -80,6 +88,7 @@ namespace Ixvalin.Server
             AddAccountRoutes();
             AddPageRoutes();
             AddBookmarkRoutes();
+            AddCloudRoutes();
             AddCaptureRoutes();
             AddRemoteRoutes();
         }
