@@ -14,8 +14,8 @@ using WWW = Ixvalin.Networking.Policy.WWW;
 
 namespace Ixvalin.Player
 {
-    // Host actions (--at S ACTION) for a scene on the tracked target, standing in for the recognition that builds one
-    // (SceneFactory.Build has no caller in the build yet):
+    // Host actions (--at S ACTION) for a scene on the tracked target; scene: stands in for the recognition that builds
+    // one (cloud and remote recognition build theirs; a local target holds none):
     //   place:X,Y,Z      puts the current target at that world position (where the camera sees it)
     //   scene:PATH       builds the scene JSON at the server's PATH on the current target, then prints it
     //   unload:          unloads that scene
@@ -23,7 +23,7 @@ namespace Ixvalin.Player
     //   tap-scene:PATH   taps the object at PATH under the target
     //   command:NAME     sends that ApplicationCommand (e.g. ResetTarget) as the view with its button would
     //   pose:            prints the pose of the scene's root
-    //   tree:            prints the target's tree (as after scene:)
+    //   tree:            prints the current target's tree (as after scene:)
     public static class SceneActions
     {
         private static Scene s_scene;
@@ -47,7 +47,7 @@ namespace Ixvalin.Player
                 case "tap-scene": TouchManager.Swipe(s_target.Find(arg).gameObject, new Vector2(540, 900), new Vector2(540, 900), 0.05f); return true;
                 case "command": UnityEngine.Object.FindObjectOfType<Root>().SendCommand((ApplicationCommand)Enum.Parse(typeof(ApplicationCommand), arg)); return true;
                 case "pose": break;
-                case "tree": Print(s_target, "  "); return true;
+                case "tree": Print(UnityEngine.Object.FindObjectOfType<TargetViewModel>().CurrentTrackable.transform, "  "); return true;
                 default: return false;
             }
             var root = s_target.GetComponentsInChildren<SceneViewModel>().FirstOrDefault()?.transform;
