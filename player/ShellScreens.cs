@@ -16,7 +16,7 @@ namespace Ixvalin.Player
         // Under the Canvas, after Root: later siblings draw over earlier ones. "Tracking" is the scanning HUD.
         public const string Canvas = @"," + TrackingScreens.Canvas + @",
     { ""name"": ""Background"", ""components"": [ ""Ixvalin.ComponentModel.View.Background"" ] },
-" + TrackedScreens.Canvas + @"
+" + TrackedScreens.Canvas + CommentScreens.Canvas + @"
     { ""name"": ""Home"", ""components"": [ ""Ixvalin.ComponentModel.View.Home"" ], ""children"": [
       { ""name"": ""SlideShow"", ""components"": [ ""Ixvalin.ComponentModel.View.SlideShow"" ], ""children"": [
         { ""name"": ""Page1"", ""components"": [ ""RectTransform"" ] },
@@ -68,6 +68,7 @@ namespace Ixvalin.Player
             AccountScreens.Link(at);
             TrackingScreens.Link(at);
             TrackedScreens.Link(at);
+            CommentScreens.Link(at);
             BookmarkScreens.Link(at);
         }
 

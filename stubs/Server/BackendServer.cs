@@ -36,6 +36,11 @@
 //   Capture (CaptureRoutes.cs; Messages.Request.UploadVideo): a form as above, answered with {"State":"<UploadVideo.States>"}.
 //   POST /capture/upload         user (account ID), name, data (the file, base64) -> {"State":"Success","Url":"<BaseUrl>shared/<n>/<name>"}
 //                                (kept in Uploads); Unauthorized (no such account), InvalidRequest (no name or no data)
+//   Comments (CommentRoutes.cs; Messages.Request.GetComments/PostComment): POST forms as above, on the image table of
+//   BookmarkRoutes.cs; kept per image in memory (1 poster starts with two). A comment is {"Content":"..","Date":"2026-12-01T09:30:00Z"}.
+//   POST /comments/get    imageid -> {"State":"Success","Comments":[comment,..]} (oldest first); UnknownImage
+//   POST /comments/post   imageid, userid (an account's ID), content -> {"State":"Success","Comment":comment} (added last);
+//                         UnknownImage, UnknownUser, EmptyContent
 //   Data (DataRoutes.cs): GET /<path> that no route above takes -> 200 with the file at <path> under DataFolder
 //   (stubs/Server/data, copied beside the server; tests set their own folder), else 404.
 using System;
@@ -74,6 +79,7 @@ namespace Ixvalin.Server
             AddBookmarkRoutes();
             AddCloudRoutes();
             AddCaptureRoutes();
+            AddCommentRoutes();
         }
 
         public int Port { get; private set; }

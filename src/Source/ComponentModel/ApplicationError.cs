@@ -18,6 +18,8 @@ namespace Ixvalin.ComponentModel
         RequestMatchesFailed,
         CloudRecoInitializeFailed,
         CloudRecoUpdateFailed,
-        ShareFailed
+        ShareFailed,
+        GetCommentsFailed,
+        PostCommentFailed
     }
 }

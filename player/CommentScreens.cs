@@ -1,0 +1,35 @@
+using System;
+using Ixvalin.ComponentModel.View;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Ixvalin.Player
+{
+    // The comment sheet of the recognised target on the main scene's Canvas (Comments with CommentsViewModel; its rows
+    // are Views/Comment), and what the scene file would set on it: the cover with its aspect fitter, the list, the
+    // Submit and Close buttons, the tracked HUD's button that opens it; the sheet starts hidden.
+    public static class CommentScreens
+    {
+        // Under the Canvas, after TargetTracked.
+        public const string Canvas = @"
+    { ""name"": ""Comments"", ""components"": [ ""Ixvalin.ComponentModel.View.Comments"" ], ""children"": [
+      { ""name"": ""Cover"", ""components"": [ ""UnityEngine.UI.RawImage"", ""UnityEngine.UI.AspectRatioFitter"" ] },
+      { ""name"": ""List"", ""components"": [ ""UnityEngine.UI.VerticalLayoutGroup"" ] },
+      { ""name"": ""Submit"", ""components"": [ ""UnityEngine.UI.Button"" ] },
+      { ""name"": ""Close"", ""components"": [ ""UnityEngine.UI.Button"" ] }
+    ] },";
+
+        // In ShellScreens.Link.
+        public static void Link(Func<string, Transform> at)
+        {
+            var comments = at("Comments").GetComponent<Comments>();
+            ShellScreens.Set(at("Comments"), "_image", at("Comments/Cover").GetComponent<RawImage>());
+            at("Comments/Submit").GetComponent<Button>().onClick.AddListener(comments.Submit);
+            at("Comments/Close").GetComponent<Button>().onClick.AddListener(comments.Close);
+            var open = new GameObject("Comments", typeof(RectTransform), typeof(Button));
+            open.transform.SetParent(at("TargetTracked"), false);
+            open.GetComponent<Button>().onClick.AddListener(comments.Open);
+            comments.GetComponent<CanvasGroup>().alpha = 0f;
+        }
+    }
+}
