@@ -66,10 +66,10 @@ namespace Ixvalin.Player
                 at(hidden).GetComponent<CanvasGroup>().alpha = 0f;
             }
             AccountScreens.Link(at);
+            BookmarkScreens.Link(at);
             TrackingScreens.Link(at);
             TrackedScreens.Link(at);
             CommentScreens.Link(at);
-            BookmarkScreens.Link(at);
         }
 
         // Points a serialized field of the screen at an object of the scene, in place of the loader's placeholder.
