@@ -12,7 +12,7 @@ using Vuforia;
 namespace Ixvalin.Player
 {
     // The host's input during a run (--at S ACTION): what the camera sees (view:NAME, unview:NAME, VuforiaHost) and
-    // the user's taps and button presses on the main scene's Canvas (tap:PATH, press:PATH). Each action (or state:) is
+    // the user's taps and button presses on the main scene's Canvas (tap:PATH, press:PATH, type:PATH=TEXT). Each action (or state:) is
     // printed with the state the app has reached before it.
     public static class HostActions
     {
@@ -44,6 +44,7 @@ namespace Ixvalin.Player
                     case "unview": VuforiaHost.OutOfView(arg); break;
                     case "tap": TouchManager.Swipe(Canvas(arg).gameObject, new Vector2(540, 900), new Vector2(540, 900), 0.05f); break;
                     case "press": Canvas(arg).GetComponent<Button>().onClick.Invoke(); break;
+                    case "type": Canvas(arg.Remove(arg.IndexOf('='))).GetComponent<InputField>().text = arg.Substring(arg.IndexOf('=') + 1); break;
                     case "state": break;
                     default: Console.WriteLine("player: unknown action " + action); break;
                 }

@@ -76,6 +76,7 @@ namespace Ixvalin.Player
             Console.WriteLine("player: " + frame + " frames, " + clock.Elapsed.TotalSeconds.ToString("0.0", CultureInfo.InvariantCulture)
                 + " s; " + HostActions.State() + "; scenes loaded: " + string.Join(", ", loaded) + "; active: " + SceneManager.GetActiveScene().name);
             Console.WriteLine("player: " + BookmarkScreens.State());
+            Console.WriteLine("player: " + CommentScreens.State());
             if (!EngineHost.QuitRequested)
             {
                 EngineHost.Quit();

@@ -29,11 +29,6 @@ namespace Ixvalin.Tests.Comments
         private Root _root;
         private bool _masked;
 
-        public CommentsTests()
-        {
-            VuforiaHost.Reset();
-        }
-
         private static T View<T>() where T : Component => Object.FindObjectOfType<T>();
 
         private static CommentsView Sheet => View<CommentsView>();
@@ -54,14 +49,16 @@ namespace Ixvalin.Tests.Comments
             EngineHost.RunFrames(30);
         }
 
-        // The player's start in Local mode until the camera runs, then the image recognised and its comments fetched.
+        // The player's start in Local mode until Home, a tap starts scanning, then the image is recognised and its comments fetched.
         private void Started(int image)
         {
             Directory.CreateDirectory(Path.Combine(DataFolder, "server", "images"));
             File.WriteAllBytes(Path.Combine(DataFolder, "server", "images", "poster.png"), Png);
             Server.DataFolder = Path.Combine(DataFolder, "server");
             _root = Play(("vuforia.mode", "Local"));
-            RunUntil(() => _root.Context.VuforiaState == VuforiaState.Idle && CameraDevice.Instance.IsActive());
+            RunUntil(() => _root.Context.VuforiaState == VuforiaState.Idle && CameraDevice.Instance.IsActive() && View<Home>().IsVisible);
+            EngineHost.RunFrames(30); // Home's scan effect, which ends resuming the camera
+            View<Home>().StartTrack();
             var mask = View<Mask>().Context;
             ((INotifyPropertyChanged)mask).PropertyChanged += (s, e) => _masked |= mask.IsVisible;
             Recognise(image);
