@@ -8,7 +8,8 @@ namespace Ixvalin.Player
 {
     // The comment sheet of the recognised target on the main scene's Canvas (Comments with CommentsViewModel; its rows
     // are Views/Comment), and what the scene file would set on it: the cover with its aspect fitter, the list, the
-    // input field, the Submit and Close buttons, the tracked HUD's button that opens it; the sheet starts hidden.
+    // input field, the Submit and Close buttons, the button that opens it in the tracked HUD's
+    // thumb menu (shown in Cloud mode, whose recognised image the comments are on); the sheet starts hidden.
     public static class CommentScreens
     {
         // Under the Canvas, after TargetTracked.
@@ -30,7 +31,7 @@ namespace Ixvalin.Player
             at("Comments/Submit").GetComponent<Button>().onClick.AddListener(comments.Submit);
             at("Comments/Close").GetComponent<Button>().onClick.AddListener(comments.Close);
             var open = new GameObject("Comments", typeof(RectTransform), typeof(Button));
-            open.transform.SetParent(at("TargetTracked"), false);
+            open.transform.SetParent(at("TargetTracked/_thumbMenu"), false);
             open.GetComponent<Button>().onClick.AddListener(comments.Open);
             comments.GetComponent<CanvasGroup>().alpha = 0f;
         }

@@ -19,8 +19,8 @@ using States = Ixvalin.ComponentModel.Messages.Response.GetComments.States;
 
 namespace Ixvalin.Tests.Comments
 {
-    // The comment sheet of a recognised image in the player's main scene (Local mode, so the camera runs), the image
-    // arriving as Cloud mode reports it (RequestImageComplete); buttons are pressed as the scene wires them.
+    // The comment sheet of a recognised image in the player's main scene, the image arriving as Cloud mode reports it
+    // (RequestImageComplete); buttons are pressed as the scene wires them.
     public class CommentsTests : StartTest
     {
         // A PNG's signature and header: 2 x 3 pixels.
@@ -45,17 +45,19 @@ namespace Ixvalin.Tests.Comments
 
         private static void Press(string path)
         {
-            GameObject.Find("Canvas").transform.Find(path).GetComponent<Button>().onClick.Invoke();
+            var button = GameObject.Find("Canvas").transform.Find(path).GetComponent<Button>();
+            Assert.True(button.gameObject.activeInHierarchy);
+            button.onClick.Invoke();
             EngineHost.RunFrames(30);
         }
 
-        // The player's start in Local mode until Home, a tap starts scanning, then the image is recognised and its comments fetched.
+        // The player's start (Cloud mode) until Home, a tap starts scanning, then the image is recognised and its comments fetched.
         private void Started(int image)
         {
             Directory.CreateDirectory(Path.Combine(DataFolder, "server", "images"));
             File.WriteAllBytes(Path.Combine(DataFolder, "server", "images", "poster.png"), Png);
             Server.DataFolder = Path.Combine(DataFolder, "server");
-            _root = Play(("vuforia.mode", "Local"));
+            _root = Play();
             RunUntil(() => _root.Context.VuforiaState == VuforiaState.Idle && CameraDevice.Instance.IsActive() && View<Home>().IsVisible);
             EngineHost.RunFrames(30); // Home's scan effect, which ends resuming the camera
             View<Home>().StartTrack();
@@ -92,7 +94,7 @@ namespace Ixvalin.Tests.Comments
             Assert.Equal(2f / 3f, cover.GetComponent<AspectRatioFitter>().aspectRatio);
             Assert.False(Sheet.IsVisible);
 
-            Press("TargetTracked/Comments");
+            Press("TargetTracked/_thumbMenu/Comments");
             Assert.True(Sheet.IsVisible);
             Assert.False(CameraDevice.Instance.IsActive());
             Press("Comments/Close");
@@ -108,7 +110,7 @@ namespace Ixvalin.Tests.Comments
             Field<InputField>(View<SignIn>(), "_password").text = "demo1234";
             View<SignIn>().SendSignIn();
             RunUntil(() => _root.Context.CurrentUser != null);
-            Press("TargetTracked/Comments");
+            Press("TargetTracked/_thumbMenu/Comments");
 
             _masked = false;
             Input.text = "Me too";
