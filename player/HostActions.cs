@@ -12,7 +12,7 @@ using Vuforia;
 namespace Ixvalin.Player
 {
     // The host's input during a run (--at S ACTION): what the camera sees (view:NAME, unview:NAME, VuforiaHost) and
-    // the user's taps and button presses on the main scene's Canvas (tap:PATH, press:PATH, type:PATH=TEXT). Each action (or state:) is
+    // the user's taps and button presses on the main scene's Canvas (tap:PATH, press:PATH, toggle:PATH, type:PATH=TEXT). Each action (or state:) is
     // printed with the state the app has reached before it.
     public static class HostActions
     {
@@ -44,9 +44,11 @@ namespace Ixvalin.Player
                     case "unview": VuforiaHost.OutOfView(arg); break;
                     case "tap": TouchManager.Swipe(Canvas(arg).gameObject, new Vector2(540, 900), new Vector2(540, 900), 0.05f); break;
                     case "press": Canvas(arg).GetComponent<Button>().onClick.Invoke(); break;
+                    case "call": HostCalls.Call(arg); break;
+                    case "toggle": Canvas(arg).GetComponent<Toggle>().isOn ^= true; break;
                     case "type": Canvas(arg.Remove(arg.IndexOf('='))).GetComponent<InputField>().text = arg.Substring(arg.IndexOf('=') + 1); break;
                     case "state": break;
-                    default: Console.WriteLine("player: unknown action " + action); break;
+                    default: if (!SceneActions.Run(action.Substring(0, action.IndexOf(':')), arg)) Console.WriteLine("player: unknown action " + action); break;
                 }
             }
         }
@@ -63,6 +65,7 @@ namespace Ixvalin.Player
                 + ", camera " + CameraDevice.Instance.GetCameraDirection() + (CameraDevice.Instance.IsActive() ? " on" : " off")
                 + ", tracker " + (TrackerManager.Instance.GetTracker<ObjectTracker>().IsActive ? "on" : "off")
                 + ", focus triggers " + CameraDevice.Instance.FocusTriggers
+                + HostCalls.State()
                 + ", shown: " + shown;
         }
 
