@@ -45,6 +45,7 @@
 //   (stubs/Server/data, copied beside the server; tests set their own folder), else 404.
 //   data/scenes: scene JSON (twod, unity, threejs; the Graphical scene format, absolute URLs on port 8765), the
 //   files they name and content.bundle (asset bundle stand-in format: {"scenes":{path: scene description}}).
+//   data/scenes/components.json -> components.bundle: the scene components' demo (timeline, fade, audio, animation, menu, particles).
 using System;
 using System.Collections.Generic;
 using System.Net;

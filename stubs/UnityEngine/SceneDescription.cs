@@ -14,7 +14,7 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-    internal static class SceneDescription
+    internal static partial class SceneDescription
     {
         private static readonly Dictionary<string, Type> s_types = new Dictionary<string, Type>();
 
@@ -38,6 +38,7 @@ namespace UnityEngine
                     roots.Add(root);
                     active.Add(isActive);
                 }
+                SetFields(roots);
             }
             foreach (Component component in components)
             {
@@ -86,7 +87,7 @@ namespace UnityEngine
                     Component component = go.AddComponent(Resolve(withFields ? type.GetProperty("type").GetString() : type.GetString()));
                     if (withFields && type.TryGetProperty("fields", out JsonElement fields))
                     {
-                        SetFields(component, fields);
+                        s_fields.Add((component, fields));
                     }
                 }
             }
@@ -142,6 +143,10 @@ namespace UnityEngine
             if (type == typeof(bool))
             {
                 return value.GetBoolean();
+            }
+            if (value.ValueKind != JsonValueKind.Number)
+            {
+                return ConvertData(value, type);
             }
             return System.Convert.ChangeType(value.GetDouble(), type, System.Globalization.CultureInfo.InvariantCulture);
         }
