@@ -13,7 +13,7 @@ using Vuforia;
 namespace Ixvalin.Player
 {
     // The host's input during a run (--at S ACTION): what the camera sees (view:NAME, unview:NAME, VuforiaHost) and
-    // the user's taps and button presses on the main scene's Canvas (tap:PATH, press:PATH, toggle:PATH). Each action (or state:) is
+    // the user's taps and button presses on the main scene's Canvas (tap:PATH, press:PATH, toggle:PATH, type:PATH=TEXT). Each action (or state:) is
     // printed with the state the app has reached before it. A click on a tile that a prefab built (no Button there) is
     // call:OBJECT.METHOD, the view's public method (OBJECT: a name or path of an active object, "#N" the Nth of them);
     // show:OBJECT prints the object's tree (hidden ones, Text contents, RawImage sizes, a view's view-model values).
@@ -50,6 +50,7 @@ namespace Ixvalin.Player
                     case "toggle": Canvas(arg).GetComponent<Toggle>().isOn ^= true; break;
                     case "call": Call(Find(arg.Substring(0, arg.LastIndexOf('.'))), arg.Substring(arg.LastIndexOf('.') + 1)); break;
                     case "show": Show(Find(arg).transform, "  "); break;
+                    case "type": Canvas(arg.Remove(arg.IndexOf('='))).GetComponent<InputField>().text = arg.Substring(arg.IndexOf('=') + 1); break;
                     case "state": break;
                     default: if (!SceneActions.Run(action.Substring(0, action.IndexOf(':')), arg)) Console.WriteLine("player: unknown action " + action); break;
                 }

@@ -16,7 +16,7 @@ namespace Ixvalin.Player
         // Under the Canvas, after Root: later siblings draw over earlier ones. "Tracking" is the scanning HUD.
         public const string Canvas = @"," + TrackingScreens.Canvas + @",
     { ""name"": ""Background"", ""components"": [ ""Ixvalin.ComponentModel.View.Background"" ] },
-" + TrackedScreens.Canvas + @"
+" + TrackedScreens.Canvas + CommentScreens.Canvas + @"
     { ""name"": ""Home"", ""components"": [ ""Ixvalin.ComponentModel.View.Home"" ], ""children"": [
       { ""name"": ""SlideShow"", ""components"": [ ""Ixvalin.ComponentModel.View.SlideShow"" ], ""children"": [
         { ""name"": ""Page1"", ""components"": [ ""RectTransform"" ] },
@@ -70,6 +70,7 @@ namespace Ixvalin.Player
             TrackingScreens.Link(at);
             TrackedScreens.Link(at);
             RemoteScreens.Link(at);
+            CommentScreens.Link(at);
         }
 
         // Points a serialized field of the screen at an object of the scene, in place of the loader's placeholder.
