@@ -27,7 +27,6 @@ namespace Ixvalin.Player
     public static class SceneActions
     {
         private static Scene s_scene;
-        private static Transform s_target;
 
         public static bool Run(string verb, string arg)
         {
@@ -35,7 +34,6 @@ namespace Ixvalin.Player
             {
                 case "scene":
                     var target = UnityEngine.Object.FindObjectOfType<TargetViewModel>().CurrentTrackable;
-                    s_target = target.transform;
                     target.StartCoroutine(Build(target, arg));
                     return true;
                 case "place":
@@ -44,15 +42,20 @@ namespace Ixvalin.Player
                     return true;
                 case "unload": s_scene.Unload(); return true;
                 case "touch": TouchManager.Move(arg.Split('+').Select(f => (Point(f.Split('>')[0]), Point(f.Split('>')[1]))).ToArray()); break;
-                case "tap-scene": TouchManager.Swipe(s_target.Find(arg).gameObject, new Vector2(540, 900), new Vector2(540, 900), 0.05f); return true;
+                case "tap-scene": TouchManager.Swipe(Target().Find(arg).gameObject, new Vector2(540, 900), new Vector2(540, 900), 0.05f); return true;
                 case "command": UnityEngine.Object.FindObjectOfType<Root>().SendCommand((ApplicationCommand)Enum.Parse(typeof(ApplicationCommand), arg)); return true;
                 case "pose": break;
-                case "tree": Print(UnityEngine.Object.FindObjectOfType<TargetViewModel>().CurrentTrackable.transform, "  "); return true;
+                case "tree": Print(Target(), "  "); return true;
                 default: return false;
             }
-            var root = s_target.GetComponentsInChildren<SceneViewModel>().FirstOrDefault()?.transform;
+            var root = Target().GetComponentsInChildren<SceneViewModel>().FirstOrDefault()?.transform;
             Console.WriteLine(root ? "player: scene root " + root.name + " at " + root.position + ", rotation " + root.eulerAngles + ", scale " + root.localScale : "player: no scene");
             return true;
+        }
+
+        private static Transform Target()
+        {
+            return UnityEngine.Object.FindObjectOfType<TargetViewModel>().CurrentTrackable.transform;
         }
 
         private static Vector2 Point(string xy)
