@@ -4,6 +4,7 @@ using Ixvalin.ComponentModel;
 using Ixvalin.ComponentModel.View;
 using Ixvalin.Tests.Networking;
 using Ixvalin.Tests.Start;
+using TouchScript;
 using UnityEngine;
 using UnityEngine.UI;
 using Vuforia;
@@ -119,6 +120,25 @@ namespace Ixvalin.Tests.Cloud
         }
 
         [Fact]
+        public void DraggedSceneIsResetToItsPoseOnTheTargetInFrontOfTheCamera()
+        {
+            Scan();
+            Transform target = Recognise("poster", TargetState.Loaded), scene = target.Find("TwoD");
+            EngineHost.RunFrames(1); // the scene's view model starts
+            Vector3 position = scene.position;
+            Quaternion rotation = scene.rotation;
+            Assert.Equal(target.position, position);
+            Assert.True(Camera.main.WorldToViewportPoint(position).z > 0);
+
+            TouchManager.Move((new Vector2(540, 900), new Vector2(740, 900)));
+            Assert.True(Quaternion.Angle(rotation, scene.rotation) > 10f);
+            Hud.ResetTarget();
+            EngineHost.RunFrames(30);
+            Assert.Equal(position, scene.position);
+            Assert.True(Quaternion.Angle(rotation, scene.rotation) < 0.1f);
+        }
+
+        [Fact]
         public void BookmarkFlagRemovesAndAddsTheImagesBookmarkAndARowPreviewsItsContentUntilClosed()
         {
             Scan();
@@ -185,7 +205,7 @@ namespace Ixvalin.Tests.Cloud
             if (persistent)
             {
                 Assert.Equal(VuforiaState.Lost, _reco.VuforiaState);
-                Assert.Equal(Camera.main.transform.position, target.Find("TwoD").position);
+                Assert.Equal(Camera.main.transform.TransformPoint(new Vector3(0, 0, 2)), target.Find("TwoD").position); // overlay.2d.position
                 Assert.False(Finder.IsRecognizing);
             }
             else

@@ -187,17 +187,17 @@ namespace Ixvalin.Tests.Remote
             RunUntil(() => View<RemoteReco>().Context.Initialized);
             Assert.Equal(new[] { "t1", "t2" }, UnityEngine.Object.FindObjectsOfType<RemoteTrackableViewModel>().Select(t => t.tid).OrderBy(t => t));
 
-            var pie = new List<string>();
+            bool pieWhileLoading = false; // its percentage depends on the download's speed (SceneTests shows it)
             VuforiaHost.InView("One");
             Assert.True(EngineHost.RunUntil(() =>
             {
-                ProgressPie shown = GameObject.Find("One").GetComponentInChildren<ProgressPie>();
-                if (shown) pie.Add(Field<Text>(shown, "_text").text.Trim());
-                return View<RemoteReco>().Context.TargetState == TargetState.Loaded;
+                TargetState state = View<RemoteReco>().Context.TargetState;
+                pieWhileLoading |= state == TargetState.Loading && GameObject.Find("One").GetComponentInChildren<ProgressPie>();
+                return state == TargetState.Loaded;
             }, 5000));
             GameObject player = GameObject.Find("One/Player");
             Assert.NotNull(player.GetComponent<UnitySceneViewModel>());
-            Assert.Contains("100", pie);
+            Assert.True(pieWhileLoading);
             EngineHost.RunFrames(40);
             Assert.Null(GameObject.Find("Gizmo"));
             Assert.Null(GameObject.Find("One").GetComponentInChildren<ProgressPie>());

@@ -37,10 +37,10 @@ namespace Ixvalin.Tests.Tracked
 
         private static T View<T>() where T : Component => Object.FindObjectOfType<T>();
 
-        // The player's start in Local mode, scanning, then the host puts a target in view.
+        // The player's start in Local mode (a recording ends by itself within 0.9 s), scanning, then the host puts a target in view.
         private void Track(bool persistent = true)
         {
-            _root = Play(("vuforia.mode", "Local"), ("vuforia.target.persistent", persistent));
+            _root = Play(("vuforia.mode", "Local"), ("vuforia.target.persistent", persistent), ("recording.maxlength", 0.9f));
             RunUntil(() => _root.Context.VuforiaState == VuforiaState.Idle && CameraDevice.Instance.IsActive());
             _hud = View<TargetTracked>();
             _heard = Add<Heard>();
