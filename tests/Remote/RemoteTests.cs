@@ -168,6 +168,9 @@ namespace Ixvalin.Tests.Remote
             RunUntil(() => GameObject.Find("One/Player") != null && View<RemoteReco>().Context.TargetState == TargetState.Loaded);
             Assert.False(album.IsVisible);
             Assert.Equal(VuforiaState.Lost, album.Context.VuforiaState);
+            VuforiaHost.InView("One"); // the previewed scene lands on its target (a 0.3 s tween)
+            EngineHost.RunFrames(30);
+            Assert.Equal(GameObject.Find("One").transform.position, GameObject.Find("One/Player").transform.position);
 
             View<TargetTracked>().CloseTarget(); // the HUD's Close button
             RunUntil(() => album.IsVisible);
