@@ -4,7 +4,7 @@ using System;
 
 namespace UnityEngine
 {
-    public class AndroidJavaObject
+    public class AndroidJavaObject : IDisposable
     {
         internal readonly string _path;
 
@@ -17,6 +17,11 @@ namespace UnityEngine
         internal AndroidJavaObject(string path, bool record)
         {
             _path = path;
+        }
+
+        // No Java reference is held here, so there is nothing to release.
+        public void Dispose()
+        {
         }
 
         public void Call(string methodName, params object[] args)

@@ -10,6 +10,7 @@ namespace Ixvalin.ComponentModel
 
         private RecoAlbum _album;
         private Texture2D _thumbTexture;
+        private IEnumerator _download;
         private bool _isSelected;
 
         #endregion
@@ -76,7 +77,10 @@ namespace Ixvalin.ComponentModel
         private void UpdateTexture()
         {
             StopAllCoroutines();
-            StartCoroutine(DownloadTexture());
+            if (_download != null)
+                ((System.IDisposable)_download).Dispose();
+            if (Album != null)
+                StartCoroutine(_download = DownloadTexture());
         }
 
         private IEnumerator DownloadTexture()

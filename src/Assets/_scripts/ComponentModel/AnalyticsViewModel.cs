@@ -223,7 +223,6 @@ namespace Ixvalin.ComponentModel
                 throw new InvalidOperationException("No event key specified");
 
             var id = dict["id"];
-            dict.Remove("id");
 
             var map = new AndroidJavaObject("java.util.HashMap");
 

@@ -80,7 +80,8 @@ namespace Ixvalin.ComponentModel
                         Mathf.FloorToInt(_quality * Screen.height), 24, RenderTextureFormat.ARGB32);
                     VuforiaState = VuforiaState.Idle;
 
-                    new AndroidJavaClass("com.ixvalin.libeyesar.StatusBar").CallStatic("hide");
+                    using (var statusBar = new AndroidJavaClass("com.ixvalin.libeyesar.StatusBar"))
+                        statusBar.CallStatic("hide");
 
                     break;
             }

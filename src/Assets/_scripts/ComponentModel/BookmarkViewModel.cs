@@ -10,6 +10,7 @@ namespace Ixvalin.ComponentModel
 
         private Bookmark _bookmark;
         private Texture2D _thumbTexture;
+        private IEnumerator _download;
 
         #endregion
 
@@ -61,7 +62,9 @@ namespace Ixvalin.ComponentModel
         private void UpdateTexture()
         {
             StopAllCoroutines();
-            StartCoroutine(DownloadTexture());
+            if (_download != null)
+                ((System.IDisposable)_download).Dispose();
+            StartCoroutine(_download = DownloadTexture());
         }
 
         private IEnumerator DownloadTexture()
@@ -71,7 +74,11 @@ namespace Ixvalin.ComponentModel
                 yield return www;
 
                 if (string.IsNullOrEmpty(www.error))
+                {
+                    if (ThumbTexture)
+                        Destroy(ThumbTexture);
                     ThumbTexture = www.texture;
+                }
                 else
                     Debug.LogError(www.error);
             }

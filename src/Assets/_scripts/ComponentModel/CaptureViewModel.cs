@@ -155,7 +155,9 @@ namespace Ixvalin.ComponentModel
 
                 try
                 {
-                    new AndroidJavaClass("com.ixvalin.libeyesar.UMeng").GetStatic<AndroidJavaObject>("instance").Call("share", platform, request.Response.Url);
+                    using (var umeng = new AndroidJavaClass("com.ixvalin.libeyesar.UMeng"))
+                    using (var instance = umeng.GetStatic<AndroidJavaObject>("instance"))
+                        instance.Call("share", platform, request.Response.Url);
                 }
                 catch (Exception e)
                 {

@@ -21,6 +21,8 @@ namespace Ixvalin.ComponentModel.View
 		[SerializeField]
 		GameObject _prefab;
 
+		ObservableCollection<ComponentModel.Bookmark> _bookmarks;
+
 		protected override void OnSwipe (bool inBoundary, bool right)
 		{
 			if (inBoundary && right)
@@ -50,6 +52,10 @@ namespace Ixvalin.ComponentModel.View
 			foreach (var child in _list.transform) {
 				Destroy (((Transform) child).gameObject);
 			}
+
+			if (_bookmarks != null)
+				_bookmarks.CollectionChanged -= BookmarksOnCollectionChanged;
+			_bookmarks = Context.Bookmarks;
 
 			if (Context.Bookmarks != null)
 			{

@@ -25,6 +25,8 @@ namespace Ixvalin.ComponentModel.View
 
 		GameObject _prefab;
 
+		Texture2D _cover;
+
 		[PropertyChangedCallback("Items")]
 		IEnumerator OnItemsChanged ()
 		{
@@ -69,7 +71,9 @@ namespace Ixvalin.ComponentModel.View
 					if (!string.IsNullOrEmpty (www.error)) {
 						Debug.LogError (www.error);
 					} else {
-						_image.texture = www.texture;
+						if (_cover)
+							Destroy (_cover);
+						_image.texture = _cover = www.texture;
 						_image.GetComponent<AspectRatioFitter> ().aspectRatio = 1f * _image.texture.width / _image.texture.height;
                     }
 				}

@@ -41,6 +41,7 @@ namespace Ixvalin.ComponentModel
 		Texture2D _recordingThumb;
 		Coroutine _recordingCoroutine;
 		Coroutine _downloadCoroutine;
+		IEnumerator _download;
 
 		RecoAlbum[] _albums;
 		RecoAlbum _currentAlbum;
@@ -70,10 +71,12 @@ namespace Ixvalin.ComponentModel
 				OnPropertyChanged("CurrentAlbum");
 
 				// Download thumbnail
-				if (_downloadCoroutine != null)
+				if (_downloadCoroutine != null) {
 					StopCoroutine(_downloadCoroutine);
+					((IDisposable)_download).Dispose();
+				}
 				if (value != null)
-					_downloadCoroutine = StartCoroutine(DownloadAlbumThumb(value));
+					_downloadCoroutine = StartCoroutine(_download = DownloadAlbumThumb(value));
 			}
 		}
 
@@ -315,6 +318,8 @@ namespace Ixvalin.ComponentModel
 				yield return www;
 
 				if (string.IsNullOrEmpty(www.error)) {
+					if (ThumbTexture)
+						GameObject.Destroy(ThumbTexture);
 					ThumbTexture = www.texture;
 				}
 				else {
