@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Ixvalin.ComponentModel;
 using Ixvalin.ComponentModel.EventSystem;
+using Ixvalin.ComponentModel.Observable;
 using UnityEngine;
 using Xunit;
 using EventArgs = Ixvalin.ComponentModel.EventSystem.EventArgs;
@@ -10,7 +11,7 @@ namespace Ixvalin.Tests
 {
     public class EventDispatcherTests : EngineTest
     {
-        public enum TestEvent { None, Ping, Data, Nested, Routine }
+        public enum TestEvent { None, Ping, Data, Nested, Routine, Chain }
 
         public class Listener : ViewModel, IEventSource<TestEvent>, ICommander<TestEvent>
         {
@@ -31,6 +32,9 @@ namespace Ixvalin.Tests
             [EventCallback(TestEvent.Nested)]
             void OnNested() { this.SendCommand(TestEvent.Ping); }
 
+            [EventCallback(TestEvent.Chain)]
+            void OnChain() { this.ScheduleEvent(TestEvent.Ping, 0f); }
+
             [EventCallback(TestEvent.Routine)]
             IEnumerator OnRoutine()
             {
@@ -38,6 +42,24 @@ namespace Ixvalin.Tests
                 yield return null;
                 Calls.Add("routine end");
             }
+        }
+
+        public class StaticListener : ViewModel
+        {
+            public static readonly List<int> Values = new List<int>();
+
+            [EventCallback(TestEvent.Data)]
+            static void OnData(int value) { Values.Add(value); }
+        }
+
+        public class SameHash
+        {
+            public readonly List<string> Calls = new List<string>();
+
+            public override int GetHashCode() { return 33; }
+
+            [EventCallback(TestEvent.Ping)]
+            void OnPing() { Calls.Add("ping"); }
         }
 
         [Fact]
@@ -92,6 +114,44 @@ namespace Ixvalin.Tests
 
             Assert.Empty(listener.Calls);
             Assert.Contains("ping", sender.Calls);
+        }
+
+        [Fact]
+        public void EventScheduledByAScheduledEventsCallbackIsDelivered()
+        {
+            var listener = Add<Listener>();
+
+            listener.ScheduleEvent(TestEvent.Chain, 0f);
+            EngineHost.Frame();
+            EngineHost.Frame();
+
+            Assert.Contains("ping", listener.Calls);
+        }
+
+        [Fact]
+        public void StaticCallbackWithATypedParameterGetsTheData()
+        {
+            Add<StaticListener>();
+
+            Add<Listener>().TriggerEvent(TestEvent.Data, 3);
+
+            Assert.Contains(3, StaticListener.Values);
+        }
+
+        [Fact]
+        public void SubscribersWithEqualHashCodesAreKeptApart()
+        {
+            var first = new SameHash();
+            var second = new SameHash();
+
+            first.SubscribeListener(BindingLevel.DynamicInvoke);
+            second.SubscribeListener(BindingLevel.DynamicInvoke);
+            first.UnsubscribeListener();
+            Add<Listener>().SendCommand(TestEvent.Ping);
+            second.UnsubscribeListener();
+
+            Assert.Empty(first.Calls);
+            Assert.Equal(new[] { "ping" }, second.Calls);
         }
     }
 }

@@ -25,6 +25,18 @@ namespace Ixvalin.ComponentModel.Observable
 			OnCollectionChanged( NotifyCollectionChangedAction.Remove, item );
 		}
 
+		protected override void SetItem( int index, T item )
+		{
+			RemoveItem( index );
+			InsertItem( index, item );
+		}
+
+		protected override void ClearItems()
+		{
+			while( Count > 0 )
+				RemoveItem( Count - 1 );
+		}
+
 		private void OnCollectionChanged( NotifyCollectionChangedAction action, T item )
 		{
 			if( CollectionChanged != null )

@@ -22,6 +22,8 @@ namespace Ixvalin.ComponentModel.Observable
 		public static void UnbindProperties<T>( this T target )
 			where T : INotifyProperty
 		{
+			foreach( var group in Bindings.FindAll( binding => ReferenceEquals( binding.Target, target ) ) )
+				group.Unbind();
 			Bindings.RemoveAll( binding => ReferenceEquals( binding.Target, target ) );
 		}
 	}
@@ -66,6 +68,11 @@ namespace Ixvalin.ComponentModel.Observable
 		}
 
 		~PropertyBindingGroup()
+		{
+			Unbind();
+		}
+
+		public void Unbind()
 		{
 			if( _source is INotifyPropertyChanging )
 				( (INotifyPropertyChanging)_source ).PropertyChanging -= OnChanging;

@@ -72,9 +72,10 @@ namespace Ixvalin.ComponentModel.DataBinding
         {
             var getter = MakeGetterDelegate(property);
             var setter = MakeSetterDelegate(property);
+            var fallback = property.PropertyType.IsValueType ? Activator.CreateInstance(property.PropertyType) : null;
             return new BindingProperty(property.Name, property.PropertyType,
-                () => getter(binding.Value),
-                value => setter(binding.Value, value));
+                () => binding.Value == null ? fallback : getter(binding.Value),
+                value => { if (binding.Value != null) setter(binding.Value, value); });
         }
 
         [CanBeNull]
@@ -90,7 +91,7 @@ namespace Ixvalin.ComponentModel.DataBinding
             foreach (string path in paths)
             {
                 PropertyInfo property = type.GetProperty(path);
-                if (property == null)
+                if (property == null || property.GetGetMethod() == null || property.GetSetMethod() == null)
                 {
                     return null;
                 }
@@ -137,7 +138,7 @@ namespace Ixvalin.ComponentModel.DataBinding
                 {
                     continue;
                 }
-                if (!property.CanRead || !property.CanWrite)
+                if (property.GetGetMethod() == null || property.GetSetMethod() == null)
                 {
                     throw new ArgumentException("Invalid binding target(getter and setter need to be public): " + property.Name);
                 }
@@ -171,7 +172,7 @@ namespace Ixvalin.ComponentModel.DataBinding
                 {
                     continue;
                 }
-                if (method.IsGenericMethod || method.IsAbstract || method.IsConstructor || method.ReturnType != typeof(void))
+                if (method.IsGenericMethod || method.IsAbstract || method.IsConstructor || method.IsStatic || method.ReturnType != typeof(void))
                 {
                     throw new ArgumentException("Invalid callback method: " + method.Name);
                 }

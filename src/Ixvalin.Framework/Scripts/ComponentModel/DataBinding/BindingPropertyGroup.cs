@@ -33,10 +33,8 @@ namespace Ixvalin.ComponentModel.DataBinding
                 case BindingMode.OneTime:
                     {
                         object sourceValue;
-                        if (Source.CheckChange(out sourceValue))
-                        {
-                            Target.Value = sourceValue;
-                        }
+                        Source.CheckChange(out sourceValue);
+                        Target.Value = sourceValue;
                         Mode = BindingMode.None;
                         break;
                     }
@@ -58,7 +56,7 @@ namespace Ixvalin.ComponentModel.DataBinding
                         {
                             Target.Value = sourceValue;
                         }
-                        if (b2)
+                        else if (b2)
                         {
                             Source.Value = targetValue;
                         }

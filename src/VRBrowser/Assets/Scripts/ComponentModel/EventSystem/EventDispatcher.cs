@@ -31,13 +31,15 @@ namespace Ixvalin.ComponentModel.EventSystem
             while(Events.Count > 0)
                 TriggerEvent(Events.Dequeue());
 
-            foreach(var @event in ScheduledEvents)
+            var scheduledEvents = ScheduledEvents.ToArray();
+            ScheduledEvents.RemoveAll(@event => @event.Delay <= 0);
+
+            foreach(var @event in scheduledEvents)
             {
                 if(@event.Delay <= 0)
                     TriggerEvent(@event);
             }
 
-            ScheduledEvents.RemoveAll(@event => @event.Delay <= 0);
             ScheduledEvents.ForEach(@event => @event.Tick(Time.deltaTime));
         }
 
@@ -260,7 +262,7 @@ namespace Ixvalin.ComponentModel.EventSystem
             // @delegate = (object target, object value) => ((T)target).method((TParameter)value);
             var targetParameter = global::System.Linq.Expressions.Expression.Parameter(typeof(object), "target");
             var parameter = global::System.Linq.Expressions.Expression.Parameter(typeof(object), "value");
-            var methodCallExpression = global::System.Linq.Expressions.Expression.Call(global::System.Linq.Expressions.Expression.Convert(targetParameter, method.DeclaringType), method, global::System.Linq.Expressions.Expression.Convert(parameter, parameterType));
+            var methodCallExpression = global::System.Linq.Expressions.Expression.Call(method.IsStatic ? null : global::System.Linq.Expressions.Expression.Convert(targetParameter, method.DeclaringType), method, global::System.Linq.Expressions.Expression.Convert(parameter, parameterType));
             var @delegate = global::System.Linq.Expressions.Expression.Lambda<Action<object, object>>(methodCallExpression, targetParameter, parameter).Compile();
 
             return arg => @delegate(target, arg);
@@ -272,7 +274,7 @@ namespace Ixvalin.ComponentModel.EventSystem
             // @delegate = (object target, object value) => ((T)target).method((TParameter)value);
             var targetParameter = global::System.Linq.Expressions.Expression.Parameter(typeof(object), "target");
             var parameter = global::System.Linq.Expressions.Expression.Parameter(typeof(object), "value");
-            var methodCallExpression = global::System.Linq.Expressions.Expression.Call(global::System.Linq.Expressions.Expression.Convert(targetParameter, method.DeclaringType), method, global::System.Linq.Expressions.Expression.Convert(parameter, parameterType));
+            var methodCallExpression = global::System.Linq.Expressions.Expression.Call(method.IsStatic ? null : global::System.Linq.Expressions.Expression.Convert(targetParameter, method.DeclaringType), method, global::System.Linq.Expressions.Expression.Convert(parameter, parameterType));
             var @delegate = global::System.Linq.Expressions.Expression.Lambda<Func<object, object, global::System.Collections.IEnumerator>>(methodCallExpression, targetParameter, parameter).Compile();
 
             return arg => @delegate(target, arg);
@@ -287,7 +289,7 @@ namespace Ixvalin.ComponentModel.EventSystem
 
     sealed class EventSubscriberPool : IDisposable, IEnumerable<EventSubscriberCollection>
     {
-        static readonly Dictionary<int, EventSubscriberCollection> Dictionary = new Dictionary<int, EventSubscriberCollection>();
+        static readonly Dictionary<object, EventSubscriberCollection> Dictionary = new Dictionary<object, EventSubscriberCollection>(ReferenceEqualityComparer.Instance);
 
         int _depth;
         public bool IsIterating => _depth > 0;
@@ -299,32 +301,32 @@ namespace Ixvalin.ComponentModel.EventSystem
             if(IsIterating)
                 throw new InvalidOperationException();
 
-            Dictionary.Add(subscriber.GetHashCode(), subscriber.GetEventSubscribers(level));
+            Dictionary.Add(subscriber, subscriber.GetEventSubscribers(level));
         }
 
         public void Remove<T>([NotNull] T subscriber)
             where T : class
         {
-            Remove(subscriber.GetHashCode());
+            Remove((object)subscriber);
         }
 
-        public void Remove(int hash)
+        public void Remove(object subscriber)
         {
             if(IsIterating)
                 throw new InvalidOperationException();
 
-            Dictionary.Remove(hash);
+            Dictionary.Remove(subscriber);
         }
 
         public bool Contains<T>([NotNull] T subscriber)
             where T : class
         {
-            return Contains(subscriber.GetHashCode());
+            return Contains((object)subscriber);
         }
 
-        public bool Contains(int hash)
+        public bool Contains(object subscriber)
         {
-            return Dictionary.ContainsKey(hash);
+            return Dictionary.ContainsKey(subscriber);
         }
 
         void IDisposable.Dispose()
