@@ -90,7 +90,7 @@ namespace IxbeNix.Tween
             [NotNull] int[] path)
         {
             return new PathTweener(path.Length - 1).AddUpdate((tweenable, from, to, value) =>
-                material.SetInt(@property, path[from]));
+                material.SetInt(@property, (int) Mathf.LerpUnclamped(path[from], path[to], value)));
         }
 
         [NotNull]

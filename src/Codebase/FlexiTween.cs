@@ -142,7 +142,7 @@ namespace IxbeNix.Tween
 
             public Coroutine StartWith(MonoBehaviour monoBehaviour)
             {
-                if (!monoBehaviour || !monoBehaviour.enabled || !monoBehaviour.gameObject.activeSelf)
+                if (!monoBehaviour || !monoBehaviour.enabled || !monoBehaviour.gameObject.activeInHierarchy)
                     throw new InvalidOperationException();
                 return monoBehaviour.StartCoroutine(this);
             }
@@ -205,7 +205,7 @@ namespace IxbeNix.Tween
 
             public Coroutine StartWith(MonoBehaviour monoBehaviour)
             {
-                if (!monoBehaviour || !monoBehaviour.enabled || !monoBehaviour.gameObject.activeSelf)
+                if (!monoBehaviour || !monoBehaviour.enabled || !monoBehaviour.gameObject.activeInHierarchy)
                     throw new InvalidOperationException();
                 return monoBehaviour.StartCoroutine(this);
             }
@@ -896,16 +896,20 @@ namespace IxbeNix.Tween
                 {
                     if (value <= 0)
                         _index = 0;
-                    if (value >= (_index + 1f) / _count && _index < _count - 1)
+                    while (value >= (_index + 1f) / _count && _index < _count - 1)
                         _index++;
+                    while (value < (float) _index / _count && _index > 0)
+                        _index--;
                     PathUpdate?.Invoke(this, _index, _index + 1, value * _count - _index);
                 }
                 else
                 {
                     if (value >= 1)
                         _index = _count;
-                    if (value < (_index - 1f) / _count && _index > 1)
+                    while (value < (_index - 1f) / _count && _index > 1)
                         _index--;
+                    while ((_index < 1 || value >= (float) _index / _count) && _index < _count)
+                        _index++;
                     PathUpdate?.Invoke(this, _index, _index - 1, _index - value * _count);
                 }
                 base.OnUpdate(value);
@@ -935,9 +939,9 @@ namespace IxbeNix.Tween
                 var t3 = t2 * t;
 
                 var result = u3 * p0;
-                result += 3f * u2 * t * p1;
-                result += 3f * u * t2 * c0;
-                result += t3 * c1;
+                result += 3f * u2 * t * c0;
+                result += 3f * u * t2 * c1;
+                result += t3 * p1;
 
                 return result;
             }
@@ -1043,6 +1047,13 @@ namespace IxbeNix.Tween
                     Generated = true;
                 }
                 base.OnInitialize();
+            }
+
+            protected override void OnBegin()
+            {
+                if (!_group)
+                    OnInitialize();
+                base.OnBegin();
             }
 
             protected override void OnEnd()
@@ -1642,6 +1653,13 @@ namespace IxbeNix.Tween
                 _toColor = Color;
                 _toColor.a = 0;
                 base.OnInitialize();
+            }
+
+            protected override void OnBegin()
+            {
+                if (!_mask)
+                    OnInitialize();
+                base.OnBegin();
             }
 
             protected override void OnUpdate(float value)

@@ -18,6 +18,7 @@ public class eFadeTween : MonoBehaviour {
 		}
 		fadeTime = inTime;
 		inFade = true;
+		outFade = false;
 	}
 	
 	public void FadeOut() {
@@ -27,6 +28,7 @@ public class eFadeTween : MonoBehaviour {
 		}
 		fadeTime = outTime;
 		outFade = true;
+		inFade = false;
 	}
 	
 	

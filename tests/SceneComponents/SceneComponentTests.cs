@@ -203,6 +203,11 @@ namespace Ixvalin.Tests.SceneComponents
             Assert.Equal(0f, alpha("Fader"));
             Assert.Null(GameObject.Find("Gone"));
             Assert.Null(GameObject.Find("Burst"));
+            fader.FadeOut();
+            Run(0.2f);
+            fader.FadeIn(); // before the fade-out ends
+            Run(0.4f);
+            Assert.Equal(0.8f, alpha("Fader"), 0.05f);
         }
 
         [Fact]

@@ -65,5 +65,32 @@ namespace Ixvalin.Tests
             Assert.Equal(new[] { 1f, 0.5f, 0f, 1f, 0.5f, 0f, 1f }, values.GetRange(0, 7));
             Assert.Equal(1, ended);
         }
+
+        [Fact]
+        public void PathsCurvesAndShadowsReplayAndEndRight()
+        {
+            var host = Add<Host>();
+            string Step(int from, int to, float value) => from + ">" + to + " " + value;
+            var forward = new List<string>();
+            var back = new List<string>();
+            new FlexiTween.PathTweener(8).AddUpdate((_, from, to, v) => forward.Add(Step(from, to, v))).SetDuration(0.25f).StartWith(host);
+            new FlexiTween.PathTweener(8).AddUpdate((_, from, to, v) => back.Add(Step(from, to, v))).SetDuration(0.25f)
+                .SetInversed(true).SetLoop(FlexiTween.LoopType.BounceBack).StartWith(host);
+            var material = new GameObject("m", typeof(MeshRenderer)).GetComponent<MeshRenderer>().material;
+            FlexiTween.TweenIntPath(material, "_Steps", new[] { 0, 4, 8 }).SetDuration(0.25f).StartWith(host);
+            var rt = new GameObject("button", typeof(RectTransform)).GetComponent<RectTransform>();
+            var shadow = FlexiTween.TweenShadow(rt).SetDuration(0.25f);
+            shadow.StartWith(host);
+            EngineHost.RunFrames(5, Dt);
+            shadow.Reset();
+            shadow.StartWith(host); // again, after the first ripple is gone
+            EngineHost.Frame(Dt);
+
+            Assert.Equal(new[] { "0>1 0", "4>5 0", "7>8 1" }, forward);
+            Assert.Equal(new[] { "7>8 1", "4>5 0", "0>1 0", "1>0 1", "5>4 1", "8>7 0" }, back);
+            Assert.Equal(8, material.GetInt("_Steps"));
+            Assert.NotNull(rt.GetComponentInChildren<RawImage>());
+            Assert.Equal(new Vector3(1, 0, 0), new FlexiTween.BezierCurve(Vector3.zero, new Vector3(1, 0, 0), Vector3.up, Vector3.up * 2).Evaluate(1));
+        }
     }
 }

@@ -162,6 +162,42 @@ namespace Ixvalin.Tests
         }
 
         [Fact]
+        public void PointerSamplesTurnBackFromWhereTheyAre()
+        {
+            var pointer = new PointerEventData();
+            var hover = Inactive("hover", typeof(Image));
+            var byPointer = Make<UITweenScaleByPointer>(hover, "target", hover.transform,
+                "hoverState", State(typeof(UITweenScaleByPointer), "scale", Vector3.one * 2, "duration", 1f));
+            var button = Inactive("button", typeof(Image));
+            var state = Make<UITweenState>(button, "target", button.transform, "tweenScale", true, "duration", 0.5f,
+                "hover", State(typeof(UITweenState), "scale", Vector3.one * 2));
+            hover.SetActive(true);
+            button.SetActive(true);
+            EngineHost.Frame(Dt); // Start
+
+            ((IPointerEnterHandler)byPointer).OnPointerEnter(pointer);
+            state.OnPointerEnter(pointer);
+            EngineHost.Frame(Dt); // a quarter and a half of the way
+            ((IPointerExitHandler)byPointer).OnPointerExit(pointer);
+            state.OnPointerExit(pointer);
+            EngineHost.Frame(Dt);
+            Near(Vector3.one * 1.1875f, hover.transform.localScale);
+            Near(Vector3.one * 1.25f, button.transform.localScale);
+        }
+
+        [Fact]
+        public void MeanwhileAndParallelRunBothAtFullSpeed()
+        {
+            var host = Add<Host>();
+            var values = new[] { new List<float>(), new List<float>(), new List<float>(), new List<float>() };
+            Tweener.Run(values[0].Add, 0.5f, EaseType.Linear).Meanwhile(Tweener.Run(values[1].Add, 0.5f, EaseType.Linear)).RunOn(host);
+            Tweener.Run(values[2].Add, 0.5f, EaseType.Linear).Parallel(Tweener.Run(values[3].Add, 0.5f, EaseType.Linear)).RunOn(host);
+            EngineHost.RunFrames(2, Dt);
+            foreach (List<float> list in values)
+                Assert.Equal(new[] { 0f, 0.5f, 1f }, list);
+        }
+
+        [Fact]
         public void PointerSamplesFollowThePointer()
         {
             var pointer = new PointerEventData();

@@ -61,7 +61,7 @@ namespace Ixvalin.Tween
             while (enumerator.MoveNext())
             {
                 yield return enumerator.Current;
-                if (other.MoveNext())
+                if (other.MoveNext() && other.Current != null)
                     yield return other.Current;
             }
             while (other.MoveNext())
@@ -90,7 +90,7 @@ namespace Ixvalin.Tween
                 var otherMoveNext = other.MoveNext();
                 if (moveNext)
                     yield return enumerator.Current;
-                if (otherMoveNext)
+                if (otherMoveNext && (other.Current != null || !moveNext))
                     yield return other.Current;
                 moveNext = otherMoveNext || moveNext;
             }

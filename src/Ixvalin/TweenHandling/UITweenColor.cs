@@ -87,7 +87,7 @@ namespace Ixvalin.Tween.UI
             {
                 if (percent <= 0)
                     index = 0;
-                if (percent > (index + 1f) / (path.Length - 1) && index < path.Length - 2)
+                while (percent > (index + 1f) / (path.Length - 1) && index < path.Length - 2)
                     index++;
                 target.color = Color.LerpUnclamped(path[index], path[index + 1], percent * (path.Length - 1) - index);
             }
@@ -95,7 +95,7 @@ namespace Ixvalin.Tween.UI
             {
                 if (percent >= 1)
                     index = path.Length - 1;
-                if (percent < (index - 1f) / (path.Length - 1) && index > 1)
+                while (percent < (index - 1f) / (path.Length - 1) && index > 1)
                     index--;
                 target.color = Color.LerpUnclamped(path[index], path[index - 1], index - percent * (path.Length - 1));
             }

@@ -35,7 +35,7 @@ namespace Ixvalin.Tween.UI
             if (target && !Application.isPlaying)
             {
                 Gizmos.color = autoTween == AutoTween.None ? Color.yellow : Color.red;
-                Gizmos.DrawLine(target.TransformPoint(from), target.TransformPoint(to));
+                Gizmos.DrawLine(target.parent.TransformPoint(from), target.parent.TransformPoint(to));
             }
         }
     }
@@ -74,7 +74,7 @@ namespace Ixvalin.Tween.UI
             if (target && !Application.isPlaying)
             {
                 Gizmos.color = autoTween == AutoTween.None ? Color.yellow : Color.red;
-                Gizmos.DrawLine(target.TransformPoint(target.localPosition), target.TransformPoint(target.localPosition + add));
+                Gizmos.DrawLine(target.parent.TransformPoint(target.localPosition), target.parent.TransformPoint(target.localPosition + add));
             }
         }
     }

@@ -28,7 +28,7 @@ namespace IxbeNix.Tween.Components
 			if (@delegate == null) throw new NotSupportedException();
 
 			Type[] types = type.GetGenericArguments();
-			if (types.Length > 2 || types.Length < 1) throw new NotSupportedException();
+			if (types.Length > 2 || types.Length < 1 || method.GetParameters().Length != 1) throw new NotSupportedException();
 			if (types.Length == 1)
 			{
 				if (types[0] == typeof(int))

@@ -113,7 +113,7 @@ namespace IxbeNix.Tween.Components
                 throw new InvalidOperationException();
             }
 
-            if (!enabled || !gameObject.activeSelf)
+            if (!enabled || !gameObject.activeInHierarchy)
             {
                 throw new InvalidOperationException("Component is not active");
             }

@@ -104,7 +104,7 @@ namespace IxbeNix.Tween.Components
 
         public void Tween()
         {
-            if (!enabled || !gameObject.activeSelf)
+            if (!enabled || !gameObject.activeInHierarchy)
             {
                 throw new InvalidOperationException("Component is not active");
             }

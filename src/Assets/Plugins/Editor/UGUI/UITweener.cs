@@ -22,7 +22,7 @@ namespace Ixvalin.Tween.UI
         [Obsolete]
         public static IEnumerator TweenEdge(this RectTransform rectTransform, RectTransform dock, EdgeAlignment from, EdgeAlignment to, float inset, float duration, EasingCurve.EaseType easeType, float delay)
         {
-            return Tweener.TweenPosition(rectTransform, EdgeToPosition(rectTransform, dock, from, inset), EdgeToPosition(rectTransform, dock, to, inset), duration, easeType);
+            return Tweener.TweenPosition(rectTransform, EdgeToPosition(rectTransform, dock, from, inset), EdgeToPosition(rectTransform, dock, to, inset), duration, easeType, delay);
         }
 
         /// <summary>
@@ -40,7 +40,7 @@ namespace Ixvalin.Tween.UI
         [Obsolete]
         public static IEnumerator TweenEdge(this RectTransform rectTransform, EdgeAlignment from, EdgeAlignment to, float inset, float duration, EasingCurve.EaseType easeType, float delay)
         {
-            return Tweener.TweenPosition(rectTransform, EdgeToPosition(rectTransform, from, inset), EdgeToPosition(rectTransform, to, inset), duration, easeType);
+            return Tweener.TweenPosition(rectTransform, EdgeToPosition(rectTransform, from, inset), EdgeToPosition(rectTransform, to, inset), duration, easeType, delay);
         }
 
         /// <summary>
@@ -58,7 +58,7 @@ namespace Ixvalin.Tween.UI
         [Obsolete]
         public static IEnumerator TweenEdgeTo(this RectTransform rectTransform, RectTransform dock, EdgeAlignment to, float inset, float duration, EasingCurve.EaseType easeType, float delay)
         {
-            return Tweener.TweenPosition(rectTransform, rectTransform.position, EdgeToPosition(rectTransform, dock, to, inset), duration, easeType);
+            return Tweener.TweenPosition(rectTransform, rectTransform.position, EdgeToPosition(rectTransform, dock, to, inset), duration, easeType, delay);
         }
 
         /// <summary>
@@ -76,7 +76,7 @@ namespace Ixvalin.Tween.UI
         [Obsolete]
         public static IEnumerator TweenEdgeTo(this RectTransform rectTransform, EdgeAlignment to, float inset, float duration, EasingCurve.EaseType easeType, float delay)
         {
-            return Tweener.TweenPosition(rectTransform, rectTransform.position, EdgeToPosition(rectTransform, to, inset), duration, easeType);
+            return Tweener.TweenPosition(rectTransform, rectTransform.position, EdgeToPosition(rectTransform, to, inset), duration, easeType, delay);
         }
 
         /// <summary>

@@ -100,7 +100,7 @@ namespace IxbeNix.Tween.Components {
 
 		public void Run() {
 			if (!IsValid) throw new InvalidOperationException();
-			if (!enabled || !gameObject.activeSelf) throw new InvalidOperationException("Component is not active");
+			if (!enabled || !gameObject.activeInHierarchy) throw new InvalidOperationException("Component is not active");
 			paused = false;
 			if (_coroutine == null) {
 				_coroutine = StartCoroutine(RunCoroutine());

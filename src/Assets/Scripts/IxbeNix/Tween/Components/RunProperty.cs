@@ -28,7 +28,7 @@ namespace IxbeNix.Tween.Components
             var bindingAttr = BindingFlags.Instance | BindingFlags.Public;
             var property = component.GetType().GetProperty(member, bindingAttr);
 
-            if (property == null)
+            if (property == null || property.GetSetMethod() == null)
             {
                 throw new ArgumentException();
             }

@@ -19,7 +19,7 @@ namespace Ixvalin.Tween.UI
         protected override void Reset()
         {
             target = GetComponent<RectTransform>();
-            path = new Vector3[] { target.localPosition };
+            if (target) { path = new Vector3[] { target.localPosition }; }
         }
         protected override void OnUpdateTween(float percent)
         {
@@ -27,13 +27,13 @@ namespace Ixvalin.Tween.UI
             {
                 case State.Forward:
                     if (percent <= 0f) { index = 0; }
-                    if (percent > (index + 1f) / (path.Length - 1) && index < path.Length - 2) { index++; }
+                    while (percent > (index + 1f) / (path.Length - 1) && index < path.Length - 2) { index++; }
                     target.localPosition = Vector3.LerpUnclamped(path[index], path[index + 1], percent * (path.Length - 1) - index);
                     break;
 
                 case State.Backward:
                     if (percent >= 1f) { index = path.Length - 1; }
-                    if (percent < (index - 1f) / (path.Length - 1) && index > 1) { index--; }
+                    while (percent < (index - 1f) / (path.Length - 1) && index > 1) { index--; }
                     target.localPosition = Vector3.LerpUnclamped(path[index], path[index - 1], index - percent * (path.Length - 1));
                     break;
             }
@@ -45,7 +45,7 @@ namespace Ixvalin.Tween.UI
                 Gizmos.color = autoTween == AutoTween.None ? Color.yellow : Color.red;
                 for (int i = 0; i < path.Length - 1; i++)
                 {
-                    Gizmos.DrawLine(target.TransformPoint(path[i]), target.TransformPoint(path[i + 1]));
+                    Gizmos.DrawLine(target.parent.TransformPoint(path[i]), target.parent.TransformPoint(path[i + 1]));
                 }
             }
         }

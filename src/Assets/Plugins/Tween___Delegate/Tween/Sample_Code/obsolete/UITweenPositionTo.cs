@@ -28,7 +28,7 @@ namespace Ixvalin.Tween.UI
             if (target && !Application.isPlaying)
             {
                 Gizmos.color = autoTween == AutoTween.None ? Color.yellow : Color.red;
-                Gizmos.DrawLine(target.TransformPoint(target.localPosition), target.TransformPoint(to));
+                Gizmos.DrawLine(target.parent.TransformPoint(target.localPosition), target.parent.TransformPoint(to));
             }
         }
     }

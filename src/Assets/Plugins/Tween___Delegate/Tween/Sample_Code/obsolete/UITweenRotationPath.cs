@@ -21,7 +21,7 @@ namespace Ixvalin.Tween.UI
         protected override void Reset()
         {
             target = GetComponent<RectTransform>();
-            path = new Vector3[] { target.localRotation.eulerAngles };
+            if (target) { path = new Vector3[] { target.localRotation.eulerAngles }; }
         }
         protected override void OnBeginTween() { quaternions = path.Select(euler => Quaternion.Euler(euler)).ToArray(); }
         protected override void OnUpdateTween(float percent)
@@ -30,13 +30,13 @@ namespace Ixvalin.Tween.UI
             {
                 case State.Forward:
                     if (percent <= 0f) { index = 0; }
-                    if (percent > (index + 1f) / (quaternions.Length - 1) && index < quaternions.Length - 2) { index++; }
+                    while (percent > (index + 1f) / (quaternions.Length - 1) && index < quaternions.Length - 2) { index++; }
                     target.localRotation = Quaternion.SlerpUnclamped(quaternions[index], quaternions[index + 1], percent * (quaternions.Length - 1) - index);
                     break;
 
                 case State.Backward:
                     if (percent >= 1f) { index = quaternions.Length - 1; }
-                    if (percent < (index - 1f) / (quaternions.Length - 1) && index > 1) { index--; }
+                    while (percent < (index - 1f) / (quaternions.Length - 1) && index > 1) { index--; }
                     target.localRotation = Quaternion.SlerpUnclamped(quaternions[index], quaternions[index - 1], index - percent * (quaternions.Length - 1));
                     break;
             }

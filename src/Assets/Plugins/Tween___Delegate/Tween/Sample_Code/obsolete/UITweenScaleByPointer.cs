@@ -91,6 +91,7 @@ namespace Ixvalin.Tween.UI
         protected virtual IEnumerator TweenTo(Vector3 scale, float duration, EasingCurve.EaseType easeType, AnimationCurve curve)
         {
             float time = 0f;
+            lastScale = target.localScale;
             Func<float, float> func = (value) => easeType == EasingCurve.EaseType.Custom ? curve.Evaluate(value) : EasingCurve.GetValue(easeType, 0f, 1f, value);
             while (time < duration)
             {

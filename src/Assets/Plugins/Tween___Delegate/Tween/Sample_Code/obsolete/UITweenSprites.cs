@@ -28,12 +28,12 @@ namespace Ixvalin.Tween.UI
             {
                 case State.Forward:
                     if (percent <= 0f) { index = 0; }
-                    if (percent > (index + 1f) / (sprites.Length - 1) && index < sprites.Length - 2) { index++; }
+                    while (percent > (index + 1f) / (sprites.Length - 1) && index < sprites.Length - 2) { index++; }
                     target.sprite = sprites[index + 1];
                     break;
                 case State.Backward:
                     if (percent >= 1f) { index = sprites.Length - 1; }
-                    if (percent < (index - 1f) / (sprites.Length - 1) && index > 1) { index--; }
+                    while (percent < (index - 1f) / (sprites.Length - 1) && index > 1) { index--; }
                     target.sprite = sprites[index - 1];
                     break;
             }

@@ -57,17 +57,18 @@ namespace Ixvalin.Tween.UI
             last = normal;
         }
 
-        public void OnPointerEnter(PointerEventData eventData) { StartCoroutine(TweenToState(hover)); }
+        public void OnPointerEnter(PointerEventData eventData) { StopAllCoroutines(); StartCoroutine(TweenToState(hover)); }
 
-        public void OnPointerDown(PointerEventData eventData) { StartCoroutine(TweenToState(down)); }
+        public void OnPointerDown(PointerEventData eventData) { StopAllCoroutines(); StartCoroutine(TweenToState(down)); }
 
-        public void OnPointerUp(PointerEventData eventData) { StartCoroutine(TweenToState(hover)); }
+        public void OnPointerUp(PointerEventData eventData) { StopAllCoroutines(); StartCoroutine(TweenToState(hover)); }
 
-        public void OnPointerExit(PointerEventData eventData) { StartCoroutine(TweenToState(normal)); }
+        public void OnPointerExit(PointerEventData eventData) { StopAllCoroutines(); StartCoroutine(TweenToState(normal)); }
 
         protected virtual IEnumerator TweenToState(State state)
         {
             float time = 0f;
+            last = new State() { position = target.localPosition, rotation = target.localRotation.eulerAngles, scale = target.localScale, color = graphic ? graphic.color : last.color };
             while (time < duration)
             {
                 OnUpdateTween(state, EasingCurve.GetValue(easeType, 0f, 1f, time / duration));
