@@ -1,3 +1,4 @@
+using System.Collections;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -98,6 +99,32 @@ namespace Ixvalin.Tests.Networking
 
             Assert.Null(unreachable.Error.Response);
             Assert.Equal(HttpStatusCode.NotFound, ((HttpWebResponse)missing.Error.Response).StatusCode);
+        }
+
+        [Fact]
+        public void ConnectionClosedWhileReadingIsAnError()
+        {
+            Files["/drip-cut"] = new byte[64 * 1024];
+            var cut = AsyncRequest.GetBinary(Host + "drip-cut");
+
+            Yield(cut);
+
+            Assert.NotNull(cut.Error);
+        }
+
+        [Fact]
+        public void GetStartedWhilePausedReadsOnceResumed()
+        {
+            Files["/data"] = Data;
+            EngineHost.Pause(true);
+            var get = AsyncRequest.GetBinary(Host + "data");
+            var runner = Add<Runner>();
+            runner.StartCoroutine(runner.Run(new IEnumerator[] { get }));
+            RunUntil(() => runner.Done, 500);
+            EngineHost.Pause(false);
+
+            Assert.True(RunUntil(() => runner.Done));
+            Assert.Equal(Data, get.Response);
         }
     }
 }

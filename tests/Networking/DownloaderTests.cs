@@ -1,8 +1,10 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using Ixvalin.Networking;
 using UnityEngine;
 using Xunit;
@@ -117,7 +119,59 @@ namespace Ixvalin.Tests.Networking
             Assert.Equal(new[] { "error " + Host + "missing" }, events.Where(e => e.StartsWith("error")));
         }
 
-        // A mono 16-bit PCM WAV file with the given rate and number of samples.
+        [Fact]
+        public void CancelStopsSegmentsThatHaveRetriesLeft()
+        {
+            Files["/slow"] = new byte[64 * 1024];
+            var memory = new SegmentedBinaryDownloader(Host + "slow", 2, 3);
+            var file = new SegmentedFileDownloader(Host + "slow", Path.Combine(DataFolder, "slow.bin"), 2, 3);
+            Add<Runner>().StartCoroutine(memory);
+            Add<Runner>().StartCoroutine(file);
+            Assert.True(RunUntil(() => memory.State == DownloadState.Running && file.State == DownloadState.Running));
+
+            memory.Cancel();
+            file.Cancel();
+
+            Assert.True(RunUntil(() => memory.State > DownloadState.Completed && file.State > DownloadState.Completed, 1000));
+            Assert.Equal(DownloadState.Cancelled, memory.State);
+            Assert.Equal(DownloadState.Cancelled, file.State);
+        }
+
+        [Fact]
+        public void SegmentThatFailsWhileAnotherRunsFailsTheDownload()
+        {
+            Files["/drip-broken"] = new byte[64 * 1024];
+            var memory = new SegmentedBinaryDownloader(Host + "drip-broken", 2);
+            var file = new SegmentedFileDownloader(Host + "drip-broken", Path.Combine(DataFolder, "drip.bin"), 2);
+            var runner = Add<Runner>();
+            runner.StartCoroutine(runner.Run(new IEnumerator[] { memory, file }));
+
+            Assert.True(RunUntil(() => runner.Done, 3000));
+            RunUntil(() => false, 300);
+            Assert.Equal(DownloadState.Error, memory.State);
+            Assert.Equal(DownloadState.Error, file.State);
+        }
+
+        [Fact]
+        public void TokensReadAStreamOfUnknownLengthToItsEndAndFailOneThatEndsEarly()
+        {
+            var body = new byte[10000];
+            var tokens = new ReadWriteToken[]
+            {
+                new ReadWriteToken(null, -1, null, null, new MemoryStream(body)),
+                new DownloaderToken(null, -1, null, null, new MemoryStream(body)),
+                new ReadWriteToken(null, 20000, null, null, new MemoryStream(body)),
+                new DownloaderToken(null, 20000, null, null, new MemoryStream(body))
+            };
+
+            foreach (var token in tokens) token.BeginRead();
+
+            Assert.True(SpinWait.SpinUntil(() => tokens.All(t => t.Completed), 3000));
+            Assert.All(tokens, t => Assert.Equal(body.Length, t.ReceivedLength));
+            Assert.Equal(new[] { false, false, true, true }, tokens.Select(t => t.Exception != null));
+        }
+
+                // A mono 16-bit PCM WAV file with the given rate and number of samples.
         internal static byte[] Wav(int rate, int samples)
         {
             var stream = new MemoryStream();

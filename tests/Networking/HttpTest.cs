@@ -83,8 +83,9 @@ namespace Ixvalin.Tests.Networking
             }
         }
 
-        // "/slow..." answers after two seconds, "/drip..." sends the body 1 KB every 5 ms, "/echo" sends back the request body as UTF-16 text, "/private/..."
-        // asks for Basic credentials; other paths serve Files (with ranges) or 404.
+        // "/slow..." answers a GET after two seconds, "/drip..." sends the body 1 KB every 5 ms, "/echo" sends back the request body as UTF-16 text, "/private/..."
+        // asks for Basic credentials; other paths serve Files (with ranges) or 404. "...-cut" closes the connection after 8 KB,
+        // "...-broken" fails a range that does not start at 0.
         private void Answer(HttpListenerContext context)
         {
             var request = context.Request;
@@ -92,7 +93,7 @@ namespace Ixvalin.Tests.Networking
             try
             {
                 string path = request.Url.AbsolutePath;
-                if (path.StartsWith("/slow")) Thread.Sleep(2000);
+                if (path.StartsWith("/slow") && request.HttpMethod != "HEAD") Thread.Sleep(2000);
                 if (path.StartsWith("/private/") && request.Headers["Authorization"] == null)
                 {
                     response.StatusCode = 401;
@@ -125,9 +126,11 @@ namespace Ixvalin.Tests.Networking
                     response.StatusCode = 206;
                     response.AddHeader("Content-Range", "bytes " + from + "-" + to + "/" + body.Length);
                 }
+                if (path.EndsWith("-broken") && from > 0) response.StatusCode = 500;
                 response.ContentLength64 = to - from + 1;
                 for (int at = from; at <= to && request.HttpMethod != "HEAD"; at += 1024)
                 {
+                    if (path.EndsWith("-cut") && at >= from + 8192) throw new IOException("cut");
                     response.OutputStream.Write(body, at, Math.Min(1024, to + 1 - at));
                     if (path.StartsWith("/drip")) Thread.Sleep(5);
                 }

@@ -118,11 +118,19 @@ namespace Ixvalin.Networking
             var written = false;
             var requestResult = _request.BeginGetRequestStream(ar =>
                                                                {
-                                                                   using (var stream = _request.EndGetRequestStream(ar))
-                                                                       stream.Write(data, 0, data.Length);
+                                                                   try
+                                                                   {
+                                                                       using (var stream = _request.EndGetRequestStream(ar))
+                                                                           stream.Write(data, 0, data.Length);
+                                                                   }
+                                                                   catch (Exception ex)
+                                                                   {
+                                                                       Error = ex as WebException ?? new WebException(ex.Message, ex, WebExceptionStatus.SendFailure, null);
+                                                                   }
                                                                    written = true;
                                                                }, _request);
             while (!written) yield return null;
+            if (Error != null) yield break;
             var response = GetResponse();
             while (response.MoveNext()) yield return null;
         }
@@ -153,7 +161,7 @@ namespace Ixvalin.Networking
                                                                            int length = 0;
                                                                            do
                                                                            {
-                                                                               if (MonoThread.IsPaused) continue;
+                                                                               while (MonoThread.IsPaused && !_disposed && !MonoThread.IsDead) Thread.Sleep(10);
                                                                                length = stream.Read(buffer, 0,
                                                                                                     buffer.Length);
                                                                                output.Write(buffer, 0, length);
@@ -173,6 +181,10 @@ namespace Ixvalin.Networking
                                                        catch (WebException ex)
                                                        {
                                                            Error = ex;
+                                                       }
+                                                       catch (IOException ex)
+                                                       {
+                                                           Error = new WebException(ex.Message, ex, WebExceptionStatus.ReceiveFailure, null);
                                                        }
                                                        finally
                                                        {

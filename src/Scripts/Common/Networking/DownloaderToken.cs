@@ -63,12 +63,13 @@ namespace Ixvalin.Networking
 
                 token.ReceivedLength += LastReceivedLength;
 
-                if (token.ReceivedLength < token.ContentLength)
+                if (LastReceivedLength > 0 && (token.ContentLength < 0 || token.ReceivedLength < token.ContentLength))
                 {
                     token.BeginRead();
                 }
                 else
                 {
+                    if (token.ReceivedLength < token.ContentLength) token.Exception = new EndOfStreamException();
                     token.Completed = true;
                 }
             }

@@ -72,12 +72,13 @@ namespace Ixvalin.Networking
 
                 token.ReceivedLength += length;
 
-                if (token.ReceivedLength < token.ContentLength)
+                if (length > 0 && (token.ContentLength < 0 || token.ReceivedLength < token.ContentLength))
                 {
                     token.BeginRead();
                 }
                 else
                 {
+                    if (token.ReceivedLength < token.ContentLength) token.Exception = new EndOfStreamException();
                     token.Completed = true;
                 }
             }

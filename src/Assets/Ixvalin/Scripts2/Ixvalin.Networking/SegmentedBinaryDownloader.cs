@@ -51,7 +51,7 @@ namespace Ixvalin.Networking
                     var rem = ContentLength % BinarySegments.Length;
                     seg.Position = seg.Index * chunk;
                     seg.ChunkSize = chunk + ((seg.Index == Clients.Length - 1) ? rem : 0);
-                    ((HttpWebRequest)request).AddRange((int)seg.Position, (int)(seg.ChunkSize + seg.Position));
+                    ((HttpWebRequest)request).AddRange((int)seg.Position, (int)Math.Max(seg.Position, seg.ChunkSize + seg.Position - 1));
                 };
             }
 
@@ -78,7 +78,7 @@ namespace Ixvalin.Networking
         {
             var userToken = (int)args.UserState;
 
-            if (args.Error is WebException && BinarySegments[userToken].RetryTimes > 0)
+            if (args.Error is WebException && !args.Cancelled && BinarySegments[userToken].RetryTimes > 0)
             {
                 BinarySegments[userToken].RetryTimes--;
                 Start(userToken);
@@ -89,7 +89,7 @@ namespace Ixvalin.Networking
 
                 if (args.Cancelled)
                 {
-                    State = DownloadState.Cancelled;
+                    if (State != DownloadState.Error) State = DownloadState.Cancelled;
                 }
                 else if (args.Error != null)
                 {
@@ -113,7 +113,7 @@ namespace Ixvalin.Networking
             var userToken = (int)args.UserState;
 
             BinarySegments[userToken].AvailableSize = args.BytesReceived;
-            State = DownloadState.Running;
+            if (State < DownloadState.AsyncCompleted) State = DownloadState.Running;
         }
 
         private void Start()

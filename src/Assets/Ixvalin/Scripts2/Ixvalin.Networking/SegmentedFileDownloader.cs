@@ -70,7 +70,7 @@ namespace Ixvalin.Networking
                     var rem = ContentLength % FileSegments.Length;
                     seg.Position = seg.Index * chunk;
                     seg.ChunkSize = chunk + ((seg.Index == Clients.Length - 1) ? rem : 0);
-                    ((HttpWebRequest)request).AddRange((int)seg.Position, (int)(seg.ChunkSize + seg.Position));
+                    ((HttpWebRequest)request).AddRange((int)seg.Position, (int)Math.Max(seg.Position, seg.ChunkSize + seg.Position - 1));
                 };
             }
 
@@ -100,7 +100,7 @@ namespace Ixvalin.Networking
         {
             var userToken = (int)args.UserState;
 
-            if (args.Error is WebException && FileSegments[userToken].RetryTimes > 0)
+            if (args.Error is WebException && !args.Cancelled && FileSegments[userToken].RetryTimes > 0)
             {
                 FileSegments[userToken].RetryTimes--;
                 Start(userToken);
@@ -111,7 +111,7 @@ namespace Ixvalin.Networking
 
                 if (args.Cancelled)
                 {
-                    State = DownloadState.Cancelled;
+                    if (State != DownloadState.Error) State = DownloadState.Cancelled;
                 }
                 else if (args.Error != null)
                 {
@@ -134,7 +134,7 @@ namespace Ixvalin.Networking
             var userToken = (int)args.UserState;
 
             FileSegments[userToken].AvailableSize = args.BytesReceived;
-            State = DownloadState.Running;
+            if (State < DownloadState.AsyncCompleted) State = DownloadState.Running;
         }
 
         private void Start()
