@@ -32,7 +32,7 @@ namespace Ixvalin.Player
         public static void SignIn(string account)
         {
             var root = UnityEngine.Object.FindObjectOfType<RootViewModel>(); // a view would stop it when shown or hidden
-            root.StartCoroutine(TypeWhenLoaded(root, account.Split(':')));
+            root.StartCoroutine(TypeWhenLoaded(root, account.Split(':', 2)));
         }
 
         private static IEnumerator TypeWhenLoaded(RootViewModel root, string[] account)

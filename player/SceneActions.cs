@@ -96,7 +96,7 @@ namespace Ixvalin.Player
             }
             if (node.GetComponent<Renderer>() is Renderer renderer)
             {
-                line += (renderer.enabled ? " shown" : " hidden") + " alpha " + renderer.material.color.a.ToString("0.00", CultureInfo.InvariantCulture) + " scale " + node.localScale;
+                line += (renderer.enabled ? " shown" : " hidden") + " alpha " + renderer.sharedMaterial.color.a.ToString("0.00", CultureInfo.InvariantCulture) + " scale " + node.localScale;
             }
             if (node.GetComponent<ParticleSystem>() is ParticleSystem particles)
             {

@@ -194,6 +194,7 @@ namespace Ixvalin.Tests.SceneComponents
             fader.FadeOut();
             Find("Fade").GetComponent<ObjectFade>().FadeOut();
             Run(0.1f);
+            Assert.All(Enumerable.Range(0, 6), i => Assert.Equal(Vector4.zero, Find("Shield").GetComponent<Renderer>().material.GetVector("_Pos_" + i))); // no hit before a collision
             EngineHost.Collide(Find("Field"), new Vector3(1, 2, 3));
             Run(0.02f);
             Assert.Contains(Enumerable.Range(0, 6), i => Find("Shield").GetComponent<Renderer>().material.GetVector("_Pos_" + i) is var p && p.x == 1 && p.y == 2 && p.z == 3 && p.w > 0.9f);

@@ -118,6 +118,37 @@ namespace Ixvalin.Tests.Scenes
         }
 
         [Fact]
+        public void ElementsWithoutColoursShowTheirPicturesAndAudioWithoutOrWithAnUpperCaseSourceLoads()
+        {
+            Started();
+            File.WriteAllBytes(Path.Combine(Server.DataFolder, "pic.png"), HttpTest.Png);
+            File.WriteAllBytes(Path.Combine(Server.DataFolder, "CLIP.WAV"), DownloaderTests.Wav(8000, 8000));
+
+            Scene scene = Built(TwoD(
+                @"{ ""type"": ""Image"", ""source"": ""~/pic.png"", ""position"": { ""x"": 0, ""y"": 0, ""z"": 0 }, ""size"": { ""width"": 10, ""height"": 10 } }",
+                @"{ ""type"": ""Text"", ""text"": ""On"", ""background"": { ""source"": ""~/pic.png"" }, ""position"": { ""x"": 0, ""y"": 0, ""z"": 0 }, ""size"": { ""width"": 10, ""height"": 10 } }",
+                @"{ ""type"": ""Audio"", ""source"": ""~/CLIP.WAV"", ""position"": { ""x"": 0, ""y"": 0, ""z"": 0 }, ""size"": { ""width"": 10, ""height"": 10 } }",
+                @"{ ""type"": ""Audio"", ""position"": { ""x"": 0, ""y"": 0, ""z"": 0 }, ""size"": { ""width"": 10, ""height"": 10 } }"));
+
+            Assert.True(scene.Success);
+            Transform canvas = _target.transform.Find("TwoD");
+            Assert.Equal((Color.white, Color.white), (canvas.Find("Image").GetComponent<RawImage>().color, canvas.Find("Text").GetComponent<RawImage>().color));
+            Assert.Equal(2, canvas.GetComponentsInChildren<AudioPlayerViewModel>().Length);
+        }
+
+        [Fact]
+        public void ATwoDSceneWithoutSizeGetsAFiniteScaleAndScenesThatBuiltNothingUnload()
+        {
+            Started();
+            File.WriteAllBytes(Path.Combine(Server.DataFolder, "pic.png"), HttpTest.Png);
+
+            Built(@"{ ""category"": ""TwoD"", ""elements"": [ { ""type"": ""Image"", ""source"": """ + Server.BaseUrl + @"pic.png"", ""position"": { ""x"": 0, ""y"": 0, ""z"": 0 }, ""size"": { ""width"": 10, ""height"": 10 } } ] }");
+            Assert.Equal(Vector3.one, _target.transform.Find("TwoD").localScale);
+            Built(@"{ ""category"": ""TwoD"", ""width"": 1000, ""height"": 500 }").Unload();
+            Built(@"{ ""category"": ""Unity"", ""assetbundle"": """ + Server.BaseUrl + @"gone.bundle"" }").Unload();
+        }
+
+        [Fact]
         public void TappingAnImageOrTextWithOpenUrlOpensItInTheBrowser()
         {
             Started();

@@ -236,7 +236,7 @@ namespace Ixvalin.Tests.Shell
             Debug.LogError("b");
             var panel = console.transform.Find("--DebugConsole--");
             Assert.Equal(enabled, panel != null);
-            Assert.Equal(!enabled, Log.Contains("Error: b"));
+            Assert.True(Log.Contains("Error: b")); // the console passes each log on to the handler it replaced
             if (!enabled)
             {
                 return;

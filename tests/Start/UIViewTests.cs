@@ -41,5 +41,22 @@ namespace Ixvalin.Tests.Start
                 Assert.Equal(parent[on].x, edge(corner), 3);
             }
         }
+
+        [Fact]
+        public void SlideShowSlidesRightFromItsFirstLayoutAndLeftAgainMidTransition()
+        {
+            RunStartUp(Play(("interface.homeview.slideshow.auto.enabled", false)));
+            var slides = UnityEngine.Object.FindObjectOfType<Ixvalin.ComponentModel.View.SlideShow>();
+            Func<float[]> xs = () => Array.ConvertAll(Field<RectTransform[]>(slides, "_images"), p => Mathf.Round(p.localPosition.x)); // width 100
+
+            slides.SlideRight();
+            EngineHost.RunFrames(20);
+            Assert.Equal(new[] { 150f, -50f, 50f }, xs());
+            slides.SlideLeft();
+            EngineHost.RunFrames(3);
+            slides.SlideLeft();
+            EngineHost.RunFrames(20);
+            Assert.Equal(new[] { -50f, 50f, 150f }, xs());
+        }
     }
 }

@@ -148,7 +148,7 @@ namespace Ixvalin.Tests.Tracked
         {
             Track();
             var content = GameObject.Find("ImageTarget A").transform.Find("Content").gameObject;
-            content.AddComponent<eVolumeMananger>();
+            content.AddComponent<eVolumeManager>();
             var audio = new GameObject("Music").AddComponent<AudioSource>();
             audio.transform.SetParent(content.transform);
             audio.volume = 0.6f;

@@ -69,7 +69,7 @@ public class Forcefield_Mobile : MonoBehaviour{
         {
             curTime += Time.deltaTime;
 			autoTime += Time.deltaTime;
-			if (autoTime >= 0.2f) {
+			if (!CollisionEnter && autoTime >= 0.2f) {
 				autoTime = 0;
 
 				Vector3 pos1 =transform.position;

@@ -88,7 +88,7 @@ public class FullVideoCtrl : MonoBehaviour
         int s = all / 1000;
         int m = s / 60;
         float res = s % 60;
-        return m + ":" + res;
+        return m + ":" + res.ToString("00");
     }
 
 }

@@ -63,7 +63,7 @@ public class ObjectDestroy : MonoBehaviour
 
             if (isFade)
             {
-                float v = 1 - (time - ftime) / (lastTime - ftime);
+                float v = lastTime > ftime ? 1 - (time - ftime) / (lastTime - ftime) : 0;
                 color.a = v;
                 foreach (Renderer render in render)
                 {

@@ -62,13 +62,19 @@ namespace Ixvalin.Diagnostics {
 		[Configurable("developer.debug.enabled")] private bool _debug;
 		[Configurable("developer.debug.maxlog")] private int _maxlog;
 		[SerializeField] private LayoutElement _developer;
+		private ILogHandler _previous;
 
 		private void Awake() {
 			ConfigurationManager.Config(this, false);
 			enabled = _debug;
 			if (_developer) _developer.gameObject.SetActive(_debug);
 			if (!enabled) return;
+			_previous = Logger.logger.logHandler;
 			Logger.logger.logHandler = this;
+		}
+
+		private void OnDestroy() {
+			if (Logger.logger.logHandler == this) Logger.logger.logHandler = _previous;
 		}
 
 		private void Start() {
@@ -139,6 +145,7 @@ namespace Ixvalin.Diagnostics {
 		#region Implementation of ILogHandler
 
 		public void LogFormat(LogType logType, Object context, string format, params object[] args) {
+			if (_previous != null) _previous.LogFormat(logType, context, format, args);
 			var newLog = new Log(logType, string.Format(format, args));
 			var log = _logs.FirstOrDefault(l => l.Equals(newLog));
 			if (log != null) log.count++;
@@ -148,6 +155,7 @@ namespace Ixvalin.Diagnostics {
 		}
 
 		public void LogException(Exception exception, Object context) {
+			if (_previous != null) _previous.LogException(exception, context);
 			var newLog = new Log(LogType.Exception, exception.Message, exception.StackTrace);
 			var log = _logs.FirstOrDefault(l => l.Equals(newLog));
 			if(log != null) log.count++;

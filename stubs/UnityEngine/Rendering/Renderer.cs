@@ -39,6 +39,12 @@ namespace UnityEngine
                 _materials = all;
             }
         }
+
+        // The first material itself, shared with whatever else uses it (no instance is made for this renderer).
+        public Material sharedMaterial
+        {
+            get { return material; }
+        }
     }
 
     public class MeshRenderer : Renderer

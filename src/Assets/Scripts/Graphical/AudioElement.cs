@@ -108,7 +108,7 @@ namespace Ixvalin.Graphical
 
         protected override System.Collections.IEnumerator Load()
         {
-            string ext = System.IO.Path.GetExtension(WWW.ResolveUrl(Source));
+            string ext = System.IO.Path.GetExtension(WWW.ResolveUrl(Source))?.ToLowerInvariant();
             AudioType type;
 
             switch (ext)
@@ -126,7 +126,10 @@ namespace Ixvalin.Graphical
                     type = AudioType.OGGVORBIS;
                     break;
                 default:
-                    throw new NotSupportedException("Current audio format is not supported");
+                    if (!string.IsNullOrEmpty(Source))
+                        throw new NotSupportedException("Current audio format is not supported");
+                    type = AudioType.UNKNOWN; // no source: no audio is loaded
+                    break;
             }
 
 

@@ -24,6 +24,10 @@ namespace Ixvalin.Graphical
             {
                 Color = ParseColor(color.Value<string>());
             }
+            else
+            {
+                Color = Color.white;
+            }
         }
 
         #endregion

@@ -84,8 +84,13 @@ namespace Ixvalin.ComponentModel.View
 
             StopAllCoroutines();
 
+            // a transition still running is cut short: the shown image and the others go where it would end
+            var rest = new Vector3(_images[(_index + _images.Length - 1) % _images.Length].localPosition.x - Rect.width * 0.5f, 0, 0);
+
             foreach (var image in _images)
             {
+                image.localPosition -= rest;
+
                 if (image.localPosition.x < 0)
                 {
                     var position = image.localPosition;
@@ -116,12 +121,17 @@ namespace Ixvalin.ComponentModel.View
 
             StopAllCoroutines();
 
+            // a transition still running is cut short: the shown image and the others go where it would end
+            var rest = new Vector3(_images[(_index + 1) % _images.Length].localPosition.x - Rect.width * 0.5f, 0, 0);
+
             foreach (var image in _images)
             {
+                image.localPosition -= rest;
+
                 if (image.localPosition.x > Rect.width * 0.5f)
                 {
                     var position = image.localPosition;
-                    position.x = Rect.width * -1.5f;
+                    position.x -= Rect.width * 3f;
                     image.localPosition = position;
                 }
 

@@ -2,7 +2,7 @@ using Ixvalin.ComponentModel;
 using Ixvalin.ComponentModel.EventSystem;
 using Ixvalin.ComponentModel.Observable;
 
-public class eVolumeMananger : UnityEngine.MonoBehaviour
+public class eVolumeManager : UnityEngine.MonoBehaviour
 {
     private UnityEngine.AudioSource[] audios;
     private float[] volume;

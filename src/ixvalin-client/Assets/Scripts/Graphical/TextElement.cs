@@ -23,7 +23,7 @@ namespace Ixvalin.Graphical
 			if (background != null)
 			{
 				var source = background.SelectToken("source");
-				if (source != null) this.BackgroundSource = source.Value<string>();
+				if (source != null) { this.BackgroundSource = source.Value<string>(); this.BackgroundColor = UnityEngine.Color.white; }
 				else
 				{
 					var color2 = background.SelectToken("color");

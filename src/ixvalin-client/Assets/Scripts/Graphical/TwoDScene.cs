@@ -57,7 +57,7 @@ namespace Ixvalin.Graphical
 			gameObject.transform.SetParent(parent, false);
 			rect.localPosition = Vector3.zero;
 			rect.sizeDelta = new Vector2(this.Width, this.Height);
-			rect.localScale = Vector3.one / Mathf.Max(this.Width, this.Height);
+			rect.localScale = Vector3.one / Mathf.Max(Mathf.Max(this.Width, this.Height), 1);
 			rect.localRotation = UnityEngine.Quaternion.Euler(90, 0, 0);
 
 			var group = _canvas.GetComponent<CanvasGroup>();
@@ -106,7 +106,7 @@ namespace Ixvalin.Graphical
 
 		public override void Unload()
 		{
-			UnityEngine.Object.Destroy(_canvas.gameObject);
+			if (_canvas) UnityEngine.Object.Destroy(_canvas.gameObject);
 		}
 
 		protected override IEnumerator Load()

@@ -16,7 +16,7 @@ namespace Ixvalin.Graphical
     {
         private float _progress;
 
-        private string[] _sceneNames;
+        private string[] _sceneNames = new string[0];
 
         private readonly Transform _parent;
 

@@ -96,7 +96,7 @@ namespace Ixvalin.ComponentModel.View
 
                 _isVisible = value;
 
-                if(!value)
+                if(!value && (BlockRaycasts & BlockRaycastType.AfterHide) != BlockRaycastType.AfterHide)
                 {
                     Group.blocksRaycasts = false;
                 }

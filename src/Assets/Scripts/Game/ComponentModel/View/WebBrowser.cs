@@ -113,7 +113,7 @@ namespace Ixvalin.ComponentModel.View
 
             if(!_webView)
             {
-                _webView = GetComponent<UniWebView>() ?? gameObject.AddComponent<UniWebView>();
+                _webView = GetComponent<UniWebView>() ? GetComponent<UniWebView>() : gameObject.AddComponent<UniWebView>();
                 _webView.OnLoadBegin += OnLoadBegin;
                 _webView.OnLoadComplete += OnLoadComplete;
                 _webView.OnWebViewShouldClose += OnWebViewShouldClose;
