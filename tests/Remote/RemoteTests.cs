@@ -54,15 +54,16 @@ namespace Ixvalin.Tests.Remote
         private string Url(string album) => Server.BaseUrl + "remote/albums/" + album + ".unitypackage";
 
         // The album as a finished download leaves it: its folder under vuforia.remote.root and its build stored.
-        private void Installed(string album, int build)
+        private string Installed(string album, int build)
         {
-            string folder = Path.Combine(Application.persistentDataPath, "remote", Convert.ToBase64String(Encoding.UTF8.GetBytes(Url(album))));
+            string folder = Path.Combine(Application.persistentDataPath, "remote", Convert.ToBase64String(Encoding.UTF8.GetBytes(Url(album))).Replace('/', '_'));
             Directory.CreateDirectory(folder);
             foreach (string file in Directory.GetFiles(Path.Combine(Server.DataFolder, "remote/albums/a")))
             {
                 File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
             }
             PlayerPrefs.SetInt(Url(album), build);
+            return folder;
         }
 
         private Root Started(string host = null)
@@ -229,6 +230,70 @@ namespace Ixvalin.Tests.Remote
             Assert.Equal(TargetState.Error, View<RemoteReco>().Context.TargetState);
             EngineHost.RunFrames(40);
             Assert.Null(GameObject.Find("Two").GetComponentInChildren<ProgressPie>());
+        }
+
+        [Fact]
+        public void ATargetClosedWhileItsLoadingPieIsLoadingLeavesNoPie()
+        {
+            Map(("a", 2));
+            Installed("a", 2);
+            Started();
+            View<Home>().SendCommand(ApplicationCommand.StartTracking);
+            RunUntil(() => View<RemoteReco>().Context.Initialized);
+            VuforiaHost.InView("One");
+            RunUntil(() => View<RemoteReco>().Context.TargetState == TargetState.Loading);
+            View<TargetTracked>().CloseTarget(); // before the pie's prefab is in
+            EngineHost.RunFrames(40);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<ProgressPie>());
+            Assert.Null(GameObject.Find("One/Player"));
+        }
+
+        [Fact]
+        public void APreviewClosedWhileItsScenesLoadUnloadsItsBundle()
+        {
+            Map(("a", 2));
+            Installed("a", 2);
+            Started();
+            Tiles()[0].OnClick();
+            RunUntil(() => Children(View<RemoteAlbumItem>()).Length == 2);
+            Children(View<RemoteAlbumItem>())[0].GetComponent<RemoteImage>().OnClick();
+            RunUntil(() => UnityEngine.Object.FindObjectsOfType<RemoteTrackableViewModel>().Any(t => t.sceneNames != null));
+            View<TargetTracked>().CloseTarget(); // while its scenes load
+            RunUntil(() => View<RemoteAlbumItem>().IsVisible);
+            UnityEngine.SceneManagement.SceneManager.LoadScene("one", UnityEngine.SceneManagement.LoadSceneMode.Additive); // while its bundle is loaded
+            Assert.False(UnityEngine.SceneManagement.SceneManager.GetSceneByName("one").isLoaded);
+        }
+
+        [Fact]
+        public void AnAlbumWithoutItsConfigLeavesTheOthersTracking()
+        {
+            Map(("a", 2), ("b", 2));
+            Installed("a", 2);
+            File.Delete(Path.Combine(Installed("b", 2), "config.info"));
+            Started();
+            View<Home>().SendCommand(ApplicationCommand.StartTracking);
+            RunUntil(() => View<RemoteReco>().Context.Initialized);
+            Assert.Equal(new[] { "t1", "t2" }, UnityEngine.Object.FindObjectsOfType<RemoteTrackableViewModel>().Select(t => t.tid).OrderBy(t => t));
+        }
+
+        [Fact]
+        public void AnAlbumWhoseFolderNameWouldHoldASlashDownloadsAndTracks()
+        {
+            // A '?' (a query) at the third byte of a group of three makes a '/' in its Base64.
+            string folder = new[] { "a", "aa", "aaa" }.First(n => Convert.ToBase64String(Encoding.UTF8.GetBytes(Url(n + ".unitypackage?v"))).Contains('/'));
+            foreach (string file in Directory.GetFiles(Path.Combine(Server.DataFolder, "remote/albums/a")))
+            {
+                Write("remote/albums/" + folder + "/" + Path.GetFileName(file), File.ReadAllBytes(file));
+            }
+            string album = folder + ".unitypackage?v";
+            Map((album, 2));
+            Started();
+            AlbumTile tile = Tiles()[0];
+            tile.OnClick();
+            RunUntil(() => tile.Context.State == AlbumState.UpToDate);
+            View<Home>().SendCommand(ApplicationCommand.StartTracking);
+            RunUntil(() => View<RemoteReco>().Context.Initialized);
+            Assert.Equal(new[] { "t1", "t2" }, UnityEngine.Object.FindObjectsOfType<RemoteTrackableViewModel>().Select(t => t.tid).OrderBy(t => t));
         }
     }
 }

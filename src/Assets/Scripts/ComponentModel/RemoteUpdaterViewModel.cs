@@ -186,7 +186,10 @@ namespace Ixvalin.ComponentModel
                 }
             }
 
-            yield return SceneManager.LoadSceneAsync(RemoteScene, LoadSceneMode.Additive);
+            if (!SceneManager.GetSceneByName(RemoteScene).isLoaded)
+            {
+                yield return SceneManager.LoadSceneAsync(RemoteScene, LoadSceneMode.Additive);
+            }
             SceneManager.SetActiveScene(SceneManager.GetSceneByName(RemoteScene));
             ApplicationState = ApplicationState.Loaded;
         }
@@ -274,7 +277,7 @@ namespace Ixvalin.ComponentModel
         private string GetFullName(RemoteMap map, RemoteData data)
         {
             string url = WWW.ResolveUrl(map.Host + data.File);
-            string hash = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(url));
+            string hash = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(url)).Replace('/', '_');
             string extension = Path.GetExtension(new Uri(url).LocalPath);
 
             DirectoryInfo root = Directory.CreateDirectory(Path.GetFullPath(WWW.ResolvePath(_root)));
@@ -286,7 +289,7 @@ namespace Ixvalin.ComponentModel
         private string GetFolderName(RemoteMap map, RemoteData data)
         {
             string url = WWW.ResolveUrl(map.Host + data.File);
-            string hash = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(url));
+            string hash = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(url)).Replace('/', '_');
 
             DirectoryInfo root = Directory.CreateDirectory(Path.GetFullPath(WWW.ResolvePath(_root)));
             string output = Path.Combine(root.FullName, hash);

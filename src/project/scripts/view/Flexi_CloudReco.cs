@@ -26,7 +26,7 @@ namespace Ixvalin.ComponentModel.View
 				if (_loading) { yield break; }
 				var request = Resources.LoadAsync<GameObject> ("Views/" + _style);
 				yield return request;
-				if (request.asset is GameObject) {
+				if (request.asset is GameObject && Context.CurrentTrackable) {
 					_loading = Instantiate ((GameObject) request.asset);
 					if (_loading) {
 						var viewmodel = _loading.GetComponent<SceneViewModel> ();
@@ -37,9 +37,11 @@ namespace Ixvalin.ComponentModel.View
 							_loading.GetComponent<Canvas> ().worldCamera = Camera.main;
 						}
 						yield return null;
-						var uiview = _loading.GetComponent<UIView> (); 
+						var uiview = _loading ? _loading.GetComponent<UIView> () : null; 
 						if (uiview)
 							uiview.Show ();
+						if (Context.TargetState != TargetState.Loading)
+							HideInicator ();
 					}
 				}
 				break;
@@ -63,6 +65,7 @@ namespace Ixvalin.ComponentModel.View
 				} else {
 					Destroy (_loading);
 				}
+				_loading = null;
             }
 		}
 	}

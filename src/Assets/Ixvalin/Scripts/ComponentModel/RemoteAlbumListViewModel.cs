@@ -127,7 +127,7 @@ namespace Ixvalin.ComponentModel
         private string GetFullName(RemoteMap map, RemoteData data)
         {
             var url = Networking.Policy.WWW.ResolveUrl(map.Host + data.File);
-            var tragetName = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(url));
+            var tragetName = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(url)).Replace('/', '_');
             var ext = Path.GetExtension(new Uri(url).LocalPath);
             var dir = Directory.CreateDirectory(Path.GetFullPath(Networking.Policy.WWW.ResolvePath(_root)));
             return Path.Combine(dir.FullName, Path.ChangeExtension(tragetName, ext));
@@ -136,7 +136,7 @@ namespace Ixvalin.ComponentModel
         private string GetFolderName(RemoteMap map, RemoteData data)
         {
             var url = Networking.Policy.WWW.ResolveUrl(map.Host + data.File);
-            var tragetName = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(url));
+            var tragetName = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(url)).Replace('/', '_');
             var dir = Directory.CreateDirectory(Path.GetFullPath(Networking.Policy.WWW.ResolvePath(_root)));
             return Path.Combine(dir.FullName, tragetName);
         }

@@ -212,11 +212,13 @@ namespace Ixvalin.ComponentModel
                     {
                         UnityEngine.Debug.LogError("Failed to load dataset: " + dat.FullName);
                         tracker.DestroyDataSet(set, true);
+                        continue;
                     }
                     if (!tracker.ActivateDataSet(set))
                     {
                         UnityEngine.Debug.LogError("Failed to active dataset: " + dat.FullName);
                         tracker.DestroyDataSet(set, true);
+                        continue;
                     }
 
                     var config = new FileInfo(Path.Combine(dat.DirectoryName, "config.info"));
@@ -231,14 +233,14 @@ namespace Ixvalin.ComponentModel
                             if (target == null || target.Attributes == null || target.Attributes["name"].Value != trackables[i].Name)
                             {
                                 tracker.DestroyDataSet(set, true);
-                                throw new InvalidOperationException();
+                                break;
                             }
                             
                             idmap.Add(trackables[i].ID, target.Attributes["targetId"].Value);
                             var cover = Path.Combine(dat.DirectoryName, trackables[i].Name + "_scaled.jpg");
                             if (!File.Exists(cover))
                             {
-                                cover = Path.ChangeExtension(cover, "jpg");
+                                cover = Path.ChangeExtension(cover, "png");
                             }
                             covermap.Add(trackables[i].ID, "file://" + cover);
                         }
@@ -248,7 +250,7 @@ namespace Ixvalin.ComponentModel
                 yield return new UnityEngine.WaitForEndOfFrame();
                 foreach (var behaviour in TrackerManager.Instance.GetStateManager().GetTrackableBehaviours())
                 {
-                    if (behaviour.name != "New Game Object")
+                    if (behaviour.name != "New Game Object" || !idmap.ContainsKey(behaviour.Trackable.ID))
                     {
                         continue;
                     }

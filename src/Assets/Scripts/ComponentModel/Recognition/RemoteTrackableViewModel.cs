@@ -19,6 +19,8 @@ namespace Ixvalin.ComponentModel
 
         public string[] sceneNames;
 
+        private AssetBundle _bundle;
+
         protected override void OnVuforiaStateChanged(VuforiaState state)
         {
             base.OnVuforiaStateChanged(state);
@@ -30,6 +32,10 @@ namespace Ixvalin.ComponentModel
                     if (IsPreview && CurrentTrackable == this)
                     {
                         StopAllCoroutines();
+                        if (_bundle)
+                        {
+                            _bundle.Unload(false);
+                        }
                         foreach (Transform transform in transform)
                         {
                             Destroy(transform.gameObject);
@@ -54,6 +60,11 @@ namespace Ixvalin.ComponentModel
                 case VuforiaState.Tracking:
                     if (CurrentTrackable == this)
                     {
+                        StopAllCoroutines();
+                        if (_bundle)
+                        {
+                            _bundle.Unload(false);
+                        }
                         foreach (Transform transform in transform)
                         {
                             Destroy(transform.gameObject);
@@ -125,7 +136,7 @@ namespace Ixvalin.ComponentModel
                     RaiseError(ApplicationError.DownloadScenesFailed); TargetState = TargetState.Error;
                     yield break;
                 }
-                var asset = www.assetBundle;
+                var asset = _bundle = www.assetBundle;
                 if (!asset)
                 {
                     RaiseError(ApplicationError.DownloadScenesFailed); TargetState = TargetState.Error;

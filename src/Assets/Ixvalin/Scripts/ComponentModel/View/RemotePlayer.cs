@@ -50,24 +50,21 @@ namespace Ixvalin.ComponentModel.View
                 _play.Toggle(false);
 
             if (_loading)
+                _loading.Toggle(Context.IsLoading);
+
+            if (_loadingFx)
             {
-                if (_loading)
-                    _loading.Toggle(Context.IsLoading);
-
-                if (_loadingFx)
-                {
-                    if (Context.IsLoading)
-                        _loadingFx.Tween();
-                    else
-                        _loadingFx.Stop();
-                }
-
-                if (_progressText)
-                    _progressText.enabled = Context.IsLoading;
-
-                if (_progressMesh)
-                    _progressMesh.gameObject.SetActive(Context.IsLoading);
+                if (Context.IsLoading)
+                    _loadingFx.Tween();
+                else
+                    _loadingFx.Stop();
             }
+
+            if (_progressText)
+                _progressText.enabled = Context.IsLoading;
+
+            if (_progressMesh)
+                _progressMesh.gameObject.SetActive(Context.IsLoading);
         }
 
         [PropertyChangedCallback("LoadingProgress")]

@@ -28,7 +28,7 @@ namespace Ixvalin.ComponentModel.View
                     var request = Resources.LoadAsync<GameObject>("Views/" + _style);
                     yield return request;
 
-                    if (request.asset is GameObject)
+                    if (request.asset is GameObject && Context.CurrentTrackable)
                     {
                         _loading = Instantiate((GameObject) request.asset);
 
@@ -46,10 +46,15 @@ namespace Ixvalin.ComponentModel.View
 
                             yield return null;
 
-                            UIView uiview = _loading.GetComponent<UIView>();
+                            UIView uiview = _loading ? _loading.GetComponent<UIView>() : null;
                             if (uiview)
                             {
                                 uiview.Show();
+                            }
+
+                            if (Context.TargetState != TargetState.Loading)
+                            {
+                                HideInicator();
                             }
                         }
 
@@ -79,6 +84,7 @@ namespace Ixvalin.ComponentModel.View
                 {
                     Destroy(_loading);
                 }
+                _loading = null;
             }
         }
     }
