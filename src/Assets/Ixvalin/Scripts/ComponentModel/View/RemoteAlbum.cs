@@ -39,6 +39,8 @@ namespace Ixvalin.ComponentModel.View
         [SerializeField]
         private GameObject _mask;
 
+        private Texture2D _cover;
+
         [PropertyChangedCallback("State")]
         private void OnStateChanged()
         {
@@ -92,7 +94,9 @@ namespace Ixvalin.ComponentModel.View
                         Debug.LogError(www.error);
                     else
                     {
-                        _image.texture = www.texture;
+                        if (_cover)
+                            Destroy(_cover);
+                        _image.texture = _cover = www.texture;
                         _image.GetComponent<AspectRatioFitter>().aspectRatio = (1f * _image.texture.width) / _image.texture.height;
                     }
                 }
