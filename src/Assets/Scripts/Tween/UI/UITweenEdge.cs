@@ -15,8 +15,8 @@ namespace Ixvalin.Tween.UI
         [SerializeField]
         protected EdgeAlignment to;
 
-        private Vector3 _from;
-        private Vector3 _to;
+        private Vector3 _fromPosition;
+        private Vector3 _toPosition;
 
         protected override bool IsValid => base.IsValid && target && dock;
 
@@ -29,13 +29,13 @@ namespace Ixvalin.Tween.UI
 
         protected override void OnBeginTween()
         {
-            _from = UITweener.EdgeToPosition(target, dock, from, 0f);
-            _to = UITweener.EdgeToPosition(target, dock, to, 0f);
+            _fromPosition = UITweener.EdgeToPosition(target, dock, from, 0f);
+            _toPosition = UITweener.EdgeToPosition(target, dock, to, 0f);
         }
 
         protected override void OnUpdateTween(float percent)
         {
-            target.position = Vector3.LerpUnclamped(_from, _to, percent);
+            target.position = Vector3.LerpUnclamped(_fromPosition, _toPosition, percent);
         }
     }
 
@@ -49,8 +49,8 @@ namespace Ixvalin.Tween.UI
         [SerializeField]
         protected EdgeAlignment to;
 
-        private Vector3 _from;
-        private Vector3 _to;
+        private Vector3 _fromPosition;
+        private Vector3 _toPosition;
 
         protected override bool IsValid => base.IsValid && target && dock;
 
@@ -63,13 +63,13 @@ namespace Ixvalin.Tween.UI
 
         protected override void OnBeginTween()
         {
-            _from = target.position;
-            _to = UITweener.EdgeToPosition(target, dock, to, 0f);
+            _fromPosition = target.position;
+            _toPosition = UITweener.EdgeToPosition(target, dock, to, 0f);
         }
 
         protected override void OnUpdateTween(float percent)
         {
-            target.position = Vector3.LerpUnclamped(_from, _to, percent);
+            target.position = Vector3.LerpUnclamped(_fromPosition, _toPosition, percent);
         }
     }
 }

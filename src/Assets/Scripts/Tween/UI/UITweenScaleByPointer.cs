@@ -92,10 +92,10 @@ namespace Ixvalin.Tween.UI
         {
             float time = 0f;
             lastScale = target.localScale;
-            Func<float, float> func = (value) => easeType == EasingCurve.EaseType.Custom ? curve.Evaluate(value) : EasingCurve.GetValue(easeType, 0f, 1f, value);
+            Func<float, float> ease = (value) => easeType == EasingCurve.EaseType.Custom ? curve.Evaluate(value) : EasingCurve.GetValue(easeType, 0f, 1f, value);
             while (time < duration)
             {
-                target.localScale = Vector3.LerpUnclamped(lastScale, scale, func(time / duration));
+                target.localScale = Vector3.LerpUnclamped(lastScale, scale, ease(time / duration));
                 yield return null;
                 time += Time.deltaTime;
             }
