@@ -1,6 +1,0 @@
-namespace IxbeNix.Tween
-{
-    public static partial class FlexiTween
-    {
-    }
-}
