@@ -11,7 +11,7 @@ namespace IxbeNix.Tween
             Color to)
         {
             return new EaseTweener().AddUpdate(
-                (tweenable, f) => material.SetColor(@property, Color.LerpUnclamped(from, to, f)));
+                (tweenable, f) => material.SetColor(property, Color.LerpUnclamped(from, to, f)));
         }
 
         [NotNull]
@@ -32,7 +32,7 @@ namespace IxbeNix.Tween
             [NotNull] Color[] path)
         {
             return new PathTweener(path.Length - 1).AddUpdate((tweenable, from, to, value) =>
-                material.SetColor(@property, Color.LerpUnclamped(path[from], path[to], value)));
+                material.SetColor(property, Color.LerpUnclamped(path[from], path[to], value)));
         }
 
         [NotNull]
@@ -40,7 +40,7 @@ namespace IxbeNix.Tween
             float to)
         {
             return new EaseTweener().AddUpdate(
-                (tweenable, f) => material.SetFloat(@property, Mathf.LerpUnclamped(from, to, f)));
+                (tweenable, f) => material.SetFloat(property, Mathf.LerpUnclamped(from, to, f)));
         }
 
         [NotNull]
@@ -61,7 +61,7 @@ namespace IxbeNix.Tween
             [NotNull] float[] path)
         {
             return new PathTweener(path.Length - 1).AddUpdate((tweenable, from, to, value) =>
-                material.SetFloat(@property, Mathf.LerpUnclamped(path[from], path[to], value)));
+                material.SetFloat(property, Mathf.LerpUnclamped(path[from], path[to], value)));
         }
 
         [NotNull]
@@ -70,7 +70,7 @@ namespace IxbeNix.Tween
         {
             return new EaseTweener().AddUpdate(
                 (tweenable, f) =>
-                    material.SetInt(@property, (int) Mathf.LerpUnclamped(from, to, f)));
+                    material.SetInt(property, (int) Mathf.LerpUnclamped(from, to, f)));
         }
 
         [NotNull]
@@ -90,7 +90,7 @@ namespace IxbeNix.Tween
             [NotNull] int[] path)
         {
             return new PathTweener(path.Length - 1).AddUpdate((tweenable, from, to, value) =>
-                material.SetInt(@property, (int) Mathf.LerpUnclamped(path[from], path[to], value)));
+                material.SetInt(property, (int) Mathf.LerpUnclamped(path[from], path[to], value)));
         }
 
         [NotNull]
@@ -98,7 +98,7 @@ namespace IxbeNix.Tween
             Vector4 from, Vector4 to)
         {
             return new EaseTweener().AddUpdate((tweenable, f) =>
-                material.SetVector(@property, Vector4.LerpUnclamped(from, to, f)));
+                material.SetVector(property, Vector4.LerpUnclamped(from, to, f)));
         }
 
         [NotNull]
@@ -119,7 +119,7 @@ namespace IxbeNix.Tween
             [NotNull] Vector4[] path)
         {
             return new PathTweener(path.Length - 1).AddUpdate((tweenable, from, to, value) =>
-                material.SetVector(@property, Vector4.LerpUnclamped(path[from], path[to], value)));
+                material.SetVector(property, Vector4.LerpUnclamped(path[from], path[to], value)));
         }
 
         [NotNull]
@@ -127,7 +127,7 @@ namespace IxbeNix.Tween
             Vector2 from, Vector2 to)
         {
             return new EaseTweener().AddUpdate((tweenable, f) =>
-                material.SetTextureOffset(@property, Vector2.LerpUnclamped(from, to, f)));
+                material.SetTextureOffset(property, Vector2.LerpUnclamped(from, to, f)));
         }
 
         [NotNull]
@@ -148,7 +148,7 @@ namespace IxbeNix.Tween
             [NotNull] Vector2[] path)
         {
             return new PathTweener(path.Length - 1).AddUpdate((tweenable, from, to, value) =>
-                material.SetTextureOffset(@property, Vector2.LerpUnclamped(path[from], path[to], value)));
+                material.SetTextureOffset(property, Vector2.LerpUnclamped(path[from], path[to], value)));
         }
 
         [NotNull]
@@ -156,7 +156,7 @@ namespace IxbeNix.Tween
             Vector2 to)
         {
             return new EaseTweener().AddUpdate((tweenable, f) =>
-                material.SetTextureScale(@property, Vector2.LerpUnclamped(from, to, f)));
+                material.SetTextureScale(property, Vector2.LerpUnclamped(from, to, f)));
         }
 
         [NotNull]
@@ -177,7 +177,7 @@ namespace IxbeNix.Tween
             [NotNull] Vector2[] path)
         {
             return new PathTweener(path.Length - 1).AddUpdate((tweenable, from, to, value) =>
-                material.SetTextureScale(@property, Vector2.LerpUnclamped(path[from], path[to], value)));
+                material.SetTextureScale(property, Vector2.LerpUnclamped(path[from], path[to], value)));
         }
 
         [NotNull]
@@ -185,7 +185,7 @@ namespace IxbeNix.Tween
             [NotNull] Texture2D[] textures)
         {
             return new PathTweener(textures.Length).AddUpdate((tweenable, from, to, value) =>
-                material.SetTexture(@property, textures[Mathf.Min(from, to)]));
+                material.SetTexture(property, textures[Mathf.Min(from, to)]));
         }
     }
 }

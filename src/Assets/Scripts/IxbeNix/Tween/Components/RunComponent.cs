@@ -53,7 +53,7 @@ namespace IxbeNix.Tween.Components {
 
 		#endregion
 
-		#region Frozen MonoBehaviour
+		#region MonoBehaviour
 
 		protected virtual void Awake() {
 			if (auto == AutoTween.Awake) Run();

@@ -13,8 +13,8 @@ namespace IxbeNix.Tween.Components {
 		}
 
 		protected override FlexiTween.Runner Build() {
-			var method = GetHandler();
-			return new FlexiTween.Runner().AddUpdate((a, b) => method());
+			var handler = GetHandler();
+			return new FlexiTween.Runner().AddUpdate((runnable, deltaTime) => handler());
 		} 
 
 		private Action GetHandler() {

@@ -27,17 +27,17 @@ namespace IxbeNix.Tween.Components
 
         private Action GetHandler()
         {
-            var bindingAttr = BindingFlags.FlattenHierarchy | BindingFlags.Instance | BindingFlags.Public | BindingFlags.Static;
+            var flags = BindingFlags.FlattenHierarchy | BindingFlags.Instance | BindingFlags.Public | BindingFlags.Static;
 
             MethodInfo method;
 
             try
             {
-                method = component.GetType().GetMethod(member, bindingAttr);
+                method = component.GetType().GetMethod(member, flags);
             }
             catch (AmbiguousMatchException)
             {
-                method = component.GetType().GetMethods(bindingAttr).FirstOrDefault(m => m.Name == member && GetSignature(m) == _signature);
+                method = component.GetType().GetMethods(flags).FirstOrDefault(m => m.Name == member && GetSignature(m) == _signature);
             }
 
             if (method == null)

@@ -25,8 +25,8 @@ namespace IxbeNix.Tween.Components
 
         private Action GetHandler()
         {
-            var bindingAttr = BindingFlags.Instance | BindingFlags.Public;
-            var property = component.GetType().GetProperty(member, bindingAttr);
+            var flags = BindingFlags.Instance | BindingFlags.Public;
+            var property = component.GetType().GetProperty(member, flags);
 
             if (property == null || property.GetSetMethod() == null)
             {

@@ -73,7 +73,7 @@ namespace IxbeNix.Tween.Components
 
         protected IEnumerator TweenCoroutine()
         {
-            IEnumerator compounds = Tweenable;
+            IEnumerator tweenable = Tweenable;
             if (!SingleInstance)
             {
                 _tweenable = null;
@@ -87,15 +87,15 @@ namespace IxbeNix.Tween.Components
                 {
                     yield return null;
                 }
-                else if (compounds.MoveNext())
+                else if (tweenable.MoveNext())
                 {
-                    yield return compounds.Current;
+                    yield return tweenable.Current;
                 }
                 else
                 {
                     if (SingleInstance)
                     {
-                        compounds.Reset();
+                        tweenable.Reset();
                         _coroutine = null;
                     }
 

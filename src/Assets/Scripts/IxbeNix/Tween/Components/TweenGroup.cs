@@ -78,7 +78,7 @@ namespace IxbeNix.Tween.Components
 
         private System.Collections.IEnumerator TweenCoroutine()
         {
-            System.Collections.IEnumerator compounds = Tweenable;
+            System.Collections.IEnumerator tweenable = Tweenable;
             _running = true;
 
             while (true)
@@ -87,13 +87,13 @@ namespace IxbeNix.Tween.Components
                 {
                     yield return null;
                 }
-                else if (compounds.MoveNext())
+                else if (tweenable.MoveNext())
                 {
-                    yield return compounds.Current;
+                    yield return tweenable.Current;
                 }
                 else
                 {
-                    compounds.Reset();
+                    tweenable.Reset();
                     _coroutine = null;
                     break;
                 }

@@ -88,7 +88,7 @@ namespace IxbeNix.Tween.Components
 		}
 		#endregion
 		
-		#region Memebers
+		#region Members
 		protected abstract MemberTypes Type { get; }
 
 		protected MemberInfo Member

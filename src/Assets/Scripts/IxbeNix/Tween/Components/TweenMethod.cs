@@ -33,45 +33,45 @@ namespace IxbeNix.Tween.Components
 			{
 				if (types[0] == typeof(int))
 				{
-					var method0 = (Action<int>) @delegate;
+					var action = (Action<int>) @delegate;
 					int from = intRange.from;
 					int to = intRange.to;
-					update = value => method0.Invoke(Mathf.CeilToInt(Mathf.LerpUnclamped(from, to, value)));
+					update = value => action.Invoke(Mathf.CeilToInt(Mathf.LerpUnclamped(from, to, value)));
 				}
 				else if (types[0] == typeof(float))
 				{
-					var method0 = (Action<float>) @delegate;
+					var action = (Action<float>) @delegate;
 					float from = floatRange.from;
 					float to = floatRange.to;
-					update = value => method0.Invoke(Mathf.LerpUnclamped(from, to, value));
+					update = value => action.Invoke(Mathf.LerpUnclamped(from, to, value));
 				}
 				else if (types[0] == typeof(Vector3))
 				{
-					var method0 = (Action<Vector3>) @delegate;
+					var action = (Action<Vector3>) @delegate;
 					Vector3 from = vector3Range.from;
 					Vector3 to = vector3Range.to;
-					update = value => method0.Invoke(Vector3.LerpUnclamped(from, to, value));
+					update = value => action.Invoke(Vector3.LerpUnclamped(from, to, value));
 				}
 				else if (types[0] == typeof(Quaternion))
 				{
-					var method0 = (Action<Quaternion>) @delegate;
+					var action = (Action<Quaternion>) @delegate;
 					Quaternion from = Quaternion.Euler(vector3Range.from);
 					Quaternion to = Quaternion.Euler(vector3Range.to);
-					update = value => method0.Invoke(Quaternion.SlerpUnclamped(from, to, value));
+					update = value => action.Invoke(Quaternion.SlerpUnclamped(from, to, value));
 				}
 				else if (types[0] == typeof(Color))
 				{
 					Color from = colorRange.from;
 					Color to = colorRange.to;
-					var method0 = (Action<Color>) @delegate;
-					update = value => method0.Invoke(Color.LerpUnclamped(from, to, value));
+					var action = (Action<Color>) @delegate;
+					update = value => action.Invoke(Color.LerpUnclamped(from, to, value));
 				}
 				else if (types[0] == typeof(Vector2))
 				{
 					Vector2 from = vector2Range.from;
 					Vector2 to = vector2Range.to;
-					var method0 = (Action<Vector2>) @delegate;
-					update = value => method0.Invoke(Vector2.LerpUnclamped(from, to, value));
+					var action = (Action<Vector2>) @delegate;
+					update = value => action.Invoke(Vector2.LerpUnclamped(from, to, value));
 				}
 				else
 				{

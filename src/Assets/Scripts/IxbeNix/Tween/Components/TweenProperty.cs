@@ -20,50 +20,50 @@ namespace IxbeNix.Tween.Components
 
 			if (@delegate is Action)
 			{
-				var method0 = (Action) @delegate;
-				update = value => method0.Invoke();
+				var setter = (Action) @delegate;
+				update = value => setter.Invoke();
 			}
 			else if (@delegate is Action<int>)
 			{
-				var method0 = (Action<int>) @delegate;
+				var setter = (Action<int>) @delegate;
 				int from = intRange.from;
 				int to = intRange.to;
-				update = value => method0.Invoke(Mathf.CeilToInt(Mathf.LerpUnclamped(from, to, value)));
+				update = value => setter.Invoke(Mathf.CeilToInt(Mathf.LerpUnclamped(from, to, value)));
 			}
 			else if (@delegate is Action<float>)
 			{
-				var method0 = (Action<float>) @delegate;
+				var setter = (Action<float>) @delegate;
 				float from = floatRange.from;
 				float to = floatRange.to;
-				update = value => method0.Invoke(Mathf.LerpUnclamped(from, to, value));
+				update = value => setter.Invoke(Mathf.LerpUnclamped(from, to, value));
 			}
 			else if (@delegate is Action<Vector3>)
 			{
-				var method0 = (Action<Vector3>) @delegate;
+				var setter = (Action<Vector3>) @delegate;
 				Vector3 from = vector3Range.from;
 				Vector3 to = vector3Range.to;
-				update = value => method0.Invoke(Vector3.LerpUnclamped(from, to, value));
+				update = value => setter.Invoke(Vector3.LerpUnclamped(from, to, value));
 			}
 			else if (@delegate is Action<Quaternion>)
 			{
-				var method0 = (Action<Quaternion>) @delegate;
+				var setter = (Action<Quaternion>) @delegate;
 				Quaternion from = Quaternion.Euler(vector3Range.from);
 				Quaternion to = Quaternion.Euler(vector3Range.to);
-				update = value => method0.Invoke(Quaternion.SlerpUnclamped(from, to, value));
+				update = value => setter.Invoke(Quaternion.SlerpUnclamped(from, to, value));
 			}
 			else if (@delegate is Action<Color>)
 			{
-				var method0 = (Action<Color>) @delegate;
+				var setter = (Action<Color>) @delegate;
 				Color from = colorRange.from;
 				Color to = colorRange.to;
-				update = value => method0.Invoke(Color.LerpUnclamped(from, to, value));
+				update = value => setter.Invoke(Color.LerpUnclamped(from, to, value));
 			}
 			else if (@delegate is Action<Vector2>)
 			{
-				var method0 = (Action<Vector2>) @delegate;
+				var setter = (Action<Vector2>) @delegate;
 				Vector2 from = vector2Range.from;
 				Vector2 to = vector2Range.to;
-				update = value => method0.Invoke(Vector2.LerpUnclamped(from, to, value));
+				update = value => setter.Invoke(Vector2.LerpUnclamped(from, to, value));
 			}
 			else
 			{

@@ -41,9 +41,9 @@ namespace IxbeNix.Tween.Components
 
         protected override FlexiTween.Tweenable Build()
         {
-            var ft = FlexiTween.TweenShadow(_target).SetDuration(duration).SetTexture(_texture).SetColor(_color).SetSpread(_spread).SetOverflow(_overflow).SetPosition(_follow && _data != null ? (Vector2)_target.InverseTransformPoint(_data.position) : _position).SetDelay(delay).SetCurve(curve).SetEase(ease).SetIgnoreTimeScale(ignoreTimeScale).SetInversed(inversed).SetLoop(loop).AddEnd(OnTweenEnd);
-            _disposables.Add(ft);
-            return ft;
+            var tweener = FlexiTween.TweenShadow(_target).SetDuration(duration).SetTexture(_texture).SetColor(_color).SetSpread(_spread).SetOverflow(_overflow).SetPosition(_follow && _data != null ? (Vector2)_target.InverseTransformPoint(_data.position) : _position).SetDelay(delay).SetCurve(curve).SetEase(ease).SetIgnoreTimeScale(ignoreTimeScale).SetInversed(inversed).SetLoop(loop).AddEnd(OnTweenEnd);
+            _disposables.Add(tweener);
+            return tweener;
         }
 
         protected override void OnDisable()

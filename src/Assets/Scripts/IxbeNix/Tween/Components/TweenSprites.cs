@@ -42,23 +42,23 @@ namespace IxbeNix.Tween.Components
         {
             get
             {
-                bool target;
+                bool valid;
                 switch (_target)
                 {
                     case TargetType.Image:
-                        target = _image;
+                        valid = _image;
                         break;
                     case TargetType.SpriteRenderer:
-                        target = _spriteRenderer;
+                        valid = _spriteRenderer;
                         break;
                     default:
                         throw new ArgumentOutOfRangeException();
                 }
-                if (target)
+                if (valid)
                 {
-                    target = _sprites.Length > 1;
+                    valid = _sprites.Length > 1;
                 }
-                return target;
+                return valid;
             }
         }
 
