@@ -30,12 +30,12 @@ namespace Ixvalin.ComponentModel
         private void OnTouchesMoved(object sender, TouchEventArgs args)
         {
             if (!Interactable) return;
-            var tocuhPoints = TouchManager.Instance.ActiveTouches;
-            switch (tocuhPoints.Count)
+            var touchPoints = TouchManager.Instance.ActiveTouches;
+            switch (touchPoints.Count)
             {
                 case 1:
                     if (!Rotatable)  break;
-                    var point = tocuhPoints[0];
+                    var point = touchPoints[0];
                     var euler = Camera.main.ScreenToViewportPoint(point.Position) -
                                    Camera.main.ScreenToViewportPoint(point.PreviousPosition);
                     var threshold = 0.005f;
@@ -96,8 +96,8 @@ namespace Ixvalin.ComponentModel
                 case 2:
                     if (Translatable)
                     {
-                        var translate = Camera.main.ScreenToViewportPoint(tocuhPoints[0].Position) -
-                                        Camera.main.ScreenToViewportPoint(tocuhPoints[0].PreviousPosition);
+                        var translate = Camera.main.ScreenToViewportPoint(touchPoints[0].Position) -
+                                        Camera.main.ScreenToViewportPoint(touchPoints[0].PreviousPosition);
                         if (translate.magnitude > .01f)
                         {
                             translate = translate*300f;
@@ -148,11 +148,11 @@ namespace Ixvalin.ComponentModel
                     }
                     if (Zoomable)
                     {
-                        var scale = Vector3.Distance(Camera.main.ScreenToViewportPoint(tocuhPoints[0].Position),
-                            Camera.main.ScreenToViewportPoint(tocuhPoints[1].Position)) -
+                        var scale = Vector3.Distance(Camera.main.ScreenToViewportPoint(touchPoints[0].Position),
+                            Camera.main.ScreenToViewportPoint(touchPoints[1].Position)) -
                                     Vector3.Distance(
-                                        Camera.main.ScreenToViewportPoint(tocuhPoints[0].PreviousPosition),
-                                        Camera.main.ScreenToViewportPoint(tocuhPoints[1].PreviousPosition));
+                                        Camera.main.ScreenToViewportPoint(touchPoints[0].PreviousPosition),
+                                        Camera.main.ScreenToViewportPoint(touchPoints[1].PreviousPosition));
                         if (Mathf.Abs(scale) > .01f)
                         {
                             transform.localScale = transform.localScale*(1 + scale*4);

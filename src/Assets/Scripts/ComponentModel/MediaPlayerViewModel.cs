@@ -73,11 +73,11 @@ namespace Ixvalin.ComponentModel
             tapGesture.Tapped += OnSingleTapped;
             if (SupportDoubleTap)
             {
-                var dtapGesture = gameObject.AddComponent<TapGesture>();
-                dtapGesture.NumberOfTapsRequired = 2;
-                dtapGesture.TimeLimit = 0.3f;
-                dtapGesture.Tapped += OnDoubleTapped;
-                tapGesture.RequireGestureToFail = dtapGesture;
+                var doubleTapGesture = gameObject.AddComponent<TapGesture>();
+                doubleTapGesture.NumberOfTapsRequired = 2;
+                doubleTapGesture.TimeLimit = 0.3f;
+                doubleTapGesture.Tapped += OnDoubleTapped;
+                tapGesture.RequireGestureToFail = doubleTapGesture;
             }
         }
 

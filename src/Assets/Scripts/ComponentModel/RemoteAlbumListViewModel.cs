@@ -127,18 +127,18 @@ namespace Ixvalin.ComponentModel
         private string GetFullName(RemoteMap map, RemoteData data)
         {
             var url = Networking.Policy.WWW.ResolveUrl(map.Host + data.File);
-            var tragetName = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(url)).Replace('/', '_');
+            var targetName = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(url)).Replace('/', '_');
             var ext = Path.GetExtension(new Uri(url).LocalPath);
             var dir = Directory.CreateDirectory(Path.GetFullPath(Networking.Policy.WWW.ResolvePath(_root)));
-            return Path.Combine(dir.FullName, Path.ChangeExtension(tragetName, ext));
+            return Path.Combine(dir.FullName, Path.ChangeExtension(targetName, ext));
         }
 
         private string GetFolderName(RemoteMap map, RemoteData data)
         {
             var url = Networking.Policy.WWW.ResolveUrl(map.Host + data.File);
-            var tragetName = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(url)).Replace('/', '_');
+            var targetName = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(url)).Replace('/', '_');
             var dir = Directory.CreateDirectory(Path.GetFullPath(Networking.Policy.WWW.ResolvePath(_root)));
-            return Path.Combine(dir.FullName, tragetName);
+            return Path.Combine(dir.FullName, targetName);
         }
     }
 }
