@@ -56,8 +56,8 @@ namespace Ixvalin.ComponentModel
 
         private void UnPack(byte[] bytes, string path)
         {
-            var outlineFile = new FileInfo(path);
-            var folder = Path.Combine(outlineFile.DirectoryName, Path.GetFileNameWithoutExtension(outlineFile.Name));
+            var packageFile = new FileInfo(path);
+            var folder = Path.Combine(packageFile.DirectoryName, Path.GetFileNameWithoutExtension(packageFile.Name));
             if (Directory.Exists(folder))
             {
                 Directory.Delete(folder, true);
@@ -73,27 +73,27 @@ namespace Ixvalin.ComponentModel
                 }
                 inputStreamSource.Close();
             }
-            foreach (var versionDir in folderDir.GetFiles("pathname", SearchOption.AllDirectories))
+            foreach (var pathname in folderDir.GetFiles("pathname", SearchOption.AllDirectories))
             {
-                var dataDir = new FileInfo(Path.Combine(versionDir.DirectoryName, "asset"));
-                if (dataDir.Exists)
+                var assetFile = new FileInfo(Path.Combine(pathname.DirectoryName, "asset"));
+                if (assetFile.Exists)
                 {
-                    dataDir.MoveTo(Path.Combine(folderDir.FullName,
-                        Path.GetFileName(File.ReadAllLines(versionDir.FullName).First())));
+                    assetFile.MoveTo(Path.Combine(folderDir.FullName,
+                        Path.GetFileName(File.ReadAllLines(pathname.FullName).First())));
                 }
-                versionDir.Directory.Delete(true);
+                pathname.Directory.Delete(true);
             }
-            var unityPackage = folderDir.GetFiles("*.dat").First();
-            using (var packageStream = new ZipFile(unityPackage.OpenRead()))
+            var dataFile = folderDir.GetFiles("*.dat").First();
+            using (var zipFile = new ZipFile(dataFile.OpenRead()))
             {
                
-                var entry = packageStream.GetEntry("config.info");
-                var inputStreamSource = packageStream.GetInputStream(entry);
+                var entry = zipFile.GetEntry("config.info");
+                var inputStreamSource = zipFile.GetInputStream(entry);
                 using (var outStream = File.Create(Path.Combine(folderDir.FullName, "config.info")))
                 {
                     ICSharpCode.SharpZipLib.Core.StreamUtils.Copy(inputStreamSource, outStream,new byte[4096]);
                 }
-                packageStream.Close();
+                zipFile.Close();
             }
         }
 

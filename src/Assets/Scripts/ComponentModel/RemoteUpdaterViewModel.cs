@@ -197,11 +197,11 @@ namespace Ixvalin.ComponentModel
         private void UnPackData()
         {
             DirectoryInfo root = Directory.CreateDirectory(Path.GetFullPath(WWW.ResolvePath(_root)));
-            FileInfo[] priors = root.GetFiles("*.unitypackage");
+            FileInfo[] packages = root.GetFiles("*.unitypackage");
 
-            foreach (FileInfo prior in priors)
+            foreach (FileInfo package in packages)
             {
-                string dirName = Path.Combine(prior.DirectoryName, Path.GetFileNameWithoutExtension(prior.Name));
+                string dirName = Path.Combine(package.DirectoryName, Path.GetFileNameWithoutExtension(package.Name));
                 if (Directory.Exists(dirName))
                 {
                     Directory.Delete(dirName, true);
@@ -209,9 +209,9 @@ namespace Ixvalin.ComponentModel
 
                 DirectoryInfo output = Directory.CreateDirectory(dirName);
 
-                using (var stream = prior.OpenRead())
-                using (var gziStream = new ICSharpCode.SharpZipLib.GZip.GZipInputStream(stream))
-                using (var tar = new ICSharpCode.SharpZipLib.Tar.TarInputStream(gziStream))
+                using (var stream = package.OpenRead())
+                using (var gzipStream = new ICSharpCode.SharpZipLib.GZip.GZipInputStream(stream))
+                using (var tar = new ICSharpCode.SharpZipLib.Tar.TarInputStream(gzipStream))
                 {
                     ExtractTar(tar, output.FullName);
                 }
@@ -239,7 +239,7 @@ namespace Ixvalin.ComponentModel
                     zipFile.Close();
                 }
 
-                prior.Delete();
+                package.Delete();
             }
         }
 

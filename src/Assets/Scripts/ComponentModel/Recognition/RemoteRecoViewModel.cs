@@ -206,22 +206,22 @@ namespace Ixvalin.ComponentModel
                 var dirs = root.GetDirectories();
                 foreach (var dir in dirs)
                 {
-                    var dat = dir.GetFiles("*.xml").First();
+                    var xml = dir.GetFiles("*.xml").First();
                     var set = tracker.CreateDataSet();
-                    if (!set.Load(dat.FullName, VuforiaUnity.StorageType.STORAGE_ABSOLUTE))
+                    if (!set.Load(xml.FullName, VuforiaUnity.StorageType.STORAGE_ABSOLUTE))
                     {
-                        UnityEngine.Debug.LogError("Failed to load dataset: " + dat.FullName);
+                        UnityEngine.Debug.LogError("Failed to load dataset: " + xml.FullName);
                         tracker.DestroyDataSet(set, true);
                         continue;
                     }
                     if (!tracker.ActivateDataSet(set))
                     {
-                        UnityEngine.Debug.LogError("Failed to active dataset: " + dat.FullName);
+                        UnityEngine.Debug.LogError("Failed to active dataset: " + xml.FullName);
                         tracker.DestroyDataSet(set, true);
                         continue;
                     }
 
-                    var config = new FileInfo(Path.Combine(dat.DirectoryName, "config.info"));
+                    var config = new FileInfo(Path.Combine(xml.DirectoryName, "config.info"));
                     if (config.Exists)
                     {
                         var doc = new XmlDocument();
@@ -237,7 +237,7 @@ namespace Ixvalin.ComponentModel
                             }
                             
                             idmap.Add(trackables[i].ID, target.Attributes["targetId"].Value);
-                            var cover = Path.Combine(dat.DirectoryName, trackables[i].Name + "_scaled.jpg");
+                            var cover = Path.Combine(xml.DirectoryName, trackables[i].Name + "_scaled.jpg");
                             if (!File.Exists(cover))
                             {
                                 cover = Path.ChangeExtension(cover, "png");

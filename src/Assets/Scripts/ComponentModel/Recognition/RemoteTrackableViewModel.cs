@@ -36,9 +36,9 @@ namespace Ixvalin.ComponentModel
                         {
                             _bundle.Unload(false);
                         }
-                        foreach (Transform transform in transform)
+                        foreach (Transform child in transform)
                         {
-                            Destroy(transform.gameObject);
+                            Destroy(child.gameObject);
                         }
                         if (sceneNames != null)
                         {
@@ -65,9 +65,9 @@ namespace Ixvalin.ComponentModel
                         {
                             _bundle.Unload(false);
                         }
-                        foreach (Transform transform in transform)
+                        foreach (Transform child in transform)
                         {
-                            Destroy(transform.gameObject);
+                            Destroy(child.gameObject);
                         }
                         if (sceneNames != null)
                         {
@@ -136,13 +136,13 @@ namespace Ixvalin.ComponentModel
                     RaiseError(ApplicationError.DownloadScenesFailed); TargetState = TargetState.Error;
                     yield break;
                 }
-                var asset = _bundle = www.assetBundle;
-                if (!asset)
+                var bundle = _bundle = www.assetBundle;
+                if (!bundle)
                 {
                     RaiseError(ApplicationError.DownloadScenesFailed); TargetState = TargetState.Error;
                     yield break;
                 }
-                sceneNames = asset.GetAllScenePaths().Select(scene => Path.GetFileNameWithoutExtension(scene)).ToArray();
+                sceneNames = bundle.GetAllScenePaths().Select(scene => Path.GetFileNameWithoutExtension(scene)).ToArray();
                 foreach (var sceneName in sceneNames)
                 {
                     var load = SceneManager.LoadSceneAsync(sceneName, LoadSceneMode.Additive);
@@ -169,7 +169,7 @@ namespace Ixvalin.ComponentModel
                         }
                     }
                 }
-                asset.Unload(false);
+                bundle.Unload(false);
             }
 
             yield return new WaitForSeconds(0.2f);
