@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
-using Ixvalin.IO.Excell2007;
+using Ixvalin.IO.Excel2007;
 using Xunit;
 
 namespace Ixvalin.Tests

@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using System.Text.RegularExpressions;
 
-namespace Ixvalin.IO.Excell2007
+namespace Ixvalin.IO.Excel2007
 {
 	public struct Address
 	{

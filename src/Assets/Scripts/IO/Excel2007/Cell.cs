@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 
-namespace Ixvalin.IO.Excell2007
+namespace Ixvalin.IO.Excel2007
 {
 	public sealed class Cell
 	{

@@ -1,6 +1,6 @@
 using System;
 
-namespace Ixvalin.IO.Excell2007
+namespace Ixvalin.IO.Excel2007
 {
 	public sealed class MergeCell
 	{

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace Ixvalin.IO.Excell2007
+namespace Ixvalin.IO.Excel2007
 {
 	public sealed class Row : System.Collections.ObjectModel.ReadOnlyCollection<Cell>
 	{

@@ -1,7 +1,7 @@
 using System.Collections.ObjectModel;
 using System.Collections.Generic;
 
-namespace Ixvalin.IO.Excell2007
+namespace Ixvalin.IO.Excel2007
 {
 	public sealed class SharedStringCollection : ReadOnlyCollection<string>
 	{

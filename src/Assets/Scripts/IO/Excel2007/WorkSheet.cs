@@ -7,7 +7,7 @@ using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
 
-namespace Ixvalin.IO.Excell2007
+namespace Ixvalin.IO.Excel2007
 {
 	/// <summary>
 	/// The first sheet of an .xlsx file (xl/worksheets/sheet1.xml): its non-empty rows in order, each
