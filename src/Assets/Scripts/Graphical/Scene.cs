@@ -41,7 +41,7 @@ namespace Ixvalin.Graphical
 
         public abstract float Progress { get; }
 
-        public event WWW.ProgressDeleagte ProgressChanged;
+        public event WWW.ProgressDelegate ProgressChanged;
 
         #endregion
 

@@ -13,7 +13,7 @@ namespace Ixvalin.Networking.Policy
     // thread) reports the progress through ProgressChanged.
     public sealed class WWW : CustomYieldInstruction, IDisposable
     {
-        public delegate void ProgressDeleagte(float progress);
+        public delegate void ProgressDelegate(float progress);
 
         private readonly string _url;
         private readonly bool _cache;
@@ -31,7 +31,7 @@ namespace Ixvalin.Networking.Policy
             _www = new UnityEngine.WWW(_cached ? file : url);
         }
 
-        public event ProgressDeleagte ProgressChanged;
+        public event ProgressDelegate ProgressChanged;
 
         public string error
         {
