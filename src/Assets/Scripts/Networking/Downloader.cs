@@ -98,7 +98,7 @@ namespace Ixvalin.Networking
             get { return ElapsedSeconds > 0 ? ReceivedLength / ElapsedSeconds : 0; }
         }
 
-        public virtual double PeekSpeed { get { throw new NotSupportedException(); } protected set { throw new NotSupportedException(); } }
+        public virtual double PeakSpeed { get { throw new NotSupportedException(); } protected set { throw new NotSupportedException(); } }
 
         public bool IsBusy
         {

@@ -22,7 +22,7 @@ namespace Ixvalin.Networking
 
         public override double CurrentSpeed { get; protected set; }
 
-        public override double PeekSpeed { get; protected set; }
+        public override double PeakSpeed { get; protected set; }
 
         public override long ReceivedLength { get { return Token == null ? 0 : Token.ReceivedLength; } }
 
@@ -127,7 +127,7 @@ namespace Ixvalin.Networking
                 else
                 {
                     CurrentSpeed = Token.CurrentSpeed;
-                    PeekSpeed = Math.Max(CurrentSpeed, PeekSpeed);
+                    PeakSpeed = Math.Max(CurrentSpeed, PeakSpeed);
                 }
             }
 
