@@ -193,7 +193,7 @@ namespace Ixvalin.Networking
                                                    }, _request);
             if (_request.Timeout > 0)
                 ThreadPool.RegisterWaitForSingleObject(result.AsyncWaitHandle,
-                                                       (objs, timeout) =>
+                                                       (state, timedOut) =>
                                                        {
                                                            if (!result.IsCompleted) _request.Abort();
                                                        }, _request, _request.Timeout, true);
@@ -205,9 +205,9 @@ namespace Ixvalin.Networking
             var request = WebRequest.Create(url);
             request.Method = "POST";
             request.ContentType = "application/x-www-form-urlencoded";
-            var array = Encoding.ASCII.GetBytes(data);
+            var body = Encoding.ASCII.GetBytes(data);
             request.ContentLength = data.Length;
-            return new AsyncRequest(request, array);
+            return new AsyncRequest(request, body);
         }
 
         public static IHeadRequest Head(string url)
