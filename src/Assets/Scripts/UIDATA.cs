@@ -35,7 +35,6 @@ public class UIDATA
     public enum ButtonStyle:int{
 
         Default,//无
-        SlefConfigure = Default,
         UseScreenWidth,//使用屏幕宽度
         UseScreenHeight,//使用屏幕高度
         

@@ -109,14 +109,14 @@ public class eAnimationEvent : MonoBehaviour {
         events.Add(new ACTIONDATA.Action());
     }
 
-    private void RendererObject( GameObject r , bool e) {
-        Renderer[] renderers = r.GetComponentsInChildren<Renderer>(true);
-        Collider[] colliders = r.GetComponentsInChildren<Collider>(true);
+    private void RendererObject( GameObject target , bool enable) {
+        Renderer[] renderers = target.GetComponentsInChildren<Renderer>(true);
+        Collider[] colliders = target.GetComponentsInChildren<Collider>(true);
         foreach (Renderer ren in renderers) {
-            ren.enabled = e;
+            ren.enabled = enable;
         }
         foreach (Collider col in colliders) {
-            col.enabled = e;
+            col.enabled = enable;
         }
     }
 }

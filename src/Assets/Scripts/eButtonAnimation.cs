@@ -2,8 +2,8 @@ using UnityEngine;
 
 public class eButtonAnimation : MonoBehaviour {
 
-    private Vector3 _bSize;
-    private Vector3 _tSize;
+    private Vector3 _beginSize;
+    private Vector3 _endSize;
 
     private float _speed;
 
@@ -11,39 +11,39 @@ public class eButtonAnimation : MonoBehaviour {
     private bool mIsShow;
 
 
-    public void InitButtonAnimation(Vector3 b, Vector3 t ,float s) {
+    public void InitButtonAnimation(Vector3 beginSize, Vector3 endSize ,float speed) {
         EnabledObject(gameObject,false);
-        _bSize = b;
-        _tSize = t;
-        _speed = s;
+        _beginSize = beginSize;
+        _endSize = endSize;
+        _speed = speed;
         mIsPlay = false;
         mIsShow = false;
     }
 
-    public void Play(bool f) {
-        if(mIsShow != f) {
-            if (f) {
-                base.gameObject.transform.localScale = _bSize;
+    public void Play(bool show) {
+        if(mIsShow != show) {
+            if (show) {
+                base.gameObject.transform.localScale = _beginSize;
                 EnabledObject(gameObject, true);
             }
             else {
-                base.gameObject.transform.localScale = _tSize;
+                base.gameObject.transform.localScale = _endSize;
                 EnabledObject(gameObject, true);
             }
             
-            mIsShow = f;
+            mIsShow = show;
             mIsPlay = true;
         }
     }
 
-    private void EnabledObject(GameObject r, bool e) {
-        Renderer[] renderers = r.GetComponentsInChildren<Renderer>(true);
-        Collider[] colliders = r.GetComponentsInChildren<Collider>(true);
+    private void EnabledObject(GameObject target, bool enable) {
+        Renderer[] renderers = target.GetComponentsInChildren<Renderer>(true);
+        Collider[] colliders = target.GetComponentsInChildren<Collider>(true);
         foreach (Renderer ren in renderers) {
-            ren.enabled = e;
+            ren.enabled = enable;
         }
         foreach (Collider col in colliders) {
-            col.enabled = e;
+            col.enabled = enable;
         }
     }
 
@@ -53,18 +53,18 @@ public class eButtonAnimation : MonoBehaviour {
 
         if (mIsPlay) {
             if (mIsShow) {
-                base.gameObject.transform.localScale = Vector3.Slerp(base.gameObject.transform.localScale, _tSize, _speed * Time.deltaTime);
-                if (Vector3.Distance(base.gameObject.transform.localScale, _tSize) < 0.01f) {
+                base.gameObject.transform.localScale = Vector3.Slerp(base.gameObject.transform.localScale, _endSize, _speed * Time.deltaTime);
+                if (Vector3.Distance(base.gameObject.transform.localScale, _endSize) < 0.01f) {
                     mIsPlay = false;
-                    base.gameObject.transform.localScale = _tSize;
+                    base.gameObject.transform.localScale = _endSize;
                 }
             }
             else {
-                base.gameObject.transform.localScale = Vector3.Slerp(base.gameObject.transform.localScale, _bSize, _speed * Time.deltaTime);
-                if (Vector3.Distance(base.gameObject.transform.localScale, _bSize) < 0.01f) {
+                base.gameObject.transform.localScale = Vector3.Slerp(base.gameObject.transform.localScale, _beginSize, _speed * Time.deltaTime);
+                if (Vector3.Distance(base.gameObject.transform.localScale, _beginSize) < 0.01f) {
                     mIsPlay = false;
                     EnabledObject(gameObject, false);
-                    base.gameObject.transform.localScale = _bSize;
+                    base.gameObject.transform.localScale = _beginSize;
                 }
             }
 

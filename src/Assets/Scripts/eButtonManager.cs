@@ -27,10 +27,10 @@ public class eButtonManager : MonoBehaviour {
         isOnMenu = false;
 
         if (useUiMod == UIDATA.UIStyle.Use3DUI) {
-            eButtonAnimation[] tempButton = GetComponentsInChildren<eButtonAnimation>();
+            eButtonAnimation[] buttons = GetComponentsInChildren<eButtonAnimation>();
             ui3DButtonObject = new List<eButtonAnimation>();
-            foreach (eButtonAnimation butn in tempButton) {
-                ui3DButtonObject.Add(butn);
+            foreach (eButtonAnimation button in buttons) {
+                ui3DButtonObject.Add(button);
             }
 
             //启动动画模式
@@ -79,33 +79,33 @@ public class eButtonManager : MonoBehaviour {
             if (uiSkin.button.Count > 0) {
                 
                 for (int i = 0; i < uiSkin.button.Count; i++) {
-                    float tempx = 0;
-                    float tempy = 0;
-                    float tempw = 0;
-                    float temph = 0;
+                    float x = 0;
+                    float y = 0;
+                    float width = 0;
+                    float height = 0;
 
                     //宽
-                    if (uiSkin.button[i].widthStyle == UIDATA.ButtonStyle.SlefConfigure) {
-                        tempw = uiSkin.button[i].width;
+                    if (uiSkin.button[i].widthStyle == UIDATA.ButtonStyle.Default) {
+                        width = uiSkin.button[i].width;
                     }else if (uiSkin.button[i].widthStyle == UIDATA.ButtonStyle.UseScreenWidth) {
-                        tempw = uiSkin.button[i].width * Screen.width;
+                        width = uiSkin.button[i].width * Screen.width;
                     }else if(uiSkin.button[i].widthStyle == UIDATA.ButtonStyle.UseScreenHeight) {
-                        tempw = uiSkin.button[i].width * Screen.height;
+                        width = uiSkin.button[i].width * Screen.height;
                     }
 
                     //高
-                    if (uiSkin.button[i].heightStyle == UIDATA.ButtonStyle.SlefConfigure) {
-                        temph = uiSkin.button[i].height;
+                    if (uiSkin.button[i].heightStyle == UIDATA.ButtonStyle.Default) {
+                        height = uiSkin.button[i].height;
                     }else if(uiSkin.button[i].heightStyle == UIDATA.ButtonStyle.UseScreenWidth) {
-                        temph = uiSkin.button[i].height * Screen.width;
+                        height = uiSkin.button[i].height * Screen.width;
                     }else if (uiSkin.button[i].heightStyle == UIDATA.ButtonStyle.UseScreenHeight) {
-                        temph = uiSkin.button[i].height * Screen.height;
+                        height = uiSkin.button[i].height * Screen.height;
                     }
 
-                    tempx = uiSkin.button[i].posX * Screen.width - tempw * 0.5f ;
-                    tempy = uiSkin.button[i].posY * Screen.height - temph * 0.5f;
+                    x = uiSkin.button[i].posX * Screen.width - width * 0.5f ;
+                    y = uiSkin.button[i].posY * Screen.height - height * 0.5f;
 
-                    uiSkin.button[i].rect = new Rect(tempx, tempy, tempw, temph);
+                    uiSkin.button[i].rect = new Rect(x, y, width, height);
                 }
             }
         }
@@ -157,9 +157,9 @@ public class eButtonManager : MonoBehaviour {
     /**
      * These method for Unity Edit 
      */
-    public void Remove2DMonoScript(int index, int ind) {
-        if (uiSkin.button.Count > index && uiSkin.button[index].pushMono.Count > ind) {
-            uiSkin.button[index].pushMono.RemoveAt(ind);
+    public void Remove2DMonoScript(int index, int monoIndex) {
+        if (uiSkin.button.Count > index && uiSkin.button[index].pushMono.Count > monoIndex) {
+            uiSkin.button[index].pushMono.RemoveAt(monoIndex);
         }
     }
     public void Add2DMonoScript(int index) {
@@ -212,8 +212,8 @@ public class eButtonManager : MonoBehaviour {
     /**
      * Is On Menu?
      **/
-    public void OnMenu(bool o) {
-        isOnMenu = o;
+    public void OnMenu(bool onMenu) {
+        isOnMenu = onMenu;
     }
     /**
      * Add Button to Manager
@@ -227,11 +227,11 @@ public class eButtonManager : MonoBehaviour {
         button.GetComponent<eButtonAnimation>().InitButtonAnimation(uiBeginSize, uiEndSize, uiPlaySpeed);
     }
 
-    IEnumerator Open3DButton(bool f) {
+    IEnumerator Open3DButton(bool open) {
         if (ui3DButtonObject.Count > 0) {
             for (int i = 0; i < ui3DButtonObject.Count; i++) {
                 yield return new WaitForSeconds(uiPlaySpace);
-                ui3DButtonObject[i].Play(f);
+                ui3DButtonObject[i].Play(open);
             }
 
         }

@@ -19,9 +19,7 @@ public class eFrameAnimation : MonoBehaviour {
 	private bool isForward ;
 	
     public float GetCurrentPos() {
-        float a = currentIndex * 1f / maxIndex;
-
-        return a;
+        return currentIndex * 1f / maxIndex;
     }
 	
 	public void Play() {

@@ -18,8 +18,8 @@ public class eShowVideoPlayer : MonoBehaviour {
     /*
      * Show video texture
      */
-    public void Show(bool s) {
-        isAutoShow = s;
+    public void Show(bool show) {
+        isAutoShow = show;
     }
 
     // Update is called once per frame

@@ -107,17 +107,17 @@ public class eTargetPlayer : UnityEngine.MonoBehaviour
         }
     }
 
-    void RendererObject(UnityEngine.GameObject r, bool e)
+    void RendererObject(UnityEngine.GameObject target, bool enable)
     {
-        UnityEngine.Renderer[] renderers = r.GetComponentsInChildren<UnityEngine.Renderer>(true);
-        UnityEngine.Collider[] colliders = r.GetComponentsInChildren<UnityEngine.Collider>(true);
+        UnityEngine.Renderer[] renderers = target.GetComponentsInChildren<UnityEngine.Renderer>(true);
+        UnityEngine.Collider[] colliders = target.GetComponentsInChildren<UnityEngine.Collider>(true);
         foreach (UnityEngine.Renderer renderer in renderers)
         {
-            renderer.enabled = e;
+            renderer.enabled = enable;
         }
         foreach (UnityEngine.Collider collider in colliders)
         {
-            collider.enabled = e;
+            collider.enabled = enable;
         }
     }
 
