@@ -36,8 +36,8 @@ public class Forcefield_Mobile : MonoBehaviour{
 		void OnCollisionEnter(Collision collisionInfo)
 		{
 			if (CollisionEnter) {
-				foreach (ContactPoint c in collisionInfo.contacts) {
-                    OnHit(c.point);
+				foreach (ContactPoint contact in collisionInfo.contacts) {
+                    OnHit(contact.point);
                 }	
 			}  
         }
@@ -72,11 +72,11 @@ public class Forcefield_Mobile : MonoBehaviour{
 			if (!CollisionEnter && autoTime >= 0.2f) {
 				autoTime = 0;
 
-				Vector3 pos1 =transform.position;
-				pos1.x+=Random.Range(-80,80);
-				pos1.y+=Random.Range(-80,80);
-				pos1.z+=Random.Range(-80,80);
-				OnHit(pos1);
+				Vector3 randomPoint =transform.position;
+				randomPoint.x+=Random.Range(-80,80);
+				randomPoint.y+=Random.Range(-80,80);
+				randomPoint.z+=Random.Range(-80,80);
+				OnHit(randomPoint);
 			}
             FadeMask();
         }

@@ -84,11 +84,11 @@ public class FullVideoCtrl : MonoBehaviour
 
     string TimeConvert()
     {
-        int all = mpc.GetDuration();
-        int s = all / 1000;
-        int m = s / 60;
-        float res = s % 60;
-        return m + ":" + res.ToString("00");
+        int duration = mpc.GetDuration();
+        int totalSeconds = duration / 1000;
+        int minutes = totalSeconds / 60;
+        float seconds = totalSeconds % 60;
+        return minutes + ":" + seconds.ToString("00");
     }
 
 }

@@ -15,7 +15,7 @@ public class ObjectDestroy : MonoBehaviour
     private float time;
     private float ftime;
     private bool isFade;
-    private Renderer[] render;
+    private Renderer[] renderers;
     private Color color;
     private bool mIsPlay;
 
@@ -28,8 +28,8 @@ public class ObjectDestroy : MonoBehaviour
     {
         if (fadeOut)
         {
-            render = this.gameObject.GetComponentsInChildren<Renderer>();
-            color = render[0].material.color;
+            renderers = this.gameObject.GetComponentsInChildren<Renderer>();
+            color = renderers[0].material.color;
             isFade = false;
             if (fadeTime > lastTime)
             {
@@ -63,9 +63,8 @@ public class ObjectDestroy : MonoBehaviour
 
             if (isFade)
             {
-                float v = lastTime > ftime ? 1 - (time - ftime) / (lastTime - ftime) : 0;
-                color.a = v;
-                foreach (Renderer render in render)
+                color.a = lastTime > ftime ? 1 - (time - ftime) / (lastTime - ftime) : 0;
+                foreach (Renderer render in renderers)
                 {
                     render.material.color = color;
                 }

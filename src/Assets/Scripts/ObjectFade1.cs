@@ -15,9 +15,9 @@ public class ObjectFade1 : MonoBehaviour
     [Range(0, 1)]
     public float transitionSpeed;
 
-    SkinnedMeshRenderer mr;
+    SkinnedMeshRenderer skinnedRenderer;
 
-    Color orgineColor;
+    Color originColor;
     float alphaValue = -1;
     // Use this for initialization
     void Start()
@@ -29,13 +29,13 @@ public class ObjectFade1 : MonoBehaviour
     public void OnStart()
     {
 
-        mr = GetComponent<SkinnedMeshRenderer>();
+        skinnedRenderer = GetComponent<SkinnedMeshRenderer>();
 
-        if (null == mr)
+        if (null == skinnedRenderer)
         {
             return;
         }
-        orgineColor = mr.material.GetColor("_Color");
+        originColor = skinnedRenderer.material.GetColor("_Color");
 
         StartCoroutine(StartFade());
 
@@ -46,7 +46,7 @@ public class ObjectFade1 : MonoBehaviour
     {
         yield return new WaitForSeconds(startTiime);
 
-        mr.enabled = false;
+        skinnedRenderer.enabled = false;
         this.enabled = false;
     }
 

@@ -28,9 +28,9 @@ public class SteupShowHelp : MonoBehaviour
         }
     }
 
-    public void SetToggle (bool ison)
+    public void SetToggle (bool isOn)
     {
-        if (ison)
+        if (isOn)
         {
             PlayerPrefs.SetInt("LaunchShowHelp",1);
         }

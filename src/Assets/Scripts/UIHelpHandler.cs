@@ -73,8 +73,8 @@ public class UIHelpHandler : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDr
     public void OnEndDrag (PointerEventData eventData)
     {
         if (!canDrag) return;
-        float dragDis = Vector2.Distance(startPos,endPos);
-        if (dragDis>(resolution_X*0.2f))
+        float dragDistance = Vector2.Distance(startPos,endPos);
+        if (dragDistance>(resolution_X*0.2f))
         {
             if (endPos.x<startPos.x)
             {
@@ -102,12 +102,12 @@ public class UIHelpHandler : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDr
 	public void OnDrag (PointerEventData eventData)
 	{
         if (!canDrag) return;
-        float posX =eventData.position.x/screen_X*resolution_X-startPosX;
-        if (posX>0&&currentPos<=0)
+        float offsetX =eventData.position.x/screen_X*resolution_X-startPosX;
+        if (offsetX>0&&currentPos<=0)
         {
             return;
         }
-        this.endPos = new Vector2(startPos.x+posX,startPos.y);
+        this.endPos = new Vector2(startPos.x+offsetX,startPos.y);
         this.root.anchoredPosition = endPos;
     }
 }
