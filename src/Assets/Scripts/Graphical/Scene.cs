@@ -12,10 +12,10 @@ namespace Ixvalin.Graphical
 
         protected Scene(JToken scene, Transform parent)
         {
-            JToken jScript = scene.SelectToken("script");
-            if (jScript != null)
+            JToken script = scene.SelectToken("script");
+            if (script != null)
             {
-                Script = jScript.Value<string>();
+                Script = script.Value<string>();
             }
 
             JToken meta = scene.SelectToken("meta");

@@ -26,8 +26,8 @@ namespace Ixvalin.Graphical
 				if (source != null) { this.BackgroundSource = source.Value<string>(); this.BackgroundColor = UnityEngine.Color.white; }
 				else
 				{
-					var color2 = background.SelectToken("color");
-					if (color2 != null) this.BackgroundColor = ParseColor(color2.Value<string>());
+					var backgroundColor = background.SelectToken("color");
+					if (backgroundColor != null) this.BackgroundColor = ParseColor(backgroundColor.Value<string>());
 				}
 			}
 		}
