@@ -1,6 +1,9 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Linq.Expressions;
+using System.Reflection;
 using Ixvalin.ComponentModel.Observable;
 using JetBrains.Annotations;
 using UnityEngine;
@@ -141,9 +144,9 @@ namespace Ixvalin.ComponentModel.EventSystem
 
         static void OnOneShotEvent()
         {
-            var args = OneShotEvent;
+            var oneShotEvent = OneShotEvent;
             OneShotEvent = null;
-            args?.Invoke();
+            oneShotEvent?.Invoke();
         }
 
         sealed class Dispatcher : MonoBehaviour
@@ -182,7 +185,7 @@ namespace Ixvalin.ComponentModel.EventSystem
     {
         static IEnumerable<EventSubscriber> Build<T>(T subscriber, BindingLevel level) where T : class
         {
-            var methods = subscriber.GetType().GetMethods(global::System.Reflection.BindingFlags.Instance | global::System.Reflection.BindingFlags.Static | global::System.Reflection.BindingFlags.Public | global::System.Reflection.BindingFlags.NonPublic);
+            var methods = subscriber.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
 
             foreach(var method in methods)
             {
@@ -195,7 +198,7 @@ namespace Ixvalin.ComponentModel.EventSystem
 
                 if(method.ReturnType != typeof(void))
                 {
-                    if(method.ReturnType != typeof(global::System.Collections.IEnumerator))
+                    if(method.ReturnType != typeof(IEnumerator))
                         throw new ArgumentException("Only method with return type of void or IEnumerator is supported", $"{typeof(T).Name}.{method.Name}");
 
                     if((level & BindingLevel.Coroutine) != BindingLevel.Coroutine)
@@ -240,42 +243,42 @@ namespace Ixvalin.ComponentModel.EventSystem
                     foreach(var callback in attributes)
                     {
                         yield return parameters.Length == 0
-                          ? new EventCallbackSubscriber(callback, BuildDelegate<T, Func<global::System.Collections.IEnumerator>>(subscriber, method), subscriber as MonoBehaviour)
+                          ? new EventCallbackSubscriber(callback, BuildDelegate<T, Func<IEnumerator>>(subscriber, method), subscriber as MonoBehaviour)
                           : parameters[0].ParameterType == typeof(EventArgs)
-                              ? new EventCallbackSubscriber(callback, BuildDelegate<T, Func<EventArgs, global::System.Collections.IEnumerator>>(subscriber, method), subscriber as MonoBehaviour)
+                              ? new EventCallbackSubscriber(callback, BuildDelegate<T, Func<EventArgs, IEnumerator>>(subscriber, method), subscriber as MonoBehaviour)
                               : new EventCallbackSubscriber(callback, BuildLambdaCoroutine<T>(subscriber, method, parameters[0].ParameterType), subscriber as MonoBehaviour);
                     }
                 }
             }
         }
 
-        static TDelegate BuildDelegate<T, TDelegate>(T target, global::System.Reflection.MethodInfo method)
+        static TDelegate BuildDelegate<T, TDelegate>(T target, MethodInfo method)
             where T : class
             where TDelegate : class
         {
             return Delegate.CreateDelegate(typeof(TDelegate), method.IsStatic ? null : target, method) as TDelegate;
         }
 
-        static Action<object> BuildLambda<T>(T target, global::System.Reflection.MethodInfo method, Type parameterType)
+        static Action<object> BuildLambda<T>(T target, MethodInfo method, Type parameterType)
             where T : class
         {
             // @delegate = (object target, object value) => ((T)target).method((TParameter)value);
-            var targetParameter = global::System.Linq.Expressions.Expression.Parameter(typeof(object), "target");
-            var parameter = global::System.Linq.Expressions.Expression.Parameter(typeof(object), "value");
-            var methodCallExpression = global::System.Linq.Expressions.Expression.Call(method.IsStatic ? null : global::System.Linq.Expressions.Expression.Convert(targetParameter, method.DeclaringType), method, global::System.Linq.Expressions.Expression.Convert(parameter, parameterType));
-            var @delegate = global::System.Linq.Expressions.Expression.Lambda<Action<object, object>>(methodCallExpression, targetParameter, parameter).Compile();
+            var targetParameter = Expression.Parameter(typeof(object), "target");
+            var parameter = Expression.Parameter(typeof(object), "value");
+            var methodCallExpression = Expression.Call(method.IsStatic ? null : Expression.Convert(targetParameter, method.DeclaringType), method, Expression.Convert(parameter, parameterType));
+            var @delegate = Expression.Lambda<Action<object, object>>(methodCallExpression, targetParameter, parameter).Compile();
 
             return arg => @delegate(target, arg);
         }
 
-        static Func<object, global::System.Collections.IEnumerator> BuildLambdaCoroutine<T>(T target, global::System.Reflection.MethodInfo method, Type parameterType)
+        static Func<object, IEnumerator> BuildLambdaCoroutine<T>(T target, MethodInfo method, Type parameterType)
             where T : class
         {
             // @delegate = (object target, object value) => ((T)target).method((TParameter)value);
-            var targetParameter = global::System.Linq.Expressions.Expression.Parameter(typeof(object), "target");
-            var parameter = global::System.Linq.Expressions.Expression.Parameter(typeof(object), "value");
-            var methodCallExpression = global::System.Linq.Expressions.Expression.Call(method.IsStatic ? null : global::System.Linq.Expressions.Expression.Convert(targetParameter, method.DeclaringType), method, global::System.Linq.Expressions.Expression.Convert(parameter, parameterType));
-            var @delegate = global::System.Linq.Expressions.Expression.Lambda<Func<object, object, global::System.Collections.IEnumerator>>(methodCallExpression, targetParameter, parameter).Compile();
+            var targetParameter = Expression.Parameter(typeof(object), "target");
+            var parameter = Expression.Parameter(typeof(object), "value");
+            var methodCallExpression = Expression.Call(method.IsStatic ? null : Expression.Convert(targetParameter, method.DeclaringType), method, Expression.Convert(parameter, parameterType));
+            var @delegate = Expression.Lambda<Func<object, object, IEnumerator>>(methodCallExpression, targetParameter, parameter).Compile();
 
             return arg => @delegate(target, arg);
         }
@@ -340,7 +343,7 @@ namespace Ixvalin.ComponentModel.EventSystem
             return Dictionary.Values.GetEnumerator();
         }
 
-        global::System.Collections.IEnumerator global::System.Collections.IEnumerable.GetEnumerator()
+        IEnumerator IEnumerable.GetEnumerator()
         {
             return ((IEnumerable<EventSubscriberCollection>)this).GetEnumerator();
         }

@@ -48,7 +48,7 @@ namespace Ixvalin.ComponentModel.Observable
 		private static TDelegate BuildDelegate<T, TDelegate>( T target, MethodInfo method )
 			where T : class where TDelegate : class
 		{
-			return Delegate.CreateDelegate( typeof( TDelegate ), method.IsStatic ? (T)null : target, method ) as TDelegate;
+			return Delegate.CreateDelegate( typeof( TDelegate ), method.IsStatic ? null : target, method ) as TDelegate;
 		}
 
 		/// <summary>
