@@ -61,7 +61,7 @@ namespace Ixvalin.Tests
             File.WriteAllText(Path.Combine(resources, "Config", "default.config"),
                 "{\"developer\":{\"overwrite\":{\"enabled\":true,\"alias\":\"Config/alias\"}},\"server\":{\"host\":\"default\"}}");
             File.WriteAllText(Path.Combine(resources, "Config", "alias.json"), "{\"server\":{\"host\":\"alias\"}}");
-            var cache = typeof(ConfigurationManager).GetField("__default", BindingFlags.NonPublic | BindingFlags.Static);
+            var cache = typeof(ConfigurationManager).GetField("_default", BindingFlags.NonPublic | BindingFlags.Static);
             var resourcesPath = EngineHost.ResourcesPath;
             try
             {

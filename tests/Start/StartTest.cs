@@ -45,7 +45,7 @@ namespace Ixvalin.Tests.Start
         {
             Server.Stop();
             base.Dispose();
-            typeof(ConfigurationManager).GetField("__default", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            typeof(ConfigurationManager).GetField("_default", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
 
         // The player's start with these configuration values over the default ones; server.host is the stand-in.

@@ -1,9 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Ixvalin.ComponentModel.Configuration;
 using UnityEngine;
 using UnityEngine.UI;
-using Logger = UnityEngine.Debug;
 using Object = UnityEngine.Object;
 
 namespace Ixvalin.Diagnostics {
@@ -57,7 +57,7 @@ namespace Ixvalin.Diagnostics {
 
 		private GameObject _panel;
 		private Text _text;
-		private readonly System.Collections.Generic.Queue<Log> _logs = new System.Collections.Generic.Queue<Log>();
+		private readonly Queue<Log> _logs = new Queue<Log>();
 
 		[Configurable("developer.debug.enabled")] private bool _debug;
 		[Configurable("developer.debug.maxlog")] private int _maxlog;
@@ -69,12 +69,12 @@ namespace Ixvalin.Diagnostics {
 			enabled = _debug;
 			if (_developer) _developer.gameObject.SetActive(_debug);
 			if (!enabled) return;
-			_previous = Logger.logger.logHandler;
-			Logger.logger.logHandler = this;
+			_previous = Debug.logger.logHandler;
+			Debug.logger.logHandler = this;
 		}
 
 		private void OnDestroy() {
-			if (Logger.logger.logHandler == this) Logger.logger.logHandler = _previous;
+			if (Debug.logger.logHandler == this) Debug.logger.logHandler = _previous;
 		}
 
 		private void Start() {

@@ -11,24 +11,24 @@ namespace Ixvalin.ComponentModel.Configuration
 {
     public static class ConfigurationManager
     {
-        private static JToken __default;
+        private static JToken _default;
         private static JToken Default
         {
             [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.BeforeSceneLoad)]
             get
             {
-                if (__default != null) return __default;
+                if (_default != null) return _default;
                 TextAsset asset = Resources.Load<TextAsset>("Config/default.config");
                 if (asset && !String.IsNullOrEmpty(asset.text))
                 {
-                    __default = JToken.Parse(asset.text);
+                    _default = JToken.Parse(asset.text);
                 }
                 else
                 {
                     throw new FileNotFoundException("Default configuration not found: Config/default.config");
                 }
 
-                var overwrite = __default.SelectToken("developer.overwrite");
+                var overwrite = _default.SelectToken("developer.overwrite");
                 if (overwrite != null && overwrite.SelectToken("enabled").Value<bool>())
                 {
                     string alias = overwrite.SelectToken("alias").Value<string>();
@@ -40,7 +40,7 @@ namespace Ixvalin.ComponentModel.Configuration
                             {
                                 webClient.Encoding = Encoding.UTF8;
                                 string jsonString = webClient.DownloadString(alias);
-                                __default = JToken.Parse(jsonString);
+                                _default = JToken.Parse(jsonString);
                             }
                             catch (WebException e)
                             {
@@ -50,10 +50,10 @@ namespace Ixvalin.ComponentModel.Configuration
                     }
                     else
                     {
-                        TextAsset asset2 = Resources.Load<TextAsset>(alias);
-                        if (asset2 && !String.IsNullOrEmpty(asset2.text))
+                        TextAsset aliasAsset = Resources.Load<TextAsset>(alias);
+                        if (aliasAsset && !String.IsNullOrEmpty(aliasAsset.text))
                         {
-                            __default = JToken.Parse(asset2.text);
+                            _default = JToken.Parse(aliasAsset.text);
                         }
                         else
                         {
@@ -61,9 +61,9 @@ namespace Ixvalin.ComponentModel.Configuration
                         }
                     }
                 }
-                return __default;
+                return _default;
             }
-            set { __default = value; }
+            set { _default = value; }
         }
 
         public static void Config<T>(this T target, bool flattenHierachy) where T : class
