@@ -41,17 +41,17 @@ namespace Ixvalin.ComponentModel.DataBinding
             return (Action<object>)lambda.Compile();
         }
 
-        private static Action<object, object, object> MakeExMethodDelegate(MethodInfo method)
+        private static Action<object, object, object> MakeMethodWithParametersDelegate(MethodInfo method)
         {
             var parameterInfos = method.GetParameters();
             ParameterExpression target = Expression.Parameter(typeof(object), "target");
-            ParameterExpression p1 = Expression.Parameter(typeof(object), "oldValue");
-            ParameterExpression p2 = Expression.Parameter(typeof(object), "newValue");
+            ParameterExpression oldValue = Expression.Parameter(typeof(object), "oldValue");
+            ParameterExpression newValue = Expression.Parameter(typeof(object), "newValue");
             MethodCallExpression call = Expression.Call(Expression.Convert(target, method.DeclaringType),
                 method,
-                Expression.Convert(p1, parameterInfos[0].ParameterType),
-                Expression.Convert(p2, parameterInfos[1].ParameterType));
-            LambdaExpression lambda = Expression.Lambda<Action<object, object, object>>(call, target, p1, p2);
+                Expression.Convert(oldValue, parameterInfos[0].ParameterType),
+                Expression.Convert(newValue, parameterInfos[1].ParameterType));
+            LambdaExpression lambda = Expression.Lambda<Action<object, object, object>>(call, target, oldValue, newValue);
             return (Action<object, object, object>)lambda.Compile();
         }
         #endregion
@@ -121,7 +121,7 @@ namespace Ixvalin.ComponentModel.DataBinding
             {
                 return null;
             }
-            Action<object, object, object> call = MakeExMethodDelegate(method);
+            Action<object, object, object> call = MakeMethodWithParametersDelegate(method);
             return new BindingCallbackWithParameters(method.Name, (oldValue, newValue) => call(target, oldValue, newValue));
         }
         #endregion

@@ -55,14 +55,14 @@ namespace Ixvalin.ComponentModel.DataBinding
                 _initialized = true;
                 return false;
             }
-            var tmpValue = Value;
-            if (Equals(_oldValue, tmpValue))
+            var currentValue = Value;
+            if (Equals(_oldValue, currentValue))
             {
-                newValue = tmpValue;
+                newValue = currentValue;
                 return false;
             }
-            newValue = tmpValue;
-            _oldValue = tmpValue;
+            newValue = currentValue;
+            _oldValue = currentValue;
             return true;
         }
 
@@ -76,16 +76,16 @@ namespace Ixvalin.ComponentModel.DataBinding
                 _initialized = true;
                 return false;
             }
-            var tmpValue = Value;
-            if (Equals(_oldValue, tmpValue))
+            var currentValue = Value;
+            if (Equals(_oldValue, currentValue))
             {
-                oldValue = tmpValue;
-                newValue = tmpValue;
+                oldValue = currentValue;
+                newValue = currentValue;
                 return false;
             }
             oldValue = _oldValue;
-            newValue = tmpValue;
-            _oldValue = tmpValue;
+            newValue = currentValue;
+            _oldValue = currentValue;
             return true;
         }
     }

@@ -50,13 +50,13 @@ namespace Ixvalin.ComponentModel.DataBinding
                 case BindingMode.TwoWay:
                     {
                         object sourceValue, targetValue;
-                        var b1 = Source.CheckChange(out sourceValue);
-                        var b2 = Target.CheckChange(out targetValue);
-                        if (b1)
+                        var sourceChanged = Source.CheckChange(out sourceValue);
+                        var targetChanged = Target.CheckChange(out targetValue);
+                        if (sourceChanged)
                         {
                             Target.Value = sourceValue;
                         }
-                        else if (b2)
+                        else if (targetChanged)
                         {
                             Source.Value = targetValue;
                         }
