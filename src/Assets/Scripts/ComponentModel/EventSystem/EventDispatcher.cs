@@ -292,11 +292,11 @@ namespace Ixvalin.ComponentModel.EventSystem
 
     sealed class EventSubscriberPool : IDisposable, IEnumerable<EventSubscriberCollection>
     {
-        static readonly Dictionary<object, EventSubscriberCollection> Dictionary = new Dictionary<object, EventSubscriberCollection>(ReferenceEqualityComparer.Instance);
+        static readonly Dictionary<object, EventSubscriberCollection> Subscribers = new Dictionary<object, EventSubscriberCollection>(ReferenceEqualityComparer.Instance);
 
         int _depth;
         public bool IsIterating => _depth > 0;
-        public int Count => Dictionary.Count;
+        public int Count => Subscribers.Count;
 
         public void Add<T>([NotNull] T subscriber, BindingLevel level)
             where T : class
@@ -304,7 +304,7 @@ namespace Ixvalin.ComponentModel.EventSystem
             if(IsIterating)
                 throw new InvalidOperationException();
 
-            Dictionary.Add(subscriber, subscriber.GetEventSubscribers(level));
+            Subscribers.Add(subscriber, subscriber.GetEventSubscribers(level));
         }
 
         public void Remove<T>([NotNull] T subscriber)
@@ -318,7 +318,7 @@ namespace Ixvalin.ComponentModel.EventSystem
             if(IsIterating)
                 throw new InvalidOperationException();
 
-            Dictionary.Remove(subscriber);
+            Subscribers.Remove(subscriber);
         }
 
         public bool Contains<T>([NotNull] T subscriber)
@@ -329,7 +329,7 @@ namespace Ixvalin.ComponentModel.EventSystem
 
         public bool Contains(object subscriber)
         {
-            return Dictionary.ContainsKey(subscriber);
+            return Subscribers.ContainsKey(subscriber);
         }
 
         void IDisposable.Dispose()
@@ -340,7 +340,7 @@ namespace Ixvalin.ComponentModel.EventSystem
         IEnumerator<EventSubscriberCollection> IEnumerable<EventSubscriberCollection>.GetEnumerator()
         {
             _depth++;
-            return Dictionary.Values.GetEnumerator();
+            return Subscribers.Values.GetEnumerator();
         }
 
         IEnumerator IEnumerable.GetEnumerator()
