@@ -41,21 +41,21 @@ namespace Ixvalin.ComponentModel.View
 						if (uiview)
 							uiview.Show ();
 						if (Context.TargetState != TargetState.Loading)
-							HideInicator ();
+							HideIndicator ();
 					}
 				}
 				break;
 			case TargetState.Loaded:
 			case TargetState.Destroyed:
-				HideInicator();
+				HideIndicator();
 				break;
 			case TargetState.Error:
-				HideInicator();
+				HideIndicator();
 				break;
 			}
 		}
 
-		void HideInicator()
+		void HideIndicator()
 		{
 			if (_loading) {
 				var uiView = _loading.GetComponent<UIView> ();

@@ -54,7 +54,7 @@ namespace Ixvalin.ComponentModel.View
 
                             if (Context.TargetState != TargetState.Loading)
                             {
-                                HideInicator();
+                                HideIndicator();
                             }
                         }
 
@@ -62,15 +62,15 @@ namespace Ixvalin.ComponentModel.View
                     break;
                 case TargetState.Loaded:
                 case TargetState.Destroyed:
-                    HideInicator();
+                    HideIndicator();
                     break;
                 case TargetState.Error:
-                    HideInicator();
+                    HideIndicator();
                     break;
             }
         }
 
-        private void HideInicator()
+        private void HideIndicator()
         {
             if (_loading)
             {
