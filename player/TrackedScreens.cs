@@ -43,7 +43,7 @@ namespace Ixvalin.Player
                 ShellScreens.Set(hud.transform, "_" + char.ToLower(bar[0]) + bar.Substring(1), (RectTransform)at("TargetTracked/" + bar));
             }
             ShellScreens.Set(hud.transform, "_bookmarkToggle", at("TargetTracked/Header/Bookmark").GetComponent<Toggle>());
-            ShellScreens.Set(hud.transform, "_recodingToggle", at("TargetTracked/Footer/Record").GetComponent<Toggle>());
+            ShellScreens.Set(hud.transform, "_recordingToggle", at("TargetTracked/Footer/Record").GetComponent<Toggle>());
             at("TargetTracked/Header/Bookmark").GetComponent<Toggle>().onValueChanged.AddPersistentListener(hud.BookmarkTarget);
             at("TargetTracked/Footer/Record").GetComponent<Toggle>().onValueChanged.AddPersistentListener(on => hud.ToggleRecordScreen());
             Press(at, "TargetTracked/Header/Close", hud.CloseTarget);

@@ -137,7 +137,7 @@ namespace Ixvalin.Tests.Tracked
             Everyplay.Supported = false;
             Track();
 
-            Assert.False(Field<Toggle>(_hud, "_recodingToggle").interactable);
+            Assert.False(Field<Toggle>(_hud, "_recordingToggle").interactable);
             _hud.ToggleRecordScreen();
             EngineHost.RunFrames(2);
             Assert.False(Everyplay.IsRecording);
@@ -152,7 +152,7 @@ namespace Ixvalin.Tests.Tracked
             var audio = new GameObject("Music").AddComponent<AudioSource>();
             audio.transform.SetParent(content.transform);
             audio.volume = 0.6f;
-            var toggle = Field<Toggle>(_hud, "_recodingToggle");
+            var toggle = Field<Toggle>(_hud, "_recordingToggle");
             var capture = View<Capture>();
             var player = Field<VideoPlayerViewModel>(capture, "_player").GetComponent<MediaPlayerCtrl>();
 

@@ -32,9 +32,9 @@ namespace Ixvalin.ComponentModel.View
         [SerializeField]
         RawImage _thumb;
 
-        // Recoding toggle.
+        // Recording toggle.
         [SerializeField]
-        Toggle _recodingToggle;
+        Toggle _recordingToggle;
 
         // Bookmark toggle.
         [SerializeField]
@@ -257,27 +257,27 @@ namespace Ixvalin.ComponentModel.View
             _thumb.texture = Context.ThumbTexture;
         }
 
-        // Update recoding button interactable state.
+        // Update recording button interactable state.
         [PropertyChangedCallback("IsRecordingSupported")]
         void OnRecordingSupportChanged()
         {
-            _recodingToggle.interactable = Context.IsRecordingSupported;
+            _recordingToggle.interactable = Context.IsRecordingSupported;
         }
 
-        // Toggle recoding button toggle value silently.
+        // Toggle recording button toggle value silently.
         [PropertyChangedCallback("IsRecording")]
         void OnRecordingStateChanged()
         {
             // Toggle the value silently.
-            var constants = _recodingToggle.onValueChanged;
+            var valueChanged = _recordingToggle.onValueChanged;
 
-            for (var i = 0; i < constants.GetPersistentEventCount(); i++)
-                constants.SetPersistentListenerState(i, UnityEngine.Events.UnityEventCallState.Off);
+            for (var i = 0; i < valueChanged.GetPersistentEventCount(); i++)
+                valueChanged.SetPersistentListenerState(i, UnityEngine.Events.UnityEventCallState.Off);
 
-            _recodingToggle.isOn = Context.IsRecording;
+            _recordingToggle.isOn = Context.IsRecording;
 
-            for (var i = 0; i < constants.GetPersistentEventCount(); i++)
-                constants.SetPersistentListenerState(i, UnityEngine.Events.UnityEventCallState.RuntimeOnly);
+            for (var i = 0; i < valueChanged.GetPersistentEventCount(); i++)
+                valueChanged.SetPersistentListenerState(i, UnityEngine.Events.UnityEventCallState.RuntimeOnly);
 
             // Slide down if it is a recognized image.
             if (Context.VuforiaState == VuforiaState.Lost)
@@ -295,7 +295,7 @@ namespace Ixvalin.ComponentModel.View
             }
         }
 
-        // Update recoding button tweening state.
+        // Update recording button tweening state.
         [PropertyChangedCallback("RecordingProgress")]
         void OnRecordingProgressChanged()
         {
@@ -307,15 +307,15 @@ namespace Ixvalin.ComponentModel.View
         void OnBookmarkStateChanged()
         {
             // Toggle the value silently.
-            var constants = _bookmarkToggle.onValueChanged;
+            var valueChanged = _bookmarkToggle.onValueChanged;
 
-            for (var i = 0; i < constants.GetPersistentEventCount(); i++)
-                constants.SetPersistentListenerState(i, UnityEngine.Events.UnityEventCallState.Off);
+            for (var i = 0; i < valueChanged.GetPersistentEventCount(); i++)
+                valueChanged.SetPersistentListenerState(i, UnityEngine.Events.UnityEventCallState.Off);
 
             _bookmarkToggle.isOn = Context.BookmarkState;
 
-            for (var i = 0; i < constants.GetPersistentEventCount(); i++)
-                constants.SetPersistentListenerState(i, UnityEngine.Events.UnityEventCallState.RuntimeOnly);
+            for (var i = 0; i < valueChanged.GetPersistentEventCount(); i++)
+                valueChanged.SetPersistentListenerState(i, UnityEngine.Events.UnityEventCallState.RuntimeOnly);
         }
 
         // Update album list.
@@ -338,11 +338,11 @@ namespace Ixvalin.ComponentModel.View
 
                 if (_prefab)
                 {
-                    foreach (var bookmark in Context.Albums)
+                    foreach (var album in Context.Albums)
                     {
-                        var bookmarkObject = Instantiate(_prefab);
-                        bookmarkObject.transform.SetParent(_group.transform, false);
-                        bookmarkObject.GetComponent<AlbumViewModel>().Album = bookmark;
+                        var albumObject = Instantiate(_prefab);
+                        albumObject.transform.SetParent(_group.transform, false);
+                        albumObject.GetComponent<AlbumViewModel>().Album = album;
                     }
                 }
 
