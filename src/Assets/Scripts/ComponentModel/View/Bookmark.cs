@@ -32,7 +32,7 @@ namespace Ixvalin.ComponentModel.View
 			_thumbImage.texture = texture;
 			if( !texture ) return;
 
-			_thumbImage.GetComponent<AspectRatioFitter>().aspectRatio = (float)1f * texture.width / texture.height;
+			_thumbImage.GetComponent<AspectRatioFitter>().aspectRatio = 1f * texture.width / texture.height;
 		}
 
 		public void Preview()

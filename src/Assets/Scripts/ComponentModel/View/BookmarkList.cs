@@ -90,11 +90,11 @@ namespace Ixvalin.ComponentModel.View
 					_prefab = Resources.Load<GameObject> ("Views/Bookmark");
 				}
 
-				foreach (ComponentModel.Bookmark newitem in args.NewItems) 
+				foreach (ComponentModel.Bookmark bookmark in args.NewItems) 
 				{
-					var bookmark = Instantiate (_prefab);
-					bookmark.transform.SetParent (_list.transform, false);
-					bookmark.GetComponent<BookmarkViewModel> ().Bookmark = newitem;
+					var bookmarkObject = Instantiate (_prefab);
+					bookmarkObject.transform.SetParent (_list.transform, false);
+					bookmarkObject.GetComponent<BookmarkViewModel> ().Bookmark = bookmark;
 				}
 				break;
 			case NotifyCollectionChangedAction.Remove:

@@ -14,8 +14,8 @@ namespace Ixvalin.ComponentModel.View
 		{
 			base.Start();
 
-			((Component) GestureArea).gameObject.AddComponent<CanvasGroup> ().ignoreParentGroups = true;
-			TapGesture tap = ((Component) GestureArea).gameObject.AddComponent<TapGesture> ();
+			GestureArea.gameObject.AddComponent<CanvasGroup> ().ignoreParentGroups = true;
+			TapGesture tap = GestureArea.gameObject.AddComponent<TapGesture> ();
 			tap.Tapped += OnTapped;
 			GestureArea.raycastTarget = false;
 		}
@@ -43,7 +43,7 @@ namespace Ixvalin.ComponentModel.View
 
 			if (_dock != null) {
 				_dock.Hide ();
-				FlexiTween.TweenAlignmentTo (RectTransform, FlexiTween.HorizontalAlignment.LeftOnLeft).SetParent (((Component) _dock).GetComponent<RectTransform> ()).SetDuration (duration).SetEase (easeType).StartWith (this);
+				FlexiTween.TweenAlignmentTo (RectTransform, FlexiTween.HorizontalAlignment.LeftOnLeft).SetParent (_dock.GetComponent<RectTransform> ()).SetDuration (duration).SetEase (easeType).StartWith (this);
 			}
 
 			if (GestureArea) {
@@ -58,7 +58,7 @@ namespace Ixvalin.ComponentModel.View
 			StopAllCoroutines ();
 
 			if (_dock != null) {
-				FlexiTween.TweenAlignmentTo (RectTransform, FlexiTween.HorizontalAlignment.LeftOnRight).SetParent (((Component) _dock).GetComponent<RectTransform> ()).SetOffset (-2f).SetDuration (duration).SetEase (easeType).AddEnd (delegate(FlexiTween.Tweenable obj) {
+				FlexiTween.TweenAlignmentTo (RectTransform, FlexiTween.HorizontalAlignment.LeftOnRight).SetParent (_dock.GetComponent<RectTransform> ()).SetOffset (-2f).SetDuration (duration).SetEase (easeType).AddEnd (delegate(FlexiTween.Tweenable obj) {
 					_dock.Show ();
 				}).StartWith (this);
 			}

@@ -48,7 +48,7 @@ namespace Ixvalin.ComponentModel.View
 
 			_slideShow.gameObject.SetActive (_enableSlide);
 
-			TapGesture tap = ((Component) GestureArea).gameObject.AddComponent<TapGesture> ();
+			TapGesture tap = GestureArea.gameObject.AddComponent<TapGesture> ();
 			tap.Tapped += OnTapped;
 		}
 

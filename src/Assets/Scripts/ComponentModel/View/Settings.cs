@@ -24,8 +24,7 @@ namespace Ixvalin.ComponentModel.View
         private void OnCacheSizeChanged()
         {
             var size = Context.CacheSize / 1024f;
-            var klb = size < 1024 ? string.Format("{0} KB", size.ToString("F")) : string.Format("{0} MB", (size / 1024).ToString("F"));
-            _cacheText.text = klb;
+            _cacheText.text = size < 1024 ? string.Format("{0} KB", size.ToString("F")) : string.Format("{0} MB", (size / 1024).ToString("F"));
         }
 
         protected override void OnSwipe(bool inBoundary, bool right)
