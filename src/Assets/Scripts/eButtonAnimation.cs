@@ -23,11 +23,11 @@ public class eButtonAnimation : MonoBehaviour {
     public void Play(bool show) {
         if(mIsShow != show) {
             if (show) {
-                base.gameObject.transform.localScale = _beginSize;
+                gameObject.transform.localScale = _beginSize;
                 EnabledObject(gameObject, true);
             }
             else {
-                base.gameObject.transform.localScale = _endSize;
+                gameObject.transform.localScale = _endSize;
                 EnabledObject(gameObject, true);
             }
             
@@ -53,18 +53,18 @@ public class eButtonAnimation : MonoBehaviour {
 
         if (mIsPlay) {
             if (mIsShow) {
-                base.gameObject.transform.localScale = Vector3.Slerp(base.gameObject.transform.localScale, _endSize, _speed * Time.deltaTime);
-                if (Vector3.Distance(base.gameObject.transform.localScale, _endSize) < 0.01f) {
+                gameObject.transform.localScale = Vector3.Slerp(gameObject.transform.localScale, _endSize, _speed * Time.deltaTime);
+                if (Vector3.Distance(gameObject.transform.localScale, _endSize) < 0.01f) {
                     mIsPlay = false;
-                    base.gameObject.transform.localScale = _endSize;
+                    gameObject.transform.localScale = _endSize;
                 }
             }
             else {
-                base.gameObject.transform.localScale = Vector3.Slerp(base.gameObject.transform.localScale, _beginSize, _speed * Time.deltaTime);
-                if (Vector3.Distance(base.gameObject.transform.localScale, _beginSize) < 0.01f) {
+                gameObject.transform.localScale = Vector3.Slerp(gameObject.transform.localScale, _beginSize, _speed * Time.deltaTime);
+                if (Vector3.Distance(gameObject.transform.localScale, _beginSize) < 0.01f) {
                     mIsPlay = false;
                     EnabledObject(gameObject, false);
-                    base.gameObject.transform.localScale = _beginSize;
+                    gameObject.transform.localScale = _beginSize;
                 }
             }
 

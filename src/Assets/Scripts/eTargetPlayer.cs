@@ -5,7 +5,7 @@ public class eTargetPlayer : UnityEngine.MonoBehaviour
     public System.Collections.Generic.List<float> currentActionTime = new System.Collections.Generic.List<float>();
     void Start()
     {
-        RendererObject(base.gameObject, false);
+        RendererObject(gameObject, false);
     }
     public void Play(int index)
     {
@@ -14,20 +14,20 @@ public class eTargetPlayer : UnityEngine.MonoBehaviour
         if (currentActionIndex < actionList.Count && actionList[currentActionIndex].action.Count > 0)
         {
             currentActionTime.Clear();
-            currentActionTime.Add(this.actionList[currentActionIndex].action[0].time);
+            currentActionTime.Add(actionList[currentActionIndex].action[0].time);
             for (int i = 1; i < actionList[currentActionIndex].action.Count; i++)
             {
                 float time = actionList[currentActionIndex].action[i].time - actionList[currentActionIndex].action[i - 1].time;
                 currentActionTime.Add(time);
             }
             currentActionTime.Add(actionList[currentActionIndex].length - actionList[currentActionIndex].action[actionList[currentActionIndex].action.Count - 1].time);
-            StartCoroutine(this.PlayTarget());
+            StartCoroutine(PlayTarget());
         }
     }
     public void Stop()
     {
         StopAllCoroutines();
-        RendererObject(base.gameObject, false);
+        RendererObject(gameObject, false);
     }
     System.Collections.IEnumerator PlayTarget()
     {
@@ -60,7 +60,7 @@ public class eTargetPlayer : UnityEngine.MonoBehaviour
                             }
                             else
                             {
-                                UnityEngine.Object.Instantiate(actionList[currentActionIndex].action[i].objectEnabled[m].objects, base.gameObject.transform.position, base.gameObject.transform.rotation);
+                                UnityEngine.Object.Instantiate(actionList[currentActionIndex].action[i].objectEnabled[m].objects, gameObject.transform.position, gameObject.transform.rotation);
                             }
                             break;
                     }
@@ -99,7 +99,7 @@ public class eTargetPlayer : UnityEngine.MonoBehaviour
         switch (actionList[currentActionIndex].playMode)
         {
             case ACTIONDATA.PlayMode.Loop:
-                StartCoroutine(this.PlayTarget());
+                StartCoroutine(PlayTarget());
                 break;
             case ACTIONDATA.PlayMode.Custom:
                 Play(actionList[currentActionIndex].loopIndex);
